@@ -1,0 +1,76 @@
+using UnityEngine;
+
+public class Attack_vivizord_7 : Attack_Base 
+{
+
+	//**
+	//** Timings
+	//**
+	float _attackAnimTime = 0.85f;
+	/// <summary>
+	/// Fires at 0.85 s; total time is 0.85 + 1.085 + 1.0, about 2.94 s.
+	/// </summary>
+	float _travelTime = 1.0849999f;
+	
+	//**
+	//** Variables
+	//**
+	string _attackAnimation = "vivizord_atk_7";
+	string _attackSound = "Audio/BattleSfx/vivizord_atk_7";
+	float _extraAnimationPad = 1.0f;
+	
+	protected override float CalculateTotalTime() {
+		return _attackAnimTime + _travelTime + _extraAnimationPad;
+	}
+	
+	protected override void StartAttack() {
+		StartPowerUp();
+		StartAttackAnimation();
+		_actor.GetComponent<BattleCharacter>().PlaySfx(_attackSound);
+	}
+	
+	protected override void TriggerElements(float lastTime, float currentTime) {
+		if(lastTime < _attackAnimTime && currentTime >= _attackAnimTime) {
+			SpawnProjectile();
+		}
+	}
+	
+	//**
+	//** Start Attack Helpers
+	//**
+	
+	
+	void StartPowerUp() {
+		Camera_RemoveStrafe(_totalTime*0.7f);
+		// The glow sits on the tail tip, the same bone that fires the shot.
+		VivizordAttackComponents.PunchKickPowerUp(_actor, 0, 0.7f, BattleCharacter.boneEnum.bone_vivizordTailTip);
+	}
+	
+	void StartAttackAnimation() {
+		_actor.SendMessage("AnimateToAttack", _attackAnimation);
+	}
+	
+	
+	//**
+	//** Spawn Projectile
+	//**
+	void SpawnProjectile() {
+		Camera_FollowAttack(_travelTime);
+		// Fires the punch prefab from the tail tip, and only one shot.
+		VivizordAttackComponents.SpawnPunchProjectile(_travelTime, _actor, _target, BattleCharacter.boneEnum.bone_vivizordTailTip, TargetReached);
+	}
+	
+	//**
+	//** TargetReached
+	//**
+	public void TargetReached(GameObject projectile) {
+		Destroy(projectile);
+		SpawnDetonation();
+	}
+	
+	private void SpawnDetonation() {
+		// Runs on every arrival; this is a single hit only because one shot is fired.
+		HitTarget();
+		VivizordAttackComponents.SpawnDetonation(_target);
+	}
+}

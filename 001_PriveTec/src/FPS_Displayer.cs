@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; attaching it adds no behaviour.
+/// </summary>
+public class FPS_Displayer : MonoBehaviour {}

@@ -1,0 +1,8 @@
+using PriveTec.Analytics;
+
+namespace PriveTec
+{
+    namespace Configuration
+    {
+    }
+}
