@@ -1,4 +1,3 @@
-using DigitalRuby.Tween;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using DigitalRuby.Tween;
 using System.Collections;
 using UnityEngine;
 

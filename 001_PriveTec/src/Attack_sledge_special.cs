@@ -1,5 +1,3 @@
-using Apps.Core;
-using DigitalRuby.Tween;
 using System.Collections;
 using UnityEngine;
 

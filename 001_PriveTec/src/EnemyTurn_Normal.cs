@@ -160,7 +160,7 @@ public class EnemyTurn_Normal : MonoBehaviour
         yield return new WaitForSeconds(transitionTime);
         // After the camera move, the wait is reused for the length of the attack VO, so the attack
         // starts once the line ends.
-        transitionTime = VOManager.Instance.PlayEnemyAttackVO();
+        transitionTime = VOManager.Instance.PlayEnemyAttackVO(0);
 
 
         yield return new WaitForSeconds(transitionTime);

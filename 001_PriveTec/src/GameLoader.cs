@@ -84,7 +84,7 @@ public class GameLoader : Singleton<GameLoader>
 			Localytics.CustomerId = advertisingId;
 
 			Localytics.AddProfileAttributesToSet(LocalyticsUnity.LocalyticsProperties.InstalledAppsKey,
-										_attribValues, Localytics.ProfileScope.ORGANIZATION);
+										_attribValues, Localytics.ProfileScope.Organization);
 		});
 	}
 

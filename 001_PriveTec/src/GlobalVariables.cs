@@ -136,13 +136,15 @@ public class GlobalVariables
 	#endregion
 	
 	/// <summary>
-	/// Scene indices of battles within a chapter. GameData checks the current scene against these.
+	/// Scene indices within a chapter: its three battles, and Win, its last scene. GameData checks
+	/// the current scene against the battles.
 	/// </summary>
 	public enum BattleSceneIndexs
 	{
-        FIRST_BATTLE = 1,
-        SECOND_BATTLE = 3,
-        THIRD_BATTLE = 5
+        firstBattle = 1,
+        secondBattle = 3,
+        thirdBattle = 5,
+        Win = 6
 	}
 	
 	public enum RangerID

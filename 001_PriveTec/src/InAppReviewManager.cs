@@ -1,4 +1,3 @@
-using LS.Language;
 using UnityEngine;
 
 public class InAppReviewManager : MonoBehaviour

@@ -10,7 +10,7 @@ public class LightFaderComponent : MonoBehaviour
   private Vector3 _startPosition;
   private Vector3 _targetPosition;
 
-  public void FadeOut(float time, OnFadeComplete callback)
+  public void FadeOut(float time, OnFadeComplete callback = null)
   {
     _callback = callback;
     _totalTime = time;

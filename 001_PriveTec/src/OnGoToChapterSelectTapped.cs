@@ -14,7 +14,7 @@ public class OnGoToChapterSelectTapped : TouchBasic
 	
 	protected override void OnTouchBegan_Owned(TouchData data)
 	{
-		BattleMenu.Instance.OnGoToChapterSelect ();
+		BattleMenu.Instance.OnGoToMainMenuTapped ();
 	}
 		
 }

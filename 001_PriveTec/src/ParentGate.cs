@@ -14,16 +14,8 @@ public class ParentGate : UIModule
 	public string _rightSwipeInstructions;
 	public string _upSwipeInstructions;
 	public string _downSwipeInstructions;
+	public System.Action _onGatePassed;
 	
-	protected enum GateInstructionType 
-	{
-		Up,
-		Down,
-		Left,
-		Right,
-		None,
-	}
-
 	/// <summary>
 	/// Starts at Up, the first enum value, so the first instruction is always Down, Left or Right.
 	/// </summary>
@@ -60,7 +52,9 @@ public class ParentGate : UIModule
 
 		PR_Analytics.Instance.ParenGateEvent( true, _instructionChangesCount, false );
 
-		UIManager.Instance.InstantiateUIModule("Prefabs/CanvasUI/ParentCenter/ParentCenter");
+		// A gate opened for someone else (the swipe gate service) hands the pass to them instead.
+		if( _onGatePassed != null ) { _onGatePassed(); }
+		else { UIManager.Instance.InstantiateUIModule("Prefabs/CanvasUI/ParentCenter/ParentCenter"); }
 		ExitPanel();
 	}
 

@@ -507,7 +507,7 @@ public static class SaveLoad
   private static GameSave _savedGame = new GameSave();
 
   // Restricts the save file to the game's own types, primitives, enums, strings, arrays and generic collections of those.
-  private sealed class SaveGameBinder : SerializationBinder
+  internal sealed class SaveGameBinder : SerializationBinder
   {
     /// <summary>
     /// Only the game's own types, primitives, strings, decimal, enums, arrays and

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using st;
-using st.Action;
 
 public class StingrageAnimations : CharacterAnimations
 {

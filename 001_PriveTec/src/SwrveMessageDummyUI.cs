@@ -1,11 +1,4 @@
 using UnityEngine;
-using SwrveUnity.Messaging;
-using SwrveUnity.Device;
-using SwrveUnity;
-using SwrveUnity.SwrveUserResources.UserResourcesDiff;
-using SwrveUnity.SwrveUserResources.UserResources;
-using SwrveUnity.Helpers;
-using SwrveUnity.Device.Storage;
 
 public class SwrveMessageDummyUI : UIModule
 {

@@ -174,7 +174,7 @@ public class UIInAppPurchaseUtils
     /// </summary>
     private bool IAPsEnabled()
     {
-        if (st.PrivetecPrefs.IsEnabled(st.PrefTypes.ST_IAPS_STATUS))
+        if (st.PrivetecPrefs.IsEnabled(st.PrefTypes.ST_IAPS_STATUS, st.PrefSettings.ENABLED))
         {
             return true;
         }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using st;
-using st.Action;
-using Fabric;
 
 
 public class VivexAnimation : CharacterAnimations

@@ -193,7 +193,7 @@ public class qteScript : MonoBehaviour
 					_highlightedTarget = true;			
 					if (_isTutorial) {
 						newTutorialHand hand = transform.Find("TutorialHand").GetComponent<newTutorialHand>();
-						hand.StartPressAnimation();
+						hand.StartPressAnimation(0.3f, 0.5f);
 					}
 				}
 				

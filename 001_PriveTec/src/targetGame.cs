@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using st;
-using DynamicTextAPI;
 
 public class targetGame : MonoBehaviour {
     public const float _minTime = 3.0f;

@@ -1,5 +1,6 @@
     using UnityEngine;
     using UnityEngine.UI;
+    using PriveTec.Numerics;
     using System.Collections;
 
     [System.Serializable]

@@ -1,6 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
-using Boo.Lang;
 using UnityEngine;
 [Serializable]
 public class UIFade : MonoBehaviour

@@ -276,6 +276,12 @@ namespace st
 		}
 
 		//---------------------------------------------------------------------
+		public static GameObject Instantiate(string path, Vector3 position)
+		{
+			return Object.Instantiate(LoadPrefab(path), position, Quaternion.identity);
+		}
+
+		//---------------------------------------------------------------------
 		public static GameObject LoadPrefab(string path)
 		{
 

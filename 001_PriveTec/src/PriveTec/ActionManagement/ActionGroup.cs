@@ -76,7 +76,8 @@ namespace PriveTec.ActionManagement
 			int completedCount = 0;
 			for (int i = 0; i < actions.Length; ++i)
 			{
-				actions[i].Update();
+				if (actions[i].State == ActionState.InProgress)
+					actions[i].Update();
 				if(actions[i].State != ActionState.InProgress)
 				{
 					completedCount += 1;

@@ -71,7 +71,7 @@ namespace PriveTec.ActionManagement
 				{
 					IAction action = entry.Value.Peek();
 					// Start and the first Update happen on separate ticks.
-					if(action.State == ActionState.Uninitialized)
+					if(action.State == ActionState.Idle)
 					{
 						action.Start();
 					}

@@ -43,7 +43,7 @@ namespace PriveTec.ActionManagement
             }
 			else
 			{
-				// The next child is still Uninitialized, so the next Update starts it.
+				// The next child is still Idle, so the next Update starts it.
 				index += 1;
             }
 		}
@@ -91,7 +91,7 @@ namespace PriveTec.ActionManagement
 		{
 			// Only the current child is touched: it is started on one tick and updated on later
 			// ones.
-			if(actions[index].State == ActionState.Uninitialized)
+			if(actions[index].State == ActionState.Idle)
 			{
 				actions[index].Start();
 			}

@@ -47,7 +47,7 @@ namespace PriveTec.ActionManagement
         private void Next()
         {
             // Advancing does not start the next child. Update starts it on the following frame
-            // because its State is still NotStarted. Finished fires on the last child's
+            // because its State is still Idle. Finished fires on the last child's
             // completion, e.g. the third one when there are 3 actions.
             if (index < actions.Length - 1)
             {
@@ -55,12 +55,14 @@ namespace PriveTec.ActionManagement
             }
             else
             {
+                state = ActionState.Success;
                 finished.Trigger();
             }
         }
 
         private void Fail()
         {
+            state = ActionState.Failure;
             failed.Trigger();
         }
 
@@ -109,7 +111,7 @@ namespace PriveTec.ActionManagement
 
         public void Update()
         {
-            if (actions[index].State == ActionState.NotStarted)
+            if (actions[index].State == ActionState.Idle)
             {
                 actions[index].Start();
             }

@@ -110,8 +110,8 @@ namespace PriveTec.ActionManagement
         }
 
         /// <summary>
-        /// Finished is also raised here on every Update in which no child is still InProgress,
-        /// whatever their individual outcomes.
+        /// Finished is also raised, once, when no child is still InProgress and the group has not
+        /// ended through the priority child, whatever the children's individual outcomes.
         /// </summary>
         public void Update()
         {
@@ -119,7 +119,8 @@ namespace PriveTec.ActionManagement
 
             for (int i = 0; i < actions.Length; i++)
             {
-                actions[i].Update();
+                if (actions[i].State == ActionState.InProgress)
+                    actions[i].Update();
 
                 if (actions[i].State != ActionState.InProgress)
                 {
@@ -127,7 +128,7 @@ namespace PriveTec.ActionManagement
                 }
             }
 
-            if (doneCount >= actions.Length)
+            if (doneCount >= actions.Length && state == ActionState.InProgress)
             {
                 state = ActionState.Success;
                 finished.Trigger();

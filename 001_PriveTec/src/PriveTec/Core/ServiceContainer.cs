@@ -28,7 +28,7 @@ namespace PriveTec.Core
 				return (T)provider;
 			}
 
-			return default(T);
+			return (T)collection.Values.GetEnumerator().Current;
 		}
 	}
 }

@@ -26,7 +26,7 @@ namespace PriveTec.Logs
         {
             Application.logMessageReceived += Application_LogMessageReceived;
             
-            streamWriter = new StreamWriter(new FileStream(Path, FileMode.OpenOrCreate, FileAccess.ReadWrite));
+            streamWriter = new StreamWriter(new FileStream(Path, FileMode.Append, FileAccess.Write));
             
             base.OnInitialize();
         }

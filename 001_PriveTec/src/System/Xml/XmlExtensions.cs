@@ -175,7 +175,7 @@ namespace System.Xml
 			if (!reader.IsEmptyElement)
 			{
 				reader.ReadStartElement(name);
-				float.TryParse( reader.ReadString(), out val );
+				float.TryParse( reader.ReadString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val );
 				reader.ReadEndElement();
 			}
 			else

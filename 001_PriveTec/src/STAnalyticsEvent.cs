@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Globalization;
+
+/// <summary>
+/// A named analytics event with string parameters; Send tags it with Localytics, where the game's
+/// other events go.
+/// </summary>
+public class STAnalyticsEvent
+{
+    public readonly string Name;
+    public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
+
+    public STAnalyticsEvent(string name)
+    {
+        Name = name;
+    }
+
+    public STAnalyticsEvent Add(string key, string value)
+    {
+        Values[key] = value;
+        return this;
+    }
+
+    public STAnalyticsEvent Add(string key, int value)
+    {
+        return Add(key, value.ToString(CultureInfo.InvariantCulture));
+    }
+
+    public STAnalyticsEvent Add(string key, float value)
+    {
+        return Add(key, value.ToString(CultureInfo.InvariantCulture));
+    }
+
+    public STAnalyticsEvent Add(string key, bool value)
+    {
+        return Add(key, value.ToString());
+    }
+
+    public void Send()
+    {
+        LocalyticsUnity.Localytics.TagEvent(Name, Values, 0);
+    }
+
+    public static void Send(string name)
+    {
+        new STAnalyticsEvent(name).Send();
+    }
+
+    /// <summary>
+    /// Reported as a purchase event, like a store purchase.
+    /// </summary>
+    public static void LogPayment(string productId, double amount, string currency)
+    {
+        new Utopia.PurchaseEvent(1, (float)amount, productId, currency).Send();
+    }
+}
