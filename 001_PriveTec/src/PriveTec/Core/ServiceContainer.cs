@@ -28,7 +28,7 @@ namespace PriveTec.Core
 				return (T)provider;
 			}
 
-			return (T)collection.Values.GetEnumerator().Current;
+			return default(T);
 		}
 	}
 }

@@ -49,10 +49,6 @@ namespace PriveTec.Numerics
         }
 
         /// <summary>
-        /// Time is rescaled so t runs 0..2: below 1 it accelerates, above 1 it decelerates. At
-        /// t=d/2 the result is b + c/2, and at t=d it is b + c.
-        /// </summary>
-        /// <summary>
         /// Overshoots the end by about 10% and settles back on b + c at t=d.
         /// </summary>
         public static Vector3 BackOut( float t, Vector3 b, Vector3 c, float d )
@@ -62,6 +58,10 @@ namespace PriveTec.Numerics
             return c * (t * t * ((s + 1) * t + s) + 1) + b;
         }
 
+        /// <summary>
+        /// Time is rescaled so t runs 0..2: below 1 it accelerates, above 1 it decelerates. At
+        /// t=d/2 the result is b + c/2, and at t=d it is b + c.
+        /// </summary>
         public static float QuadInOut( float t, float b, float c, float d )
         {
 			t /= d * 0.5f;
