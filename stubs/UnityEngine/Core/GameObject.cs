@@ -91,7 +91,7 @@ namespace UnityEngine
                 transformRef = rt;
                 return rt;
             }
-            Component c = (Component)Activator.CreateInstance(componentType);
+            Component c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             Engine.ComponentAdded(c);
             return c;

@@ -1,0 +1,120 @@
+// The engine's part of the start: the scenes and prefabs of the start path, holding only the objects the game's code looks up in them.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+
+public static class StartScenes
+{
+    public const string FirstScene = "SplashScreen";
+
+    public static void Register()
+    {
+        EngineHost.RegisterScene(FirstScene, SplashScreen);
+        EngineHost.RegisterScene("LoadingScreen", () => Make("LoadingScreen", null, typeof(LoadingScreen)));
+        EngineHost.RegisterScene("MainMenu", MainMenu);
+
+        EngineHost.RegisterPrefab("Prefabs/EventSystem", p => p.AddComponent<EventSystem>());
+        EngineHost.RegisterPrefab("Prefabs/Arena/ArenaManagerPrefab", p => p.AddComponent<ArenaManager>());
+        EngineHost.RegisterPrefab("Prefabs/SfxManager", p =>
+        {
+            p.AddComponent<SfxManager>();
+            p.AddComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { name = "Sfx" };
+        });
+        EngineHost.RegisterPrefab("Prefabs/CanvasUI/UIManager", p =>
+        {
+            p.AddComponent<Camera>();
+            p.AddComponent<UIManager>();
+            Make("BaseCanvas", p, typeof(Canvas));
+        });
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/MenuButtons", p => p.AddComponent<MenuButtons>());
+        EngineHost.RegisterPrefab("PriveTecButton", p =>
+        {
+            p.AddComponent<PriveTecButton_3D>();
+            Make("Glow", p);
+        });
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/RangersButton", p => p.AddComponent<TouchBasic>());
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/ParentsButton", p => p.AddComponent<TouchBasic>());
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/MusicButton", p => Add(p, typeof(TouchBasic), typeof(Renderer)));
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/NavButtonAreaPrefab", p => p.AddComponent<TouchBasic>());
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/NavButtonPrefab", p =>
+        {
+            Add(p, typeof(TouchBasic), typeof(Renderer));
+            Make("Highlighted", p, typeof(Renderer));
+        });
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/NavButtonArrowPrefab", p =>
+        {
+            p.AddComponent<Renderer>();
+            Make("Highlighted", p, typeof(Renderer));
+        });
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/PRSlidingArenaModePanelPrefab", p =>
+        {
+            p.AddComponent<PRSlidingArenaPanel>();
+            Make("MainTexture", p, typeof(BoxCollider));
+            Make("TouchGlow", p, typeof(Renderer));
+        });
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/PRSlidingPanelPrefab", ChapterPanel);
+    }
+
+    static void SplashScreen()
+    {
+        Camera camera = Make("Main Camera", null, typeof(Camera), typeof(TouchController), typeof(AssetBundleHandler)).GetComponent<Camera>();
+        camera.GetComponent<TouchController>()._orderedSceneCameras = new Camera[] { camera };
+        GameObject splash = Make("SplashScreenManager", null, typeof(SplashScreenManager));
+        Make("SplashLogo", splash, typeof(Renderer));
+        Make("SplashBackground", splash, typeof(Renderer));
+        SplashScreenManager manager = splash.GetComponent<SplashScreenManager>();
+        manager._associatedCamera = camera;
+        manager._splashScreens = new List<SplashScreenTextures> { new SplashScreenTextures { SplashLogo = new Texture2D(1, 1), SplashBackground = new Texture2D(1, 1) } };
+    }
+
+    static void MainMenu()
+    {
+        Camera camera = Make("UI Camera", null, typeof(Camera), typeof(CameraInstance_UI), typeof(ScreenFader), typeof(TouchController), typeof(AssetBundleHandler)).GetComponent<Camera>();
+        camera.GetComponent<TouchController>()._orderedSceneCameras = new Camera[] { camera };
+        Make("ChapterMenu", null, typeof(SlidingPanelMotionControl), typeof(SlidingPanelMenu), typeof(PRSlidingPanelFactory));
+        Make("Ray", Make("MainMenuParticles", null, typeof(ParticleSystem), typeof(MainMenuParticles)));
+    }
+
+    // The children PRSlidingPanel.ProcessPanelData finds, with the renderers and colliders it asks them for.
+    static void ChapterPanel(GameObject panel)
+    {
+        panel.AddComponent<PRSlidingPanel>();
+        Make("MainTexture", panel, typeof(Renderer), typeof(BoxCollider));
+        Make("TouchGlow", Make("Border", panel), typeof(Renderer));
+        for (int i = 1; i <= 3; i++)
+        {
+            GameObject subImage = Make("SubImage" + i, panel, typeof(Renderer), typeof(BoxCollider));
+            Make("TouchGlow", subImage, typeof(Renderer));
+            for (int star = 1; star <= 3; star++)
+            {
+                Make("Star" + star, subImage, typeof(Renderer));
+            }
+        }
+        Make("SubImageGlow", panel);
+        Make("ChapterText", panel, typeof(DynamicText));
+        Make("TouchGlow", Make("previewVideoButton", panel, typeof(Renderer), typeof(BoxCollider)), typeof(Renderer));
+        Make("lockImage", panel, typeof(Renderer));
+        Make("lockOverlay", panel, typeof(Renderer));
+    }
+
+    static GameObject Make(string name, GameObject parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null)
+        {
+            go.transform.SetParent(parent.transform, false);
+        }
+        return Add(go, components);
+    }
+
+    static GameObject Add(GameObject go, params Type[] components)
+    {
+        foreach (Type type in components)
+        {
+            go.AddComponent(type);
+        }
+        return go;
+    }
+}
