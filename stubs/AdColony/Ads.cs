@@ -13,11 +13,8 @@ namespace AdColony
     {
         public string UserId;
         public AdOrientationType AdOrientation;
-        public Dictionary<string, string> Options { get; } = new Dictionary<string, string>();
-
         public void SetOption(string key, string value)
         {
-            Options[key] = value;
         }
     }
 
@@ -44,17 +41,8 @@ namespace AdColony
         public static event Action<InterstitialAd> OnClosed;
         public static event Action<List<Zone>> OnConfigurationCompleted;
 
-        private static readonly List<string> requestedZones = new List<string>();
-
-        // Records, read by tests.
-        public static string AppId { get; private set; }
-        public static AppOptions Options { get; private set; }
-        public static IReadOnlyList<string> RequestedZones { get { return requestedZones; } }
-
         public static void Configure(string appId, AppOptions options, string[] zoneIds)
         {
-            AppId = appId;
-            Options = options;
             List<Zone> zones = new List<Zone>();
             foreach (string id in zoneIds)
             {
@@ -65,23 +53,10 @@ namespace AdColony
 
         public static void RequestInterstitialAd(string zoneId, AdOptions adOptions)
         {
-            requestedZones.Add(zoneId);
         }
 
         public static void ShowAd(InterstitialAd ad)
         {
-        }
-
-        // Test hook: drops the records and every handler the game attached.
-        public static void ClearForTest()
-        {
-            requestedZones.Clear();
-            AppId = null;
-            Options = null;
-            OnRequestInterstitial = null;
-            OnExpiring = null;
-            OnClosed = null;
-            OnConfigurationCompleted = null;
         }
     }
 }

@@ -1,6 +1,4 @@
-// Stand-in for the Android permission plugin: records each permission asked for; grants nothing.
-using System.Collections.Generic;
-
+// Stand-in for the Android permission plugin: not on Android here, so a request grants nothing and the code goes on.
 public static class AndroidPermissionGranter
 {
     public enum AndroidPermission
@@ -8,18 +6,7 @@ public static class AndroidPermissionGranter
         WRITE_EXTERNAL_STORAGE
     }
 
-    private static readonly List<AndroidPermission> requested = new List<AndroidPermission>();
-
-    // Record, read by tests.
-    public static IReadOnlyList<AndroidPermission> Requested { get { return requested; } }
-
     public static void GrantPermission(AndroidPermission permission)
     {
-        requested.Add(permission);
-    }
-
-    public static void ClearForTest()
-    {
-        requested.Clear();
     }
 }

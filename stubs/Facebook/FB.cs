@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK (Facebook.Unity, app-event attribution): Init completes at once; ActivateApp is counted; nothing is sent.
+// Stand-in for the Facebook SDK (Facebook.Unity, app-event attribution): Init completes at once; nothing is sent.
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
@@ -7,9 +7,6 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        // Record, read by tests.
-        public static int ActivateAppCalls { get; private set; }
-
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
             if (onInitComplete != null)
@@ -20,12 +17,6 @@ namespace Facebook.Unity
 
         public static void ActivateApp()
         {
-            ActivateAppCalls++;
-        }
-
-        public static void ClearForTest()
-        {
-            ActivateAppCalls = 0;
         }
     }
 }
