@@ -228,8 +228,8 @@ public class SlidingPanelMotionControl : TouchBasic
         _touchDuration = 0f;
 
         // Saves the nearest chapter at release, before the flick decides the final target, so it
-        // can differ from where the menu settles.
-        GameData.Instance.data.progress.SetMostRecentChapterStoppedOn( GetClosestItemIndex());
+        // can differ from where the menu settles. Item 0 is the arena, so chapter i is item i + 1.
+        GameData.Instance.data.progress.SetMostRecentChapterStoppedOn( GetClosestItemIndex() - 1);
 
         if (_swipeActive)
         {
