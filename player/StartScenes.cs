@@ -73,7 +73,10 @@ public static class StartScenes
     {
         Camera camera = Make("UI Camera", null, typeof(Camera), typeof(CameraInstance_UI), typeof(ScreenFader), typeof(TouchController), typeof(AssetBundleHandler)).GetComponent<Camera>();
         camera.GetComponent<TouchController>()._orderedSceneCameras = new Camera[] { camera };
-        Make("ChapterMenu", null, typeof(SlidingPanelMotionControl), typeof(SlidingPanelMenu), typeof(PRSlidingPanelFactory));
+        // The panels sit at z 0, the depth-2 plane the carousel and its drags are measured on.
+        camera.transform.position = new Vector3(0f, 0f, -2f);
+        // The swipe area: the carousel only takes touches that hit its own collider.
+        Make("ChapterMenu", null, typeof(SlidingPanelMotionControl), typeof(SlidingPanelMenu), typeof(PRSlidingPanelFactory)).AddComponent<BoxCollider>().size = new Vector3(4.2f, 2.4f, 0f);
         Make("Ray", Make("MainMenuParticles", null, typeof(ParticleSystem), typeof(MainMenuParticles)));
     }
 

@@ -70,7 +70,9 @@ public class ScreenFader : MonoBehaviour
 
 	private void OnGUI()
 	{
-		if (_currentScreenOverlayColor != _targetScreenOverlayColor)
+		// Compared exactly: a fade whose last step lands within rounding of the target still
+		// finishes, and calls back, on the next frame.
+		if (!_currentScreenOverlayColor.Equals(_targetScreenOverlayColor))
 		{
 			// Ends the fade when the remaining alpha gap is smaller than this frame's step, so it
 			// never overshoots; only alpha is checked.

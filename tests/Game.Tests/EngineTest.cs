@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
+using LocalyticsUnity;
 using UnityEngine;
 
-// Base of the tests: a clean engine and a fresh persistentDataPath for each test.
+// Base of the tests: a clean engine, a fresh persistentDataPath and the game as at a fresh launch.
 public abstract class EngineTest : IDisposable
 {
     readonly string dataPath = Directory.CreateTempSubdirectory("game-tests-").FullName;
@@ -10,6 +12,18 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         EngineHost.Reset(dataPath);
+        Relaunch();
+        typeof(GameLoader).GetField("SceneInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        Localytics.ClearForTest();
+    }
+
+    // The game's static save state, as at a fresh launch.
+    protected static void Relaunch()
+    {
+        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+        typeof(SaveLoad).GetField("_hasLoaded", flags).SetValue(null, false);
+        typeof(SaveLoad).GetField("_savedGame", flags).SetValue(null, new GameSave());
+        typeof(GameData).GetField("_instance", flags).SetValue(null, null);
     }
 
     public virtual void Dispose()

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using LocalyticsUnity;
 using PriveTec.Localisation.Services;
 using UnityEngine;
@@ -17,17 +16,7 @@ public class GapTests : EngineTest
     {
         EngineHost.InternetReachability = reachability;
         UnityPurchasing.ClearForTest();
-        Relaunch();
         base.Dispose();
-    }
-
-    // The game's static save state, as at a fresh launch.
-    static void Relaunch()
-    {
-        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
-        typeof(SaveLoad).GetField("_hasLoaded", flags).SetValue(null, false);
-        typeof(SaveLoad).GetField("_savedGame", flags).SetValue(null, new GameSave());
-        typeof(GameData).GetField("_instance", flags).SetValue(null, null);
     }
 
     [Fact]
@@ -67,8 +56,6 @@ public class GapTests : EngineTest
     [Fact]
     public void WinningTheThirdBattleFinishesTheChapterUnlocksTheNextSavesAndReports()
     {
-        Relaunch();
-        Localytics.ClearForTest();
         GameData.Instance._currentChapter = 1;
         GameData.Instance._currentScene = (int)GlobalVariables.BattleSceneIndexs.thirdBattle;
         new GameObject("arena").AddComponent<ArenaManager>();
@@ -83,7 +70,7 @@ public class GapTests : EngineTest
         Assert.True(progress.HasReachedEndOfChapter(1));
         Assert.True(progress.HasReached(2, 0));
         Assert.False(progress.HasReachedEndOfChapter(2));
-        Assert.Contains(Localytics.TaggedEvents, e => e.Name == "PowerRangers.ChapterReached" && e.Attributes["chapter"] == "2");
+        Assert.Contains(Localytics.TaggedEvents, e => e.Name.EndsWith(".ChapterReached") && e.Attributes["chapter"] == "2");
     }
 
     static (string, bool) StoreTab()

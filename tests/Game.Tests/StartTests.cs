@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using LocalyticsUnity;
 using PriveTec.Core;
 using PriveTec.Utils;
@@ -12,16 +11,15 @@ using Xunit;
 // The start as the player runs it: GameLoader's setup, the splash, the loading screen and the main menu.
 public class StartTests : EngineTest
 {
-    // GameLoader sets itself up once per process; each boot here stands for a fresh launch.
-    static void Boot()
+    // Boots the game as the player does; each test stands for a fresh launch (EngineTest).
+    internal static void Boot(System.Action registerMore = null)
     {
-        typeof(GameLoader).GetField("SceneInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        Localytics.ClearForTest();
         StartScenes.Register();
+        registerMore?.Invoke();
         EngineHost.Boot(typeof(GameLoader).Assembly, StartScenes.FirstScene);
     }
 
-    static bool On(string scene)
+    internal static bool On(string scene)
     {
         return SceneManager.GetActiveScene().name == scene;
     }
