@@ -148,9 +148,9 @@ public class GameData
 	public bool IsCurrentSceneABattleScene()
 	{
         // Battles are found by the fixed indices 1, 3 and 5, not by the scene's isBattle flag.
-        if (_currentScene == (int)GlobalVariables.BattleSceneIndexs.firstBattle ||
-            _currentScene == (int)GlobalVariables.BattleSceneIndexs.secondBattle ||
-            _currentScene == (int)GlobalVariables.BattleSceneIndexs.thirdBattle)
+        if (_currentScene == (int)GlobalVariables.BattleSceneIndexs.FIRST_BATTLE ||
+            _currentScene == (int)GlobalVariables.BattleSceneIndexs.SECOND_BATTLE ||
+            _currentScene == (int)GlobalVariables.BattleSceneIndexs.THIRD_BATTLE)
 		{
 			return true;
 		}

@@ -9,6 +9,13 @@ using System.Collections;
 public abstract class GateControlBase : MonoBehaviour {
 	public Text _textScript;
 
+	protected enum GateInstructionType {
+		Up,
+		Down,
+		Left,
+		Right,
+		None
+	}
 	protected bool _verboseOutput = true;
 	private GateInstructionType _currentInstruction;	
 	protected bool _isForIAP = false;

@@ -136,14 +136,17 @@ public class GlobalVariables
 	#endregion
 	
 	/// <summary>
-	/// Scene indices within a chapter: its three battles, and Win, its last scene. GameData checks
-	/// the current scene against the battles.
+	/// Scene indices of battles within a chapter. GameData checks the current scene against these.
+	/// AppProgress reads them under the second names, and Win, the chapter's last scene.
 	/// </summary>
 	public enum BattleSceneIndexs
 	{
-        firstBattle = 1,
-        secondBattle = 3,
-        thirdBattle = 5,
+        FIRST_BATTLE = 1,
+        SECOND_BATTLE = 3,
+        THIRD_BATTLE = 5,
+        firstBattle = FIRST_BATTLE,
+        secondBattle = SECOND_BATTLE,
+        thirdBattle = THIRD_BATTLE,
         Win = 6
 	}
 	

@@ -4,7 +4,8 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 
 /// <summary>
-/// Gate that asks for a two-finger swipe in a random direction. Success opens the parents' area.
+/// Gate that asks for a two-finger swipe in a random direction. Success opens the parents' area,
+/// or hands the pass to whoever opened the gate.
 /// Failure wobbles the window and picks a new direction.
 /// </summary>
 public class ParentGate : UIModule
@@ -16,6 +17,15 @@ public class ParentGate : UIModule
 	public string _downSwipeInstructions;
 	public System.Action _onGatePassed;
 	
+	protected enum GateInstructionType 
+	{
+		Up,
+		Down,
+		Left,
+		Right,
+		None,
+	}
+
 	/// <summary>
 	/// Starts at Up, the first enum value, so the first instruction is always Down, Left or Right.
 	/// </summary>
@@ -52,7 +62,6 @@ public class ParentGate : UIModule
 
 		PR_Analytics.Instance.ParenGateEvent( true, _instructionChangesCount, false );
 
-		// A gate opened for someone else (the swipe gate service) hands the pass to them instead.
 		if( _onGatePassed != null ) { _onGatePassed(); }
 		else { UIManager.Instance.InstantiateUIModule("Prefabs/CanvasUI/ParentCenter/ParentCenter"); }
 		ExitPanel();

@@ -70,8 +70,7 @@ public class ScreenFader : MonoBehaviour
 
 	private void OnGUI()
 	{
-		// Compared exactly: a fade whose last step lands within rounding of the target still
-		// finishes, and calls back, on the next frame.
+		// Compared exactly, so a fade that lands within rounding of its target still finishes.
 		if (!_currentScreenOverlayColor.Equals(_targetScreenOverlayColor))
 		{
 			// Ends the fade when the remaining alpha gap is smaller than this frame's step, so it

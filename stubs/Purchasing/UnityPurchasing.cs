@@ -68,9 +68,10 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get { return "£0.00"; } }
+        // No store here to price the product.
+        public string localizedPriceString { get { return ""; } }
         public decimal localizedPrice { get { return 0m; } }
-        public string isoCurrencyCode { get { return "GBP"; } }
+        public string isoCurrencyCode { get { return ""; } }
     }
 
     public class Product

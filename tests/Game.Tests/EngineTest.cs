@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using LocalyticsUnity;
 using UnityEngine;
+using UnityEngine.Purchasing;
 
 // Base of the tests: a clean engine, a fresh persistentDataPath and the game as at a fresh launch.
 public abstract class EngineTest : IDisposable
@@ -15,6 +16,7 @@ public abstract class EngineTest : IDisposable
         Relaunch();
         typeof(GameLoader).GetField("SceneInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Localytics.ClearForTest();
+        UnityPurchasing.ClearForTest();
     }
 
     // The game's static save state, as at a fresh launch.
@@ -26,7 +28,7 @@ public abstract class EngineTest : IDisposable
         typeof(GameData).GetField("_instance", flags).SetValue(null, null);
     }
 
-    public virtual void Dispose()
+    public void Dispose()
     {
         Directory.Delete(dataPath, true);
     }

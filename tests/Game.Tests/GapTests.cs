@@ -10,15 +10,6 @@ using Xunit;
 // The classes the project lacked, as the game's own code reaches them.
 public class GapTests : EngineTest
 {
-    readonly NetworkReachability reachability = EngineHost.InternetReachability;
-
-    public override void Dispose()
-    {
-        EngineHost.InternetReachability = reachability;
-        UnityPurchasing.ClearForTest();
-        base.Dispose();
-    }
-
     [Fact]
     public void WithoutASavedBundleForFrenchTheLanguageFallsBackToEnglishAndTextFollows()
     {
@@ -91,7 +82,7 @@ public class GapTests : EngineTest
     [Fact]
     public void TheStoreTabSellsTheUnlockUntilTheTestMarksItOwned()
     {
-        Assert.Equal(("U_STR_IAP_BUY_FOR£0.00", true), StoreTab());
+        Assert.Equal(("U_STR_IAP_BUY_NOW", true), StoreTab());
         UnityPurchasing.MarkOwnedForTest("UnlockAllChaptes");
         Assert.Equal(("U_STR_IAP_CONTENT_PURCHASED", false), StoreTab());
     }

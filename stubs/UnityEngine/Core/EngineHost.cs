@@ -26,6 +26,9 @@ namespace UnityEngine
             Time.Clear();
             Input.Clear();
             Application.dataFolder = persistentDataPath;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Resources.root = Path.Combine(AppContext.BaseDirectory, "Resources");
+            Random.InitState(0);
         }
 
         public static void Boot(Assembly gameAssembly, string firstScene)
@@ -81,11 +84,6 @@ namespace UnityEngine
             Resources.prefabBuilders[resourcesPath] = build;
         }
 
-        public static GameObject CreatePrefab(string resourcesPath)
-        {
-            return Resources.CreatePrefab(resourcesPath);
-        }
-
         public static string ResourcesRoot
         {
             get { return Resources.root; }
@@ -102,22 +100,9 @@ namespace UnityEngine
             }
         }
 
-        public static int ScreenWidth
-        {
-            get { return Screen.width; }
-            set { Screen.width = value; }
-        }
-
         public static int ScreenHeight
         {
             get { return Screen.height; }
-            set { Screen.height = value; }
-        }
-
-        public static RuntimePlatform Platform
-        {
-            get { return Application.platform; }
-            set { Application.platform = value; }
         }
 
         public static NetworkReachability InternetReachability

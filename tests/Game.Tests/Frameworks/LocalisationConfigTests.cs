@@ -16,14 +16,6 @@ using Xunit;
 
 public class LocalisationConfigTests : EngineTest
 {
-    readonly string shippedResources = EngineHost.ResourcesRoot;
-
-    public override void Dispose()
-    {
-        EngineHost.ResourcesRoot = shippedResources;
-        base.Dispose();
-    }
-
     [Fact]
     public void LocalisationReadsShippedLocalesAndStringsAndSetLangChangesTheLocale()
     {
