@@ -21,7 +21,7 @@ namespace LocalyticsUnity
         public static string CustomerId { get; set; }
         public static bool LoggingEnabled { get; set; }
 
-        // Records, read by tests.
+        // What the game sent, kept in memory.
         public static IReadOnlyList<string> RegisteredEvents { get { return registered; } }
         public static IReadOnlyDictionary<(ProfileScope, string), object> ProfileAttributes { get { return profile; } }
         public static IReadOnlyDictionary<int, string> CustomDimensions { get { return dimensions; } }

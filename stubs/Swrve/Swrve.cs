@@ -35,7 +35,7 @@ namespace Swrve
 
     public class SwrveSDK
     {
-        // Records, read by tests.
+        // What the game sent, kept in memory.
         public List<(string Name, Dictionary<string, string> Payload)> NamedEvents { get; } = new List<(string, Dictionary<string, string>)>();
         public List<Dictionary<string, string>> UserUpdates { get; } = new List<Dictionary<string, string>>();
         public List<(int Quantity, string ProductId, double Price, string Currency)> Iaps { get; } = new List<(int, string, double, string)>();
