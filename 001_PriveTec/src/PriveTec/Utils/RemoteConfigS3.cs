@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
-using System.Xml;
-using PriveTec.Collections;
+using PriveTec.Configuration.Serialization;
 using UnityEngine;
 
 namespace PriveTec.Utils
@@ -23,21 +21,7 @@ namespace PriveTec.Utils
 
 		void Awake()
 		{
-			DataStore store = new DataStore();
-			TextAsset file = Resources.Load<TextAsset>(ConfigPath);
-			if (file != null)
-			{
-				using (XmlReader reader = XmlReader.Create(new MemoryStream(file.bytes), XmlExtensions.ReaderSettings))
-				{
-					if (reader.IsStartElement("Configuration") && !reader.IsEmptyElement)
-					{
-						reader.ReadStartElement("Configuration");
-						reader.ReadMeta(store);
-					}
-				}
-			}
-
-			configVars = new Dictionary<string, string>(store.Items);
+			configVars = new Dictionary<string, string>(AppConfigurationDeserializer.LoadFromResources(ConfigPath).Items);
 			isReady = true;
 		}
 

@@ -7,15 +7,15 @@ namespace PriveTec.Configuration.Serialization
     public static class AppConfigurationDeserializer
     {
         /// <summary>
-        /// Always returns a configuration. If Data/AppConfig is missing, or its Configuration root
-        /// is absent or empty, the configuration stays empty and every key reads as an empty
-        /// string.
+        /// Always returns a configuration. If the file (Data/AppConfig unless another is named) is
+        /// missing, or its Configuration root is absent or empty, the configuration stays empty
+        /// and every key reads as an empty string.
         /// </summary>
-        public static AppConfiguration LoadFromResources()
+        public static AppConfiguration LoadFromResources(string path = "Data/AppConfig")
         {
             AppConfiguration app = new AppConfiguration();
 
-            TextAsset configFile = Resources.Load<TextAsset>("Data/AppConfig");
+            TextAsset configFile = Resources.Load<TextAsset>(path);
             if (null != configFile)
             {
                 using (MemoryStream stream = new MemoryStream(configFile.bytes))
