@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 public static class StartScenes
 {
@@ -55,6 +57,12 @@ public static class StartScenes
             Make("TouchGlow", p, typeof(Renderer));
         });
         EngineHost.RegisterPrefab("Prefabs/ChapterSelect/PRSlidingPanelPrefab", ChapterPanel);
+
+        BattleScenes.Register();
+        ParentsScenes.Register();
+        ArenaScenes.Register();
+        ServicesScenes.Register();
+        BookshelfScenes.Register();
     }
 
     static void SplashScreen()
@@ -102,7 +110,7 @@ public static class StartScenes
         Make("lockOverlay", panel, typeof(Renderer));
     }
 
-    static GameObject Make(string name, GameObject parent, params Type[] components)
+    internal static GameObject Make(string name, GameObject parent, params Type[] components)
     {
         GameObject go = new GameObject(name);
         if (parent != null)
@@ -112,12 +120,35 @@ public static class StartScenes
         return Add(go, components);
     }
 
-    static GameObject Add(GameObject go, params Type[] components)
+    internal static GameObject Add(GameObject go, params Type[] components)
     {
         foreach (Type type in components)
         {
             go.AddComponent(type);
         }
         return go;
+    }
+
+    // A UI element: a rect of w by h pixels whose centre sits (x, y) pixels from its parent's (a module's root sits on the
+    // canvas's corner, so (960, 540) centres it on the screen).
+    internal static GameObject UI(string name, GameObject parent, float x, float y, float w, float h, params Type[] components)
+    {
+        GameObject go = parent == null ? new GameObject(name) : Make(name, parent);
+        RectTransform rect = (RectTransform)go.AddComponent(typeof(RectTransform));
+        rect.localPosition = new Vector3(x, y, 0f);
+        rect.sizeDelta = new Vector2(w, h);
+        return Add(go, components);
+    }
+
+    // A button wired to the method the prefab's inspector calls on a click.
+    internal static Button UIButton(string name, GameObject parent, float x, float y, UnityAction onClick)
+    {
+        Button button = UI(name, parent, x, y, 200f, 80f, typeof(Image), typeof(Button)).GetComponent<Button>();
+        if (onClick != null)
+        {
+            button.onClick.AddListener(onClick);
+        }
+        Make("Text", button.gameObject, typeof(Text));
+        return button;
     }
 }

@@ -158,6 +158,12 @@ namespace UnityEngine
                 return mapped;
             }
             Type type = v.GetType();
+            Delegate call = v as Delegate;
+            if (call != null && call.Target != null && map.TryGetValue(call.Target, out mapped))
+            {
+                // A listener wired to a part of the original (a button's onClick) calls that part of the copy.
+                return Delegate.CreateDelegate(type, mapped, call.Method);
+            }
             if (v is Object || !Copied(v))
             {
                 return v;

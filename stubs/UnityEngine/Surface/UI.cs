@@ -1,6 +1,8 @@
-// Stand-in for the engine's UI layer (Canvas, UnityEngine.UI, EventSystems, Events): components keep the values set on them; nothing is laid out or drawn, and buttons fire only when a caller invokes onClick.
+// Stand-in for the engine's UI layer (Canvas, UnityEngine.UI, EventSystems, Events): components keep the values set on them; nothing is laid out or drawn.
+// The EventSystem clicks a button when a touch begins and ends on it; a rect's world corners are screen pixels (a screen-space canvas).
 using System;
 using System.Collections.Generic;
+using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
@@ -61,6 +63,77 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
+        readonly Dictionary<int, Button> pressed = new Dictionary<int, Button>();
+
+        void Update()
+        {
+            foreach (Touch touch in Input.touches)
+            {
+                Button button;
+                if (touch.phase == TouchPhase.Began)
+                {
+                    pressed[touch.fingerId] = ButtonAt(touch.position);
+                }
+                else if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && pressed.TryGetValue(touch.fingerId, out button))
+                {
+                    pressed.Remove(touch.fingerId);
+                    if (touch.phase == TouchPhase.Ended && button != null && button == ButtonAt(touch.position))
+                    {
+                        button.onClick.Invoke();
+                    }
+                }
+            }
+        }
+
+        // The interactable button under the topmost graphic or button that holds the point, if any.
+        public static Button ButtonAt(Vector2 point)
+        {
+            UIBehaviour top = null;
+            foreach (Object o in Engine.FindObjects(typeof(UIBehaviour)))
+            {
+                UIBehaviour ui = (UIBehaviour)o;
+                RectTransform rect = ui.transform as RectTransform;
+                bool target = ui is Button || (ui is Graphic && ((Graphic)ui).raycastTarget && rect != null && rect.sizeDelta.x * rect.sizeDelta.y > 0f);
+                if (target && ui.enabled && rect != null && RectTransformUtility.RectangleContainsScreenPoint(rect, point, null) && (top == null || !Above(top.transform, ui.transform)))
+                {
+                    top = ui;
+                }
+            }
+            for (Transform t = top == null ? null : top.transform; t != null; t = t.parent)
+            {
+                Button button = t.GetComponent<Button>();
+                if (button != null && button.enabled)
+                {
+                    return button.interactable ? button : null;
+                }
+            }
+            return null;
+        }
+
+        static List<int> DrawOrder(Transform t)
+        {
+            List<int> order = new List<int>();
+            for (; t.parent != null; t = t.parent)
+            {
+                order.Insert(0, t.parent.children.IndexOf(t));
+            }
+            order.Insert(0, Engine.objects.IndexOf(t.gameObject));
+            return order;
+        }
+
+        // Later siblings, and children over their parents, are drawn on top.
+        static bool Above(Transform a, Transform b)
+        {
+            List<int> x = DrawOrder(a), y = DrawOrder(b);
+            for (int i = 0; i < Math.Min(x.Count, y.Count); i++)
+            {
+                if (x[i] != y[i])
+                {
+                    return x[i] > y[i];
+                }
+            }
+            return x.Count > y.Count;
+        }
     }
 }
 
@@ -68,6 +141,7 @@ namespace UnityEngine.UI
 {
     public class Graphic : UIBehaviour
     {
+        public bool raycastTarget = true;
         public Color color { get; set; } = Color.white;
         public Material material { get; set; }
     }
