@@ -1,9 +1,300 @@
 // The engine's part for the battle scene and its prefabs (story battles): the scenes and prefabs, holding only the objects the game's code looks up in them.
+using System;
 using UnityEngine;
+using UnityEngine.Audio;
+using static StartScenes;
 
 public static class BattleScenes
 {
+    const string Characters = "Prefabs/BattlePrefabs/Characters/";
+    const string MiniGames = "Prefabs/BattlePrefabs/MiniGames/";
+    const string UIPrefabs = "Prefabs/BattlePrefabs/UI/";
+
+    static readonly string[] Rangers = { "red", "black", "blue", "green", "pink" };
+    static readonly string[] Megazords = { "megazord_ST", "megazord_SR", "megazord_PR" };
+
+    // The bosses with their animation component and the bones their attacks aim from.
+    static readonly (string name, Type animations, string[] bones)[] Bosses =
+    {
+        ("fury", typeof(FuryAnimations), new string[0]),
+        ("iceage", typeof(IceageAnimations), new string[0]),
+        ("scrapper", typeof(ScrapperAnimations), new[] { "ScrapperBlasterFace", "ScrapperBlasterHand" }),
+        ("stingrage", typeof(StingrageAnimations), new[] { "StingrageStaffTip", "StingrageStaffLeft", "StingrageStaffMiddle", "StingrageStaffRight" }),
+        ("duplicon", typeof(DupliconAnimations), new[] { "DupliconPokerTip" }),
+        ("sledge", typeof(SledgeAnimations), new[] { "SledgeBlasterTip", "SledgeJetpackRight", "SledgeJetpackLeft" }),
+    };
+
+    static readonly string[] Bip = { "Bip001 L Toe0", "Bip001 R Toe0", "Bip001 L Hand", "Bip001 R Hand", "Bip001 Head" };
+
     public static void Register()
     {
+        EngineHost.RegisterScene("BattleScene", Battle);
+        // Unity's script execution order: the HP bars are built in BattleUI.Start from the characters that register in
+        // their own Start, so BattleUI starts after them.
+        EngineHost.SetExecutionOrder(typeof(BattleUI), 100);
+
+        foreach (string ranger in Rangers)
+        {
+            EngineHost.RegisterPrefab(Characters + "rangers/" + ranger, p => Ranger(p, typeof(BattleCharacter_Ranger)));
+            EngineHost.RegisterPrefab(Characters + "clones/clone_" + ranger, p => Ranger(p, typeof(BattleCharacter_Enemy)));
+        }
+        foreach (string megazord in Megazords)
+        {
+            EngineHost.RegisterPrefab(Characters + "rangers/" + megazord, p => Megazord(p, typeof(BattleCharacter_Megazord)));
+            EngineHost.RegisterPrefab(Characters + "clones/clone_" + megazord, p => Megazord(p, typeof(BattleCharacter_Enemy)));
+        }
+        EngineHost.RegisterPrefab(Characters + "vivex", p => Character(p, typeof(BattleCharacter_Enemy), typeof(VivexAnimation), Bip, "EnemyWeapon"));
+        EngineHost.RegisterPrefab(Characters + "vivizord", p => Character(p, typeof(BattleCharacter_Enemy), typeof(VivizordAnimations),
+            new[] { "Vivizord_LEFT_FOOT", "Vivizord_RIGHT_FOOT", "VIVIZORD_RIGHT_HAND", "VIVIZORD_LEFT_HAND", "VIVIZORD_TAIL_START", "VIVIZORD_TAIL_TIP", "VIVIZORD_HEAD" }));
+        foreach (var boss in Bosses)
+        {
+            EngineHost.RegisterPrefab(Characters + boss.name, p => Character(p, typeof(BattleCharacter_Boss), boss.animations, Bip, boss.bones));
+        }
+        EngineHost.RegisterPrefab(Characters + "rangers/ComboPoint", p => { });
+        EngineHost.RegisterPrefab(Characters + "Shadow_Foot", p => Add(p, typeof(Renderer), typeof(FootShadow)));
+        EngineHost.RegisterPrefab(Characters + "Shadow_Body", p => Add(p, typeof(Renderer), typeof(BodyShadow)));
+
+        EngineHost.RegisterPrefab("Prefabs/FinalEnvironments/CharacterLights", p =>
+        {
+            Make("RangerLight", p, typeof(Light));
+            Make("EnemyLight", p, typeof(Light));
+            Make("CloneLight", p, typeof(Light));
+        });
+        EngineHost.RegisterPrefab("Prefabs/EndOfBattleMusicManager", p =>
+        {
+            p.AddComponent<EndOfBattleMusicManager>();
+            p.AddComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { name = "BattleEndSfx" };
+        });
+        RegisterUI();
+        RegisterMiniGames();
+    }
+
+    // The battle scene's objects; the arena scenes hold the same.
+    public static void Battle()
+    {
+        Camera main = Make("Main Camera", null, typeof(Camera), typeof(CameraInstance_Main), typeof(CameraController), typeof(AudioSource)).GetComponent<Camera>();
+        main.transform.position = new Vector3(0f, 2f, -9f);
+        main.transform.LookAt(Vector3.zero);
+        Camera ui = Make("UI Camera", null, typeof(Camera), typeof(CameraInstance_UI), typeof(ScreenFader), typeof(TouchController)).GetComponent<Camera>();
+        ui.GetComponent<TouchController>()._orderedSceneCameras = new Camera[] { ui, main };
+
+        Make("Holder_Rangers", null);
+        Make("Holder_Enemies", null);
+        Make("Holder_GeneratedObjects", null);
+
+        GameObject battle = Make("BattleScene", null, typeof(BattleScene), typeof(BattleUI), typeof(RangerTurn), typeof(EnemyTurn_Normal), typeof(EnemyTurn_Special),
+            typeof(AttackManager), typeof(qteGame), typeof(multitapGame), typeof(targetGame), typeof(swipeGame), typeof(GuardMiniGame), typeof(RecoveryMiniGame));
+        battle.GetComponent<BattleScene>()._audioMixer = new AudioMixer();
+        Make("TutorialManager", battle, typeof(TutorialManager), typeof(AudioSource));
+        Make("VOManager", battle, typeof(VOManager), typeof(AudioSource));
+        Make("AndroidBattleBackListener", battle, typeof(AndroidBattleBackListener));
+        Make("BattleInitialiser", null, typeof(BattleInitialiser));
+    }
+
+    // A character: its BattleCharacter and animation components, the collider its touches hit, the sound sources and the bones it
+    // is found by.
+    static GameObject Character(GameObject p, Type character, Type animations, string[] bones, params string[] more)
+    {
+        Add(p, typeof(Animation), character, animations, typeof(OnRangerTapped), typeof(Renderer));
+        p.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        Make("VO_SoundSource", p, typeof(AudioSource));
+        Make("SFX_SoundSource", p, typeof(AudioSource));
+        Make("SFX_SpecialSoundSource", p, typeof(AudioSource));
+        foreach (string bone in bones)
+        {
+            Make(bone, p);
+        }
+        foreach (string bone in more)
+        {
+            Make(bone, p);
+        }
+        return p;
+    }
+
+    static void Ranger(GameObject p, Type character)
+    {
+        Character(p, character, typeof(RangerAnimations), Bip);
+        Make("Saber", p, typeof(Renderer), typeof(Saber));
+        Make("Tip", Make("Blaster", p, typeof(Renderer), typeof(Blaster)));
+        Make("Tip", Make("BlasterExtended", p, typeof(Renderer), typeof(BlasterExtended)));
+    }
+
+    static void Megazord(GameObject p, Type character)
+    {
+        Character(p, character, typeof(MegazordAnimations), Bip, "MegazordSwordTRexHead", "MegazordSwordTRexTail", "MegazordDrill", "MegazordClaw", "MegazordBlaster");
+        Make("MegazordSword", p, typeof(Renderer), typeof(MegazordSword));
+    }
+
+    static void RegisterUI()
+    {
+        EngineHost.RegisterPrefab(UIPrefabs + "BattleMenuPrefab", p =>
+        {
+            BattleMenu menu = p.AddComponent<BattleMenu>();
+            Make("Background", p, typeof(Renderer));
+            Make("TutorialOverlay", p, typeof(Renderer));
+            menu._pauseOverlay = Make("PauseOverlay", p, typeof(Renderer));
+            menu._pauseOverlayBackground = Make("PauseOverlayBackground", p, typeof(Renderer));
+            menu._burgerButton = Button("BurgerButton", p, typeof(OnPauseTapped));
+            menu._pauseButton = Button("PauseButton", p, typeof(OnPauseTapped));
+            menu._mainMenuButton = Button("MainMenuButton", menu._pauseOverlayBackground, typeof(OnGoToMainMenuTapped));
+            menu._backButton = Button("BackButton", menu._pauseOverlayBackground, typeof(OnGoToMainMenuTapped));
+            Button("ReplayButton", menu._pauseOverlayBackground, typeof(OnReplayTapped));
+        });
+        EngineHost.RegisterPrefab(UIPrefabs + "hpBar_ranger", p =>
+        {
+            Bar(p, typeof(hpBar_ranger));
+            Make("portrait_selected", p, typeof(Renderer));
+            Make("glow_selected", p, typeof(Renderer));
+        });
+        EngineHost.RegisterPrefab(UIPrefabs + "hpBar_enemy", p =>
+        {
+            Bar(p, typeof(hpBar_enemy));
+            Make("target", p, typeof(Renderer));
+        });
+        EngineHost.RegisterPrefab(UIPrefabs + "ComboButton", p =>
+        {
+            Button(p, typeof(ComboButton));
+            Make("charged", p, typeof(Renderer));
+            Make("glow", p, typeof(Renderer));
+        });
+        EngineHost.RegisterPrefab(UIPrefabs + "SymbolButtonPrefab", p =>
+        {
+            Button(p, typeof(SymbolButton));
+            Make("Symbol", p, typeof(Renderer));
+        });
+        for (int i = 0; i < 4; i++)
+        {
+            EngineHost.RegisterPrefab(UIPrefabs + "ComboParticles_seperator_" + i, p => p.AddComponent<ParticleSystem>());
+        }
+        EngineHost.RegisterPrefab(UIPrefabs + "EndScreen3", p =>
+        {
+            Add(p, typeof(EndScreenController3), typeof(AudioSource));
+            Make("Background", p, typeof(Renderer));
+            for (int i = 1; i <= 3; i++)
+            {
+                Make("Star" + i, p, typeof(Renderer)).transform.localPosition = new Vector3(-0.2f + 0.2f * (i - 1), 0.3f, 0f);
+            }
+            for (int i = 1; i <= 5; i++)
+            {
+                GameObject ranger = Make("Ranger" + i, p, typeof(Renderer));
+                ranger.transform.localPosition = new Vector3(-0.4f + 0.2f * (i - 1), 0f, 0f);
+                Make("LevelText", ranger, typeof(DynamicText));
+                Make("LevelBar", ranger, typeof(Renderer)).transform.localScale = new Vector3(0.15f, 0.02f, 1f);
+            }
+            EndButton("NextButton", p, 0.3f);
+            EndButton("BackButton", p, 0.3f);
+            EndButton("RestartButton", p, -0.3f);
+        });
+        EngineHost.RegisterPrefab("Prefabs/BattlePrefabs/EndScreen/PlusOnePrefab", p => Add(p, typeof(Renderer), typeof(PlusOne)));
+        EngineHost.RegisterPrefab("Prefabs/BattlePrefabs/TutorialArrow", p => p.AddComponent<Renderer>());
+        EngineHost.RegisterPrefab("Prefabs/BattlePrefabs/TutorialHighlight", p => p.AddComponent<Renderer>());
+        EngineHost.RegisterPrefab("Prefabs/BattlePrefabs/RangerDeathEffect", p => p.AddComponent<ParticleSystem>());
+    }
+
+    static void RegisterMiniGames()
+    {
+        EngineHost.RegisterPrefab(MiniGames + "Target_QTE_2", p =>
+        {
+            p.AddComponent<qteScript>();
+            Make("HighlightCircle", p, typeof(Renderer));
+            Make("InnerCircle", p, typeof(Renderer));
+            Make("ShrinkingCircle", p, typeof(Renderer));
+            Make("Symbol", p, typeof(Renderer));
+            Make("Particle System", p, typeof(ParticleSystem), typeof(Renderer));
+            Button("Touch", p, typeof(qteTouch));
+            Hand(p);
+        });
+        EngineHost.RegisterPrefab(MiniGames + "Target_Multitap_2", p =>
+        {
+            GameObject target = Button("Target", p, typeof(multitapTargetScript));
+            Make("Progress", target, typeof(Renderer));
+            Make("Symbol", target, typeof(Renderer));
+            Make("Particle System", target, typeof(ParticleSystem), typeof(Renderer));
+            Hand(p);
+        });
+        EngineHost.RegisterPrefab(MiniGames + "Target_Tap_2", p =>
+        {
+            Button(p, typeof(Target));
+            GameObject rotating = Make("RotatingTarget", p, typeof(TargetColorAndRotation));
+            foreach (string ring in new[] { "Inner", "Outer", "Middle", "Shadow" })
+            {
+                Make("Main", Make(ring, rotating), typeof(Renderer));
+            }
+            Make("Symbol", Make("Center", rotating), typeof(Renderer));
+            Hand(p);
+        });
+        EngineHost.RegisterPrefab(MiniGames + "TargetBlasterCharge", p => p.AddComponent<ParticleSystem>());
+        EngineHost.RegisterPrefab(MiniGames + "Target_Swipe_2", p =>
+        {
+            Button(p, typeof(swipeGuide));
+            GameObject guide = Make("Guide", p);
+            Make("start", guide);
+            Make("end", guide);
+            for (int i = 1; i <= 3; i++)
+            {
+                GameObject arrow = Make("arrow" + i, guide);
+                Make("front", arrow, typeof(Renderer));
+                Make("back", arrow, typeof(Renderer));
+            }
+            Hand(p);
+        });
+        EngineHost.RegisterPrefab(MiniGames + "SwipeGuideEndParticles", p => p.AddComponent<ParticleSystem>());
+        EngineHost.RegisterPrefab(MiniGames + "NewGuardTarget", p =>
+        {
+            Button(p, typeof(NewGuardTarget));
+            Make("Symbol", p, typeof(Renderer));
+            GameObject spokes = Make("SpokeContainer", p);
+            for (int i = 1; i <= 8; i++)
+            {
+                Make("Spoke" + i, spokes, typeof(Renderer));
+            }
+            Hand(p);
+        });
+        EngineHost.RegisterPrefab(MiniGames + "GuardShield", p => Add(p, typeof(Renderer), typeof(GuardShieldLogic)));
+        EngineHost.RegisterPrefab(MiniGames + "RecoveryTargetPrefab2", p =>
+        {
+            Button(p, typeof(RecoveryTarget));
+            Make("FirstRenderable", p, typeof(Renderer));
+            Make("SecondRenderable", p, typeof(Renderer));
+            Hand(p);
+        });
+    }
+
+    // A touchable 3D button: its component and a unit collider (the prefab's scale sizes it).
+    static GameObject Button(GameObject p, Type touch)
+    {
+        Add(p, typeof(Renderer), touch);
+        p.AddComponent<BoxCollider>().size = Vector3.one;
+        return p;
+    }
+
+    static GameObject Button(string name, GameObject parent, Type touch)
+    {
+        return Button(Make(name, parent), touch);
+    }
+
+    static void EndButton(string name, GameObject endScreen, float x)
+    {
+        GameObject button = Make(name, endScreen, typeof(Renderer));
+        button.AddComponent<BoxCollider>().size = Vector3.one;
+        button.transform.localPosition = new Vector3(x, -0.35f, 0f);
+        button.transform.localScale = new Vector3(0.11f, 0.15f, 1f);
+    }
+
+    static void Bar(GameObject p, Type bar)
+    {
+        Add(p, bar, typeof(TouchBasic));
+        p.AddComponent<BoxCollider>().size = Vector3.one;
+        Make("healthBar", p, typeof(Renderer));
+        Make("portrait", p, typeof(Renderer));
+        Make("glow", p, typeof(Renderer));
+    }
+
+    static void Hand(GameObject p)
+    {
+        GameObject hand = Make("TutorialHand", p, typeof(newTutorialHand));
+        Make("hand", hand, typeof(Renderer));
+        Make("hand_pressed", hand, typeof(Renderer));
+        Make("hand_forbidden", hand, typeof(Renderer));
     }
 }

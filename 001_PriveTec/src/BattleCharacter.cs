@@ -656,7 +656,7 @@ public class BattleCharacter : MonoBehaviour
 	public void SetColor(Color color, Color secondaryColor)
 	{
 		_color = color;
-		_color2 = color;
+		_color2 = secondaryColor;
 	}
 
 	public Color GetColor()

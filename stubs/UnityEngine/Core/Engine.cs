@@ -14,6 +14,8 @@ namespace UnityEngine
         internal static int suspend;
         internal static bool buildingPrefab;
         internal const int DontDestroyScene = -1;
+        // The project's script execution order: types not listed run at 0, in the order they were added.
+        internal static readonly Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
 
         internal static void Register(GameObject go)
         {
@@ -337,7 +339,7 @@ namespace UnityEngine
         internal static void RunFrame()
         {
             Time.Advance();
-            MonoBehaviour[] all = behaviours.ToArray();
+            MonoBehaviour[] all = executionOrder.Count == 0 ? behaviours.ToArray() : System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(behaviours, mb => executionOrder.TryGetValue(mb.GetType(), out int order) ? order : 0));
             foreach (MonoBehaviour mb in all)
             {
                 if (!mb.started && mb.isActiveAndEnabled)
@@ -378,6 +380,7 @@ namespace UnityEngine
             }
             objects.Clear();
             behaviours.Clear();
+            executionOrder.Clear();
             pendingDestroy.Clear();
             Coroutines.Clear();
             suspend = 0;

@@ -84,6 +84,12 @@ namespace UnityEngine
             Resources.prefabBuilders[resourcesPath] = build;
         }
 
+        // Unity's script execution order setting: behaviours of this type get their messages after (higher) or before (lower) the rest.
+        public static void SetExecutionOrder(Type type, int order)
+        {
+            Engine.executionOrder[type] = order;
+        }
+
         public static string ResourcesRoot
         {
             get { return Resources.root; }
