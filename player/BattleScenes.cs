@@ -1,5 +1,6 @@
 // The engine's part for the battle scene and its prefabs (story battles): the scenes and prefabs, holding only the objects the game's code looks up in them.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
 using static StartScenes;
@@ -14,17 +15,112 @@ public static class BattleScenes
     static readonly string[] Megazords = { "megazord_ST", "megazord_SR", "megazord_PR" };
 
     // The bosses with their animation component and the bones their attacks aim from.
-    static readonly (string name, Type animations, string[] bones)[] Bosses =
+    static readonly (string name, Type animations, string bones)[] Bosses =
     {
-        ("fury", typeof(FuryAnimations), new string[0]),
-        ("iceage", typeof(IceageAnimations), new string[0]),
-        ("scrapper", typeof(ScrapperAnimations), new[] { "ScrapperBlasterFace", "ScrapperBlasterHand" }),
-        ("stingrage", typeof(StingrageAnimations), new[] { "StingrageStaffTip", "StingrageStaffLeft", "StingrageStaffMiddle", "StingrageStaffRight" }),
-        ("duplicon", typeof(DupliconAnimations), new[] { "DupliconPokerTip" }),
-        ("sledge", typeof(SledgeAnimations), new[] { "SledgeBlasterTip", "SledgeJetpackRight", "SledgeJetpackLeft" }),
+        ("fury", typeof(FuryAnimations), "EnemyWeapon/Tip"),
+        ("iceage", typeof(IceageAnimations), "EnemyWeapon/Tip"),
+        ("scrapper", typeof(ScrapperAnimations), "EnemyWeapon/Tip; ScrapperBlasterFace; ScrapperBlasterHand"),
+        ("stingrage", typeof(StingrageAnimations), "EnemyWeapon/Tip; StingrageStaffTip; StingrageStaffLeft; StingrageStaffMiddle; StingrageStaffRight"),
+        ("duplicon", typeof(DupliconAnimations), "EnemyWeapon/Tip; DupliconPokerTip"),
+        ("sledge", typeof(SledgeAnimations), "EnemyWeapon/Tip; SledgeBlasterTip; JetpackRight/SledgeJetpackRight; JetpackRight/JetpackRenderable=Renderer; JetpackLeft/SledgeJetpackLeft; JetpackLeft/JetpackRenderable=Renderer"),
     };
 
-    static readonly string[] Bip = { "Bip001 L Toe0", "Bip001 R Toe0", "Bip001 L Hand", "Bip001 R Hand", "Bip001 Head" };
+    // The attack effects under newAttacks/ whose parts the attack code finds: "prefab: child/path=Component,...; ..." ("." is the
+    // root). Effects not listed are only instantiated and stay blank placeholders.
+    static readonly string[] Effects =
+    {
+        "DupliconKick: .=ParticleSystem",
+        "DupliconKickCharge: .=ParticleSystem",
+        "DupliconKickHit: Point light=Light",
+        "DupliconPokerCharge: .=ParticleSystem",
+        "DupliconPokerHit: Point light=Light",
+        "DupliconPokerProjectile: .=ParticleSystem",
+        "DupliconPunch: .=ParticleSystem",
+        "DupliconPunchCharge: .=ParticleSystem",
+        "DupliconPunchHit: Point light=Light",
+        "FurySwordCharge: .=ParticleSystem",
+        "FurySwordDetonation: Point light=Light",
+        "IceageIceball: .=ParticleSystem",
+        "IceageIceballCharge: .=ParticleSystem",
+        "IceageIceballChargeFinger: .=ParticleSystem",
+        "IceageIceballHit: Point light=Light",
+        "MegazordBlaster: Point light=Light; .=ParticleSystem",
+        "MegazordBlasterCharge: Particles=ParticleSystem",
+        "MegazordBlasterHit: Point light=Light",
+        "MegazordClaw: Point light=Light; Claw/Sphere=Renderer; Claw/Trail/Main=Renderer; ClawBottom/Sphere=Renderer; ClawBottom/Trail/Main=Renderer; ClawTop/Sphere=Renderer; ClawTop/Trail/Main=Renderer",
+        "MegazordClawCharge: .=ParticleSystem",
+        "MegazordClawHit: Point light=Light",
+        "MegazordDrill: .=ParticleSystem; PComponent Fire Embers Tail=ParticleSystem; PComponent Molten Ball Tail=ParticleSystem; Point light=Light",
+        "MegazordDrillHit: Point light=Light",
+        "MegazordDrillPowerUp: .=ParticleSystem",
+        "MegazordKick: Point light=Light",
+        "MegazordKickCharge: .=ParticleSystem",
+        "MegazordKickDetonation: Point light=Light",
+        "MegazordSaber: Point light=Light; Sphere=Renderer; Trail/Main=Renderer",
+        "MegazordSaberHit: Point light=Light",
+        "MegazordShoulder: .=ParticleSystem; Point light=Light; smoke=ParticleSystem",
+        "MegazordShoulderCharge: .=ParticleSystem",
+        "MegazordShoulderDetonation: .=ParticleSystem; KYdust=ParticleSystem; Point light=Light",
+        "RangerTrails/BlackTrail: .=TrailRenderer",
+        "RangerTrails/BlueTrail: .=TrailRenderer",
+        "RangerTrails/GreenTrail: .=TrailRenderer",
+        "RangerTrails/PinkTrail: .=TrailRenderer",
+        "RangerTrails/RedTrail: .=TrailRenderer",
+        "RangersBlasterCharge: .=ParticleSystem",
+        "RangersBlasterHit: Color Line Explosion=ParticleSystem; Point light=Light",
+        "RangersBlasterShot: Corkscrew Tails; Point light=Light",
+        "RangersBlasterShot_SMALL: Corkscrew Tails; Point light=Light; .=ParticleSystem",
+        "RangersFireCharge: .=ParticleSystem",
+        "RangersFireHit: ColorFirework=ParticleSystem; Point light=Light",
+        "RangersFireball: Color Trail=ParticleSystem; Point light=Light",
+        "RangersFlashHit: Color Line Explosion=ParticleSystem; Point light=Light",
+        "RangersFlashSaber: Color Trail=ParticleSystem; Point light=Light; Sphere=Renderer; Trail/Main=Renderer",
+        "RangersIceCharge: .=ParticleSystem",
+        "RangersIceHit: ColorFirework=ParticleSystem; Point light=Light",
+        "RangersIceball: Color Ice Embers Tail=ParticleSystem; Point light=Light",
+        "VivexBlaster: .=ParticleSystem",
+        "VivexBlasterHit: Point light=Light",
+        "VivexBlaster_SMALL: .=ParticleSystem",
+        "VivexPunchKickDetonation: Point light=Light",
+        "VivexPunchKickPowerUp: .=ParticleSystem",
+        "scrapperBlaster: .=ParticleSystem",
+        "scrapperBlasterCharge: .=ParticleSystem",
+        "scrapperBlasterHit: Point light=Light",
+        "scrapperBlaster_SMALL: Point light=Light; .=ParticleSystem",
+        "scrapperHand: .=GiantHandSwatter",
+        "scrapperHandHit: Point light=Light",
+        "scrapperKick: .=ParticleSystem",
+        "scrapperKickCharge: .=ParticleSystem",
+        "scrapperKickHit: Point light=Light",
+        "sledgeBlaster: .=ParticleSystem",
+        "sledgeBlasterCharge: .=ParticleSystem",
+        "sledgeBlasterHit: Point light=Light",
+        "sledgeBlaster_SMALL: .=ParticleSystem",
+        "sledgeJetpack: .=ParticleSystem",
+        "sledgeKick: .=ParticleSystem",
+        "sledgeKickCharge: .=ParticleSystem",
+        "sledgeKickHit: Point light=Light",
+        "stingrageBlaster: .=ParticleSystem",
+        "stingrageBlasterCharge_SMALL: .=ParticleSystem",
+        "stingrageBlasterHit: Point light=Light",
+        "stingrageBlaster_SMALL: .=ParticleSystem",
+        "stingrageElectricBall: .=ParticleSystem",
+        "stingrageElectricBallDetonation: Point light=Light",
+        "stingrageKick: .=ParticleSystem",
+        "stingrageKickCharge: .=ParticleSystem",
+        "stingrageKickHit: Point light=Light",
+        "stingrageLightningCharge: .=ParticleSystem"
+    };
+
+    static readonly Dictionary<string, Type> PartTypes = new Dictionary<string, Type>
+    {
+        { "Light", typeof(Light) }, { "ParticleSystem", typeof(ParticleSystem) }, { "Renderer", typeof(Renderer) },
+        { "TrailRenderer", typeof(TrailRenderer) }, { "GiantHandSwatter", typeof(GiantHandSwatter) }, { "AudioSource", typeof(AudioSource) },
+        { "Saber", typeof(Saber) }, { "Blaster", typeof(Blaster) }, { "BlasterExtended", typeof(BlasterExtended) }, { "MegazordSword", typeof(MegazordSword) },
+    };
+
+    // The biped bones every humanoid character is found by.
+    const string Bip = "Bip001 L Toe0; Bip001 R Toe0; Bip001 L Hand; Bip001 R Hand; Bip001 Head; ";
 
     public static void Register()
     {
@@ -43,12 +139,12 @@ public static class BattleScenes
             EngineHost.RegisterPrefab(Characters + "rangers/" + megazord, p => Megazord(p, typeof(BattleCharacter_Megazord)));
             EngineHost.RegisterPrefab(Characters + "clones/clone_" + megazord, p => Megazord(p, typeof(BattleCharacter_Enemy)));
         }
-        EngineHost.RegisterPrefab(Characters + "vivex", p => Character(p, typeof(BattleCharacter_Enemy), typeof(VivexAnimation), Bip, "EnemyWeapon"));
+        EngineHost.RegisterPrefab(Characters + "vivex", p => Character(p, typeof(BattleCharacter_Enemy), typeof(VivexAnimation), Bip + "EnemyWeapon/Tip; Blaster=Renderer,Blaster; Blaster/Tip"));
         EngineHost.RegisterPrefab(Characters + "vivizord", p => Character(p, typeof(BattleCharacter_Enemy), typeof(VivizordAnimations),
-            new[] { "Vivizord_LEFT_FOOT", "Vivizord_RIGHT_FOOT", "VIVIZORD_RIGHT_HAND", "VIVIZORD_LEFT_HAND", "VIVIZORD_TAIL_START", "VIVIZORD_TAIL_TIP", "VIVIZORD_HEAD" }));
+            "Vivizord_LEFT_FOOT; Vivizord_RIGHT_FOOT; VIVIZORD_RIGHT_HAND; VIVIZORD_LEFT_HAND; VIVIZORD_TAIL_START; VIVIZORD_TAIL_TIP; VIVIZORD_HEAD"));
         foreach (var boss in Bosses)
         {
-            EngineHost.RegisterPrefab(Characters + boss.name, p => Character(p, typeof(BattleCharacter_Boss), boss.animations, Bip, boss.bones));
+            EngineHost.RegisterPrefab(Characters + boss.name, p => Character(p, typeof(BattleCharacter_Boss), boss.animations, Bip + boss.bones));
         }
         EngineHost.RegisterPrefab(Characters + "rangers/ComboPoint", p => { });
         EngineHost.RegisterPrefab(Characters + "Shadow_Foot", p => Add(p, typeof(Renderer), typeof(FootShadow)));
@@ -65,8 +161,35 @@ public static class BattleScenes
             p.AddComponent<EndOfBattleMusicManager>();
             p.AddComponent<AudioSource>().outputAudioMixerGroup = new AudioMixerGroup { name = "BattleEndSfx" };
         });
+        foreach (string effect in Effects)
+        {
+            string[] spec = effect.Split(": ");
+            EngineHost.RegisterPrefab("newAttacks/" + spec[0], p => Parts(p, spec[1]));
+        }
         RegisterUI();
         RegisterMiniGames();
+    }
+
+    // The parts of a spec "child/path=Component,...; ...", each made where missing.
+    static GameObject Parts(GameObject root, string spec)
+    {
+        foreach (string part in spec.Split("; "))
+        {
+            string[] named = part.Split('=');
+            Path(root, named[0], named.Length > 1 ? Array.ConvertAll(named[1].Split(','), c => PartTypes[c]) : new Type[0]);
+        }
+        return root;
+    }
+
+    // The object at a path of names below root ("." is root itself), made where missing, with the given components.
+    static GameObject Path(GameObject root, string path, params Type[] components)
+    {
+        Transform at = root.transform;
+        foreach (string name in path == "." ? new string[0] : path.Split('/'))
+        {
+            at = at.Find(name) ?? Make(name, at.gameObject).transform;
+        }
+        return Add(at.gameObject, components);
     }
 
     // The battle scene's objects; the arena scenes hold the same.
@@ -93,36 +216,21 @@ public static class BattleScenes
 
     // A character: its BattleCharacter and animation components, the collider its touches hit, the sound sources and the bones it
     // is found by.
-    static GameObject Character(GameObject p, Type character, Type animations, string[] bones, params string[] more)
+    static GameObject Character(GameObject p, Type character, Type animations, string bones)
     {
         Add(p, typeof(Animation), character, animations, typeof(OnRangerTapped), typeof(Renderer));
         p.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
-        Make("VO_SoundSource", p, typeof(AudioSource));
-        Make("SFX_SoundSource", p, typeof(AudioSource));
-        Make("SFX_SpecialSoundSource", p, typeof(AudioSource));
-        foreach (string bone in bones)
-        {
-            Make(bone, p);
-        }
-        foreach (string bone in more)
-        {
-            Make(bone, p);
-        }
-        return p;
+        return Parts(p, "VO_SoundSource=AudioSource; SFX_SoundSource=AudioSource; SFX_SpecialSoundSource=AudioSource; " + bones);
     }
 
     static void Ranger(GameObject p, Type character)
     {
-        Character(p, character, typeof(RangerAnimations), Bip);
-        Make("Saber", p, typeof(Renderer), typeof(Saber));
-        Make("Tip", Make("Blaster", p, typeof(Renderer), typeof(Blaster)));
-        Make("Tip", Make("BlasterExtended", p, typeof(Renderer), typeof(BlasterExtended)));
+        Character(p, character, typeof(RangerAnimations), Bip + "Saber=Renderer,Saber; Saber/Tip; Blaster=Renderer,Blaster; Blaster/Tip; BlasterExtended=Renderer,BlasterExtended; BlasterExtended/Tip");
     }
 
     static void Megazord(GameObject p, Type character)
     {
-        Character(p, character, typeof(MegazordAnimations), Bip, "MegazordSwordTRexHead", "MegazordSwordTRexTail", "MegazordDrill", "MegazordClaw", "MegazordBlaster");
-        Make("MegazordSword", p, typeof(Renderer), typeof(MegazordSword));
+        Character(p, character, typeof(MegazordAnimations), Bip + "MegazordSwordTRexHead; MegazordSwordTRexTail; MegazordDrill; MegazordClaw; MegazordBlaster; MegazordSword=Renderer,MegazordSword; MegazordSword/Tip");
     }
 
     static void RegisterUI()
@@ -130,15 +238,17 @@ public static class BattleScenes
         EngineHost.RegisterPrefab(UIPrefabs + "BattleMenuPrefab", p =>
         {
             BattleMenu menu = p.AddComponent<BattleMenu>();
-            Make("Background", p, typeof(Renderer));
+            // Sized in world units at the UI camera's depth 0.5, where the menu is pinned to the top left; the buttons sit in the
+            // part left on screen when it hides.
+            Make("Background", p, typeof(Renderer)).transform.localScale = new Vector3(0.3f, 0.1f, 1f);
             Make("TutorialOverlay", p, typeof(Renderer));
             menu._pauseOverlay = Make("PauseOverlay", p, typeof(Renderer));
             menu._pauseOverlayBackground = Make("PauseOverlayBackground", p, typeof(Renderer));
-            menu._burgerButton = Button("BurgerButton", p, typeof(OnPauseTapped));
-            menu._pauseButton = Button("PauseButton", p, typeof(OnPauseTapped));
-            menu._mainMenuButton = Button("MainMenuButton", menu._pauseOverlayBackground, typeof(OnGoToMainMenuTapped));
-            menu._backButton = Button("BackButton", menu._pauseOverlayBackground, typeof(OnGoToMainMenuTapped));
-            Button("ReplayButton", menu._pauseOverlayBackground, typeof(OnReplayTapped));
+            menu._burgerButton = MenuButton("BurgerButton", p, 0.09f, typeof(OnPauseTapped));
+            menu._pauseButton = MenuButton("PauseButton", p, 0.09f, typeof(OnPauseTapped));
+            menu._mainMenuButton = MenuButton("MainMenuButton", menu._pauseOverlayBackground, -0.1f, typeof(OnGoToMainMenuTapped));
+            menu._backButton = MenuButton("BackButton", menu._pauseOverlayBackground, -0.1f, typeof(OnGoToMainMenuTapped));
+            MenuButton("ReplayButton", menu._pauseOverlayBackground, 0.1f, typeof(OnReplayTapped));
         });
         EngineHost.RegisterPrefab(UIPrefabs + "hpBar_ranger", p =>
         {
@@ -197,11 +307,10 @@ public static class BattleScenes
         {
             p.AddComponent<qteScript>();
             Make("HighlightCircle", p, typeof(Renderer));
-            Make("InnerCircle", p, typeof(Renderer));
-            Make("ShrinkingCircle", p, typeof(Renderer));
+            Button("InnerCircle", p, typeof(qteTouch));
+            Button("ShrinkingCircle", p, typeof(qteTouch));
             Make("Symbol", p, typeof(Renderer));
             Make("Particle System", p, typeof(ParticleSystem), typeof(Renderer));
-            Button("Touch", p, typeof(qteTouch));
             Hand(p);
         });
         EngineHost.RegisterPrefab(MiniGames + "Target_Multitap_2", p =>
@@ -228,9 +337,10 @@ public static class BattleScenes
         {
             Button(p, typeof(swipeGuide));
             GameObject guide = Make("Guide", p);
-            Make("start", guide);
-            Make("end", guide);
-            for (int i = 1; i <= 3; i++)
+            // The ends of the bar the swipe is scored along.
+            Make("start", guide).transform.localPosition = new Vector3(-0.5f, 0f, 0f);
+            Make("end", guide).transform.localPosition = new Vector3(0.5f, 0f, 0f);
+            for (int i = 1; i <= 4; i++)
             {
                 GameObject arrow = Make("arrow" + i, guide);
                 Make("front", arrow, typeof(Renderer));
@@ -271,6 +381,15 @@ public static class BattleScenes
     static GameObject Button(string name, GameObject parent, Type touch)
     {
         return Button(Make(name, parent), touch);
+    }
+
+    static GameObject MenuButton(string name, GameObject parent, float x, Type touch)
+    {
+        GameObject button = Button(name, parent, touch);
+        button.GetComponent<TouchBasic>()._activeWhenPaused = true;
+        button.transform.localPosition = new Vector3(x, 0f, 0f);
+        button.transform.localScale = new Vector3(0.05f, 0.05f, 1f);
+        return button;
     }
 
     static void EndButton(string name, GameObject endScreen, float x)
