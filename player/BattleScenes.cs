@@ -370,11 +370,14 @@ public static class BattleScenes
         });
     }
 
-    // A touchable 3D button: its component and a unit collider (the prefab's scale sizes it).
+    // The collider of a flat touchable: a unit quad (the prefab's scale sizes it).
+    static readonly Vector3 Flat = new Vector3(1f, 1f, 0f);
+
+    // A touchable 3D button: its component and a quad collider.
     static GameObject Button(GameObject p, Type touch)
     {
         Add(p, typeof(Renderer), touch);
-        p.AddComponent<BoxCollider>().size = Vector3.one;
+        p.AddComponent<BoxCollider>().size = Flat;
         return p;
     }
 
@@ -395,7 +398,7 @@ public static class BattleScenes
     static void EndButton(string name, GameObject endScreen, float x)
     {
         GameObject button = Make(name, endScreen, typeof(Renderer));
-        button.AddComponent<BoxCollider>().size = Vector3.one;
+        button.AddComponent<BoxCollider>().size = Flat;
         button.transform.localPosition = new Vector3(x, -0.35f, 0f);
         button.transform.localScale = new Vector3(0.11f, 0.15f, 1f);
     }
@@ -403,7 +406,7 @@ public static class BattleScenes
     static void Bar(GameObject p, Type bar)
     {
         Add(p, bar, typeof(TouchBasic));
-        p.AddComponent<BoxCollider>().size = Vector3.one;
+        p.AddComponent<BoxCollider>().size = Flat;
         Make("healthBar", p, typeof(Renderer));
         Make("portrait", p, typeof(Renderer));
         Make("glow", p, typeof(Renderer));

@@ -41,15 +41,21 @@ public class BattleTests : EngineTest
     }
 
     // Each move's power-up mini-game, played well: its score (0..1) goes into the damage the attack deals the target,
-    // 25% fixed and 75% by score, within the 10% variation (all rangers at the same level).
+    // 25% fixed and 75% by score, within the 10% variation (all rangers at the same level). Rangers punch in the qte game,
+    // kick in the multitap, shoot in the target game and slash in the swipe; the megazords (chapter 4's megazord_ST,
+    // chapter 6's megazord_PR) map their moves per megazord.
     [Theory]
-    [InlineData(0, typeof(qteScript))]
-    [InlineData(1, typeof(multitapTargetScript))]
-    [InlineData(2, typeof(Target))]
-    [InlineData(3, typeof(swipeGuide))]
-    public void EachMovePlaysItsMiniGameWhoseScoreSetsTheDamage(int move, Type miniGame)
+    [InlineData(0, 1, 0, typeof(qteScript))]
+    [InlineData(0, 1, 1, typeof(multitapTargetScript))]
+    [InlineData(0, 1, 2, typeof(Target))]
+    [InlineData(0, 1, 3, typeof(swipeGuide))]
+    [InlineData(3, 5, 1, typeof(multitapTargetScript))]
+    [InlineData(3, 5, 2, typeof(swipeGuide))]
+    [InlineData(3, 5, 3, typeof(Target))]
+    [InlineData(5, 5, 2, typeof(Target))]
+    public void EachMovePlaysItsMiniGameWhoseScoreSetsTheDamage(int chapter, int scene, int move, Type miniGame)
     {
-        BattlePlayer.Open(0, 1);
+        BattlePlayer.Open(chapter, scene);
         BattleScene battle = BattleScene.Instance;
         RangerTurn turn = RangerTurn.Instance;
         bool seen = false;
@@ -293,8 +299,8 @@ static class BattlePlayer
     }
 
     // Plays until the condition holds: the first live ranger, the move given (0 punch, 1 kick, 2 blaster, 3 saber), its
-    // power-up mini-game played well (or not at all), every orb and guard target tapped, and the combo when its tutorial
-    // asks for it.
+    // power-up mini-game played well (or not at all), every orb and guard target tapped, and the combo or another target
+    // when their tutorials ask for it.
     internal static bool Play(Func<bool> until, int maxFrames, Func<int> move, bool powerUps = true)
     {
         int end = Time.frameCount + maxFrames;
@@ -318,6 +324,11 @@ static class BattlePlayer
             {
                 // The combo tutorial waits for the combo button.
                 Tap("ComboButton");
+            }
+            else if (TouchController.Instance.GetTouchState() == TouchController.TouchState.TARGET_TUTORIAL)
+            {
+                // The target tutorial waits for another enemy to be picked on its health bar.
+                Tap(Object.FindObjectsOfType<hpBar_enemy>().First(bar => bar.GetAssociatedCharacter() != battle.GetChosenEnemy() && battle._foderEnemies.Contains(bar.GetAssociatedCharacter())).gameObject);
             }
             else if (turn._state == RangerTurn.State.ChooseRanger && battle.GetChosenRanger() == null && battle._rangers_live.Count > 1)
             {
