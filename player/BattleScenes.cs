@@ -260,6 +260,8 @@ public static class BattleScenes
         {
             Bar(p, typeof(hpBar_enemy));
             Make("target", p, typeof(Renderer));
+            // The target tutorial waits for a tap on another enemy's bar.
+            p.GetComponent<TouchBasic>()._activeForTargetTutorial = true;
         });
         EngineHost.RegisterPrefab(UIPrefabs + "ComboButton", p =>
         {

@@ -233,6 +233,26 @@ public class BattleTests : EngineTest
         Assert.True(tutorials.ShouldPlayTutorial(TutorialType.TUT_QTE));
     }
 
+    // From the second ranger turn on, with more than two enemies, the target tutorial holds the turn until the player
+    // picks another enemy than the one chosen for them (chapter 2's first battle, three vivex).
+    [Fact]
+    public void TheTargetTutorialHoldsTheTurnUntilAnotherEnemyIsPicked()
+    {
+        BattlePlayer.Open(1, 1);
+        GameObject chosenForThePlayer = null;
+        Assert.True(BattlePlayer.Play(() =>
+        {
+            if (TouchController.Instance.GetTouchState() == TouchController.TouchState.TARGET_TUTORIAL)
+            {
+                chosenForThePlayer = chosenForThePlayer ?? BattleScene.Instance.GetChosenEnemy();
+            }
+            return chosenForThePlayer != null && RangerTurn.Instance._state == RangerTurn.State.PowerUp;
+        }, 60 * 120, () => 0));
+        Assert.NotEqual(chosenForThePlayer, BattleScene.Instance.GetChosenEnemy());
+        Assert.Equal(TouchController.TouchState.IN_GAME, TouchController.Instance.GetTouchState());
+        Assert.False(GameData.Instance.data.tutorials.ShouldPlayTutorial(TutorialType.TUT_TARGET_SELECT));
+    }
+
     // Stars from the average move score of a won battle: over 0.8 three, over 0.6 two, over 0.4 one; a lost battle none.
     [Fact]
     public void StarsComeFromTheAverageScoreOfAWonBattle()
