@@ -12,7 +12,7 @@ public class ArenaTests : EngineTest
         EngineHost.Touch(0, point, TouchPhase.Began);
         EngineHost.Step();
         EngineHost.Touch(0, point, TouchPhase.Ended);
-        EngineHost.Step();
+        EngineHost.Step(2);
     }
 
     // A tap on the middle of the UI object of that name.
@@ -54,5 +54,169 @@ public class ArenaTests : EngineTest
         Assert.False(UIManager.Instance.HasModule("amTrainingMode"));
         Tap("BackButton");
         Assert.False(UIManager.Instance.HasModule("amTypeSelect"));
+    }
+
+    // The portraits under a panel, by the character each stands for (blanks have none).
+    static string[] Names(RectTransform panel)
+    {
+        return panel.GetComponentsInChildren<amTrainingPortrait>().Select(p => p._associatedCharacter).ToArray();
+    }
+
+    static amTrainingPortrait Portrait(amTrainingMode training, string name)
+    {
+        return training.rangerPanel.GetComponentsInChildren<amTrainingPortrait>().Concat(training.enemyPanel.GetComponentsInChildren<amTrainingPortrait>()).Single(p => p._associatedCharacter == name);
+    }
+
+    // A click on a picker portrait, through the listener the training menu gave it.
+    static void Pick(amTrainingMode training, string name, int times = 1)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            Portrait(training, name).GetComponent<Button>().onClick.Invoke();
+        }
+        EngineHost.Step();
+    }
+
+    [Fact]
+    public void TrainingKeepsRangersFromMegazordsAllowsOneMegazordAndFillsAtMostSixEnemySlots()
+    {
+        UnityEngine.Purchasing.UnityPurchasing.MarkOwnedForTest("UnlockAllChaptes");
+        OpenArenaMenu();
+        Tap("TrainingButton");
+        amTrainingMode training = Object.FindObjectOfType<amTrainingMode>();
+        Assert.Equal(5, training.playerTeamPanel.childCount);
+        Assert.Equal(6, training.enemyTeamPanel.childCount);
+
+        Pick(training, "red");
+        Assert.True(Portrait(training, "megazord_ST").IsBlocked());
+        Assert.True(Portrait(training, "vivizord").IsBlocked());
+        Pick(training, "megazord_ST");
+        Pick(training, "vivizord");
+        Assert.Equal(new[] { "red" }, Names(training.playerTeamPanel));
+        Assert.Empty(Names(training.enemyTeamPanel));
+        Assert.Equal(5, training.playerTeamPanel.childCount);
+
+        // Picking red again takes it off the team and lifts the blocks; then one megazord blocks the others and the rangers.
+        Pick(training, "red");
+        Assert.False(Portrait(training, "megazord_ST").IsBlocked());
+        Pick(training, "megazord_ST");
+        Pick(training, "megazord_SR");
+        Pick(training, "red");
+        Pick(training, "vivex");
+        Assert.Equal(new[] { "megazord_ST" }, Names(training.playerTeamPanel));
+
+        // Vivizords may be picked again and again until the six enemy slots are full, which blocks every other enemy.
+        Pick(training, "vivizord", 6);
+        Assert.Equal(6, Names(training.enemyTeamPanel).Length);
+        Assert.True(Portrait(training, "fury").IsBlocked());
+        Pick(training, "fury");
+        Pick(training, "vivizord");
+        Assert.Equal(5, Names(training.enemyTeamPanel).Length);
+        Assert.Equal(6, training.enemyTeamPanel.childCount);
+    }
+
+    static amChallengeButton ChallengeButton(string title)
+    {
+        return Object.FindObjectsOfType<amChallengeButton>().Single(b => b.Title.text == title);
+    }
+
+    [Fact]
+    public void ALockedChallengeOpensTheUpsellUntilTheUnlockIsOwnedWhileAFreeOneStarts()
+    {
+        OpenArenaMenu();
+        Tap("RangerChallengeButton");
+        Assert.Equal(new[] { "First Fight", "Tag Team", "The Gauntlet" }, Object.FindObjectsOfType<amChallengeButton>().Select(b => b.Title.text).OrderBy(t => t));
+        Assert.False(ChallengeButton("First Fight").Lock.enabled);
+        Assert.True(ChallengeButton("The Gauntlet").Lock.enabled);
+
+        ChallengeButton("The Gauntlet").button.onClick.Invoke();
+        Assert.Equal("ArenaChallenge", AppController.Instance.UpsellPathForAnalytics);
+        Assert.False(ArenaManager.Instance.IsArenaChallengeBattle());
+
+        UnityEngine.Purchasing.UnityPurchasing.MarkOwnedForTest("UnlockAllChaptes");
+        ChallengeButton("The Gauntlet").button.onClick.Invoke();
+        Assert.True(ArenaManager.Instance.IsArenaChallengeBattle());
+        Assert.Equal("PR_STR_ARENA_CHALLENGE_GAUNTLET", ArenaManager.Instance.GetCurrentChallengeDetails().uniqueTitleStringID);
+        Assert.Equal("ArenaChallengeScene", AppController.Instance.sceneToLoad);
+    }
+
+    // The score still to count up, counted: the manager adds about 7% of it a frame.
+    static int ScoreAfter(DifficultySettings.diffGameType type)
+    {
+        ArenaManager.Instance.AddScore(0f, 1f, type);
+        EngineHost.Step(300);
+        return ArenaManager.Instance.GetScore();
+    }
+
+    [Fact]
+    public void TheSameAttackTwiceInARowScoresThreeQuartersAndAHeartBetweenDoesNotBreakTheRun()
+    {
+        StartTests.Boot();
+        Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
+        Assert.True(ArenaManager.Instance);
+        EngineHost.Step();
+        // At score 0 an attack is worth its difficulty times 500, plus a random bonus below 30.
+        int[] totals = new[] { DifficultySettings.diffGameType.gt_punch, DifficultySettings.diffGameType.gt_punch, DifficultySettings.diffGameType.gt_heart,
+            DifficultySettings.diffGameType.gt_punch, DifficultySettings.diffGameType.gt_kick }.Select(ScoreAfter).ToArray();
+        int[] gains = totals.Select((t, i) => t - (i == 0 ? 0 : totals[i - 1])).ToArray();
+        int[] expected = { 500, 375, 100, 375, 500 };
+        for (int i = 0; i < gains.Length; i++)
+        {
+            Assert.InRange(gains[i], expected[i] - 1, expected[i] + 30);
+        }
+    }
+
+    // The arena save as at a fresh launch: read again from its file.
+    static void RelaunchArenaSave()
+    {
+        const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+        typeof(ArenaSaveLoad).GetField("_hasLoaded", flags).SetValue(null, false);
+        typeof(ArenaSaveLoad).GetField("_arenaSavedGame", flags).SetValue(null, new ArenaGameSave());
+    }
+
+    public ArenaTests()
+    {
+        RelaunchArenaSave();
+    }
+
+    [Fact]
+    public void TheArenaSaveKeepsTheBestStarsAndTheBestScoreEachFromItsOwnAttempt()
+    {
+        ArenaSaveLoad.UpdateScore("PR_STR_ARENA_CHALLENGE_TAG_TEAM", 3, 800);
+        ArenaSaveLoad.UpdateScore("PR_STR_ARENA_CHALLENGE_TAG_TEAM", 1, 1200);
+        ArenaSaveLoad.UpdateScore("PR_STR_ARENA_CHALLENGE_FIRST_FIGHT", 2, 500);
+        RelaunchArenaSave();
+
+        ChallengeScore score = ArenaSaveLoad.GetChallengeScore("PR_STR_ARENA_CHALLENGE_TAG_TEAM");
+        Assert.Equal((3, 1200), (score.numStars, score.highScore));
+        Assert.Equal(500, ArenaSaveLoad.GetHighScore("PR_STR_ARENA_CHALLENGE_FIRST_FIGHT"));
+        Assert.Equal(0, ArenaSaveLoad.GetChallengeScore("PR_STR_ARENA_CHALLENGE_GAUNTLET").highScore);
+    }
+
+    // PlayAd in a zone as if the ad network had filled an advert (its stand-in never does).
+    static bool PlayFilledAd()
+    {
+        AdvertManager adverts = AdvertManager.Instance;
+        typeof(AdvertManager).GetField("_Advert", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(adverts, new AdColony.InterstitialAd());
+        return adverts.PlayAd(AdvertZones.ArenaChallenge);
+    }
+
+    [Fact]
+    public void AnAdvertWaitsTwoDaysFromTheFirstRunAndThirtyMinutesFromTheLastAndNeverShowsToAnOwner()
+    {
+        StartTests.Boot();
+        Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
+        Assert.False(PlayFilledAd());
+
+        PlayerPrefs.SetString("DateInitialized", System.DateTime.Now.AddDays(-2.1).ToString());
+        Assert.True(PlayFilledAd());
+        Assert.False(PlayFilledAd());
+
+        PlayerPrefs.SetString("LastAdvertTime", System.DateTime.Now.AddMinutes(-31).ToString());
+        Assert.True(PlayFilledAd());
+
+        PlayerPrefs.SetString("LastAdvertTime", System.DateTime.Now.AddMinutes(-31).ToString());
+        UnityEngine.Purchasing.UnityPurchasing.MarkOwnedForTest("UnlockAllChaptes");
+        Assert.False(PlayFilledAd());
     }
 }
