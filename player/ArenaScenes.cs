@@ -11,6 +11,9 @@ public static class ArenaScenes
 
     public static void Register()
     {
+        EngineHost.RegisterScene("ArenaTrainingScene", () => ArenaScene(AdvertZones.ArenaTraining));
+        EngineHost.RegisterScene("ArenaChallengeScene", () => ArenaScene(AdvertZones.ArenaChallenge));
+
         EngineHost.RegisterPrefab(Menu + "amTypeSelect", p =>
         {
             amTypeSelect select = Module<amTypeSelect>(p, true);
@@ -102,6 +105,13 @@ public static class ArenaScenes
             text._dismissOnAnyTouchEnd = true;
             text._messageText = StartScenes.Make("Text", StartScenes.UI("Window", p, 0f, 200f, 900f, 120f), typeof(Text)).GetComponent<Text>();
         });
+    }
+
+    // The battle scene's objects, and the advert entry point of the scene's zone.
+    static void ArenaScene(AdvertZones zone)
+    {
+        BattleScenes.Battle();
+        StartScenes.Make("AdvertEntryPoint", null, typeof(AdvertEntryPoint)).GetComponent<AdvertEntryPoint>().zone = zone;
     }
 
     // A module filling the screen; a menu's background stops taps from reaching the modules below it.

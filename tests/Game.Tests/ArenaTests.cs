@@ -177,6 +177,7 @@ public class ArenaTests : EngineTest
     public ArenaTests()
     {
         RelaunchArenaSave();
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => loads.Add(scene.name);
     }
 
     [Fact]
@@ -218,5 +219,133 @@ public class ArenaTests : EngineTest
         PlayerPrefs.SetString("LastAdvertTime", System.DateTime.Now.AddMinutes(-31).ToString());
         UnityEngine.Purchasing.UnityPurchasing.MarkOwnedForTest("UnlockAllChaptes");
         Assert.False(PlayFilledAd());
+    }
+
+    // A tap on a 3D button through the UI camera its touches are taken from.
+    static void Tap3D(string name)
+    {
+        Vector3 point = CameraInstance_UI.Instance.GetCamera().WorldToScreenPoint(GameObject.Find(name).transform.position);
+        TouchAt(new Vector2(point.x, point.y));
+    }
+
+    // What a ranger's move records in the battle (as RangerTurn does), then the end of the battle: one side knocked out and the turn over.
+    static void EndBattle(bool rangersWin, float moveScore = 0.9f)
+    {
+        BattleScene battle = BattleScene.Instance;
+        foreach (GameObject ranger in battle._rangers_live)
+        {
+            battle._progress.AddRangerMove(ranger.name, GlobalVariables.AttackID.ATTACK_ID_PUNCH, moveScore);
+            GameData.Instance.data.difficulty.UpdateDifficulty(moveScore, DifficultySettings.diffGameType.gt_punch);
+        }
+        foreach (GameObject character in (rangersWin ? battle._foderEnemies.Concat(battle._bossEnemies) : battle._rangers_live).ToList())
+        {
+            if (rangersWin)
+            {
+                battle.HitEnemy(character, 10000f);
+            }
+            else
+            {
+                battle.HitRanger(character, 10000f);
+            }
+        }
+        battle.TurnComplete();
+    }
+
+    readonly System.Collections.Generic.List<string> loads = new System.Collections.Generic.List<string>();
+
+    int seen;
+
+    // Whether the scene was loaded anew (since the last call) through the loading screen; then it runs for two seconds.
+    bool Loaded(string scene)
+    {
+        bool loaded = EngineHost.RunUntil(() => loads.IndexOf(scene, seen) > 0, 600) && loads[loads.IndexOf(scene, seen) - 1] == "LoadingScreen";
+        seen = loads.IndexOf(scene, seen) + 1;
+        EngineHost.Step(120);
+        return loaded;
+    }
+
+    [Fact]
+    public void TrainingTakesTheTeamsPickedByPortraitIntoTheBattleWhoseEndScreenLeavesForTheArenaMenu()
+    {
+        OpenArenaMenu();
+        Tap("TrainingButton");
+        amTrainingMode training = Object.FindObjectOfType<amTrainingMode>();
+        Pick(training, "blue");
+        Assert.Equal("ArenaTraining", AppController.Instance.UpsellPathForAnalytics);
+        Assert.Empty(Names(training.playerTeamPanel));
+        Pick(training, "red");
+        Pick(training, "green");
+        Pick(training, "vivex");
+        Pick(training, "fury");
+
+        Tap("TrainButton");
+        Assert.True(Loaded("ArenaTrainingScene"));
+        BattleScene battle = BattleScene.Instance;
+        Assert.Equal(new[] { "green", "red" }, battle._rangers.Select(r => r.name).OrderBy(n => n));
+        Assert.Equal(new[] { "vivex", "fury" }, battle._foderEnemies.Concat(battle._bossEnemies).Select(e => e.name));
+        Assert.True(Object.FindObjectOfType<TrainingScoreDisplay>());
+        Assert.False(UIManager.Instance.HasModule("amTrainingMode"));
+
+        EndBattle(true);
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<EndScreenController3>(), 600));
+        EngineHost.Step(300);
+        Tap3D("BackButton");
+        Assert.True(Loaded("MainMenu"));
+        Assert.False(ArenaManager.Instance.IsArenaTrainingBattle());
+        Assert.True(UIManager.Instance.HasModule("amTrainingMode"));
+    }
+
+    [Fact]
+    public void AChallengePlaysItsRoundsWithTheTeamPickedAndEndsWonOrLostWithScoreStarsAndXP()
+    {
+        OpenArenaMenu();
+        Tap("RangerChallengeButton");
+        ChallengeButton("Tag Team").button.onClick.Invoke();
+        EngineHost.Step();
+        amChallengeRangerSelect picker = Object.FindObjectOfType<amChallengeRangerSelect>();
+        Assert.Equal("Select 2 Rangers", picker._instructions.text);
+        foreach (string ranger in new[] { "red", "pink" })
+        {
+            picker._rangerPanel.GetComponentsInChildren<amTrainingPortrait>().Single(p => p._associatedCharacter == ranger).GetComponent<Button>().onClick.Invoke();
+        }
+        Tap("StartChallengeButton");
+
+        // Round 1 won, round 2 (the final one) lost.
+        Assert.True(Loaded("ArenaChallengeScene"));
+        Assert.Equal(new[] { "pink", "red" }, BattleScene.Instance._rangers.Select(r => r.name).OrderBy(n => n));
+        Assert.True(Object.FindObjectOfType<ChallengeScoreDisplay>());
+        Assert.Equal("Round 1", Object.FindObjectOfType<FadingUIText>()._messageText.text);
+        EndBattle(true);
+        Assert.True(Loaded("ArenaChallengeScene"));
+        Assert.Equal("Final round!", Object.FindObjectOfType<FadingUIText>()._messageText.text);
+        EndBattle(false);
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<ChallengeBattleEndDisplay>(), 600));
+        EngineHost.Step();
+        Assert.Equal("1 / 2 Rounds", Object.FindObjectOfType<ChallengeBattleEndDisplay>()._rounds.text);
+
+        // Restart keeps the team; both rounds won give the won display with the score, the stars and the rangers' XP.
+        int redLevel = GameData.Instance.data.rangerLevels.GetLevel("red");
+        float redXP = GameData.Instance.data.rangerLevels.GetXpT("red");
+        Tap("RestartButton");
+        Assert.True(Loaded("ArenaChallengeScene"));
+        Assert.Equal(new[] { "pink", "red" }, BattleScene.Instance._rangers.Select(r => r.name).OrderBy(n => n));
+        EndBattle(true);
+        Assert.True(Loaded("ArenaChallengeScene"));
+        EndBattle(true);
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<ChallengeBattleEndDisplay>(), 600));
+        EngineHost.Step(120);
+        ChallengeBattleEndDisplay won = Object.FindObjectOfType<ChallengeBattleEndDisplay>();
+        Assert.Equal("Tag Team", won._challengeName.text);
+        int score = ArenaManager.Instance.GetScore();
+        Assert.True(score > 0);
+        Assert.Equal("score : " + score, won._score.text);
+        Assert.Equal("starGold", won._star3.sprite.name.Split('/').Last());
+        Assert.True(GameData.Instance.data.rangerLevels.GetLevel("red") * 10 + GameData.Instance.data.rangerLevels.GetXpT("red") > redLevel * 10 + redXP);
+        Assert.Equal((3, score), (ArenaSaveLoad.GetChallengeScore("PR_STR_ARENA_CHALLENGE_TAG_TEAM").numStars, ArenaSaveLoad.GetHighScore("PR_STR_ARENA_CHALLENGE_TAG_TEAM")));
+
+        Tap("HomeButton");
+        Assert.True(Loaded("MainMenu"));
+        Assert.True(UIManager.Instance.HasModule("amRangerChallengeMode"));
+        Assert.Equal(score.ToString(), ChallengeButton("Tag Team").Score.text);
     }
 }
