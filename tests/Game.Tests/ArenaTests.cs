@@ -348,4 +348,50 @@ public class ArenaTests : EngineTest
         Assert.True(UIManager.Instance.HasModule("amRangerChallengeMode"));
         Assert.Equal(score.ToString(), ChallengeButton("Tag Team").Score.text);
     }
+
+    [Fact]
+    public void TheBestStarsAndScoreOfAChallengeAreListedAgainAfterARestart()
+    {
+        OpenArenaMenu();
+        Tap("RangerChallengeButton");
+        ChallengeButton("First Fight").button.onClick.Invoke();
+        Assert.True(Loaded("ArenaChallengeScene"));
+        EndBattle(true, 0.7f);
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<ChallengeBattleEndDisplay>(), 600));
+        EngineHost.Step(60);
+        int score = ArenaManager.Instance.GetScore();
+        Tap("HomeButton");
+        Assert.True(Loaded("MainMenu"));
+
+        // A second run on the same data folder.
+        EngineHost.Reset(Application.persistentDataPath);
+        Relaunch();
+        RelaunchArenaSave();
+        typeof(GameLoader).GetField("SceneInitialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        OpenArenaMenu();
+        Tap("RangerChallengeButton");
+        amChallengeButton button = ChallengeButton("First Fight");
+        Assert.Equal(score.ToString(), button.Score.text);
+        Assert.Equal(new[] { "starSilver", "starSilver", null }, new[] { button.Star1, button.Star2, button.Star3 }.Select(s => s.sprite == null ? null : s.sprite.name.Split('/').Last()));
+        Assert.Equal("0", ChallengeButton("Tag Team").Score.text);
+    }
+
+    [Fact]
+    public void TheAdvertManagerOfTheFirstSceneStaysAndTheArenaScenesReportTheAdvertNotShown()
+    {
+        StartTests.Boot();
+        Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
+        AdvertManager adverts = Object.FindObjectOfType<AdvertManager>();
+        Assert.True(adverts);
+        Assert.True(PlayerPrefs.HasKey("DateInitialized"));
+
+        TrainingDetails details = new TrainingDetails();
+        details.rangers.Add("red");
+        details.enemies.Add("vivex");
+        ArenaManager.Instance.StartTraining(details);
+        Assert.True(Loaded("ArenaTrainingScene"));
+        Assert.Same(adverts, Object.FindObjectOfType<AdvertManager>());
+        Assert.Contains(LocalyticsUnity.Localytics.TaggedEvents, e => e.Name.EndsWith("advert_not_shown") && e.Attributes["Zone"] == "ArenaTraining");
+        Assert.DoesNotContain(LocalyticsUnity.Localytics.TaggedEvents, e => e.Name.Contains("AdvertShown") || e.Name.Contains("advert_shown"));
+    }
 }
