@@ -16,6 +16,7 @@ public static class StartScenes
         EngineHost.RegisterScene(FirstScene, SplashScreen);
         EngineHost.RegisterScene("LoadingScreen", () => Make("LoadingScreen", null, typeof(LoadingScreen)));
         EngineHost.RegisterScene("MainMenu", MainMenu);
+        EngineHost.RegisterScene("ComicMovieScene", ComicMovieScene);
 
         EngineHost.RegisterPrefab("Prefabs/EventSystem", p => p.AddComponent<EventSystem>());
         EngineHost.RegisterPrefab("Prefabs/Arena/ArenaManagerPrefab", p => p.AddComponent<ArenaManager>());
@@ -31,14 +32,16 @@ public static class StartScenes
             Make("BaseCanvas", p, typeof(Canvas));
         });
         EngineHost.RegisterPrefab("Prefabs/ChapterSelect/MenuButtons", p => p.AddComponent<MenuButtons>());
+        // The corner buttons are unit quads with a collider, as MenuButtons lays them out.
         EngineHost.RegisterPrefab("PriveTecButton", p =>
         {
-            p.AddComponent<PriveTecButton_3D>();
+            Add(p, typeof(PriveTecButton_3D), typeof(BoxCollider));
             Make("Glow", p);
         });
-        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/RangersButton", p => p.AddComponent<TouchBasic>());
-        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/ParentsButton", p => p.AddComponent<TouchBasic>());
-        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/MusicButton", p => Add(p, typeof(TouchBasic), typeof(Renderer)));
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/RangersButton", p => Add(p, typeof(TouchBasic), typeof(BoxCollider)));
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/ParentsButton", p => Add(p, typeof(TouchBasic), typeof(BoxCollider)));
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/MusicButton", p => Add(p, typeof(TouchBasic), typeof(Renderer), typeof(BoxCollider)));
+        EngineHost.RegisterPrefab("Prefabs/ChapterSelect/RangerProgress/RangerProgressScreen", RangerProgressScreen);
         EngineHost.RegisterPrefab("Prefabs/ChapterSelect/NavButtonAreaPrefab", p => p.AddComponent<TouchBasic>());
         EngineHost.RegisterPrefab("Prefabs/ChapterSelect/NavButtonPrefab", p =>
         {
@@ -79,13 +82,42 @@ public static class StartScenes
 
     static void MainMenu()
     {
-        Camera camera = Make("UI Camera", null, typeof(Camera), typeof(CameraInstance_UI), typeof(ScreenFader), typeof(TouchController), typeof(AssetBundleHandler)).GetComponent<Camera>();
+        Camera camera = Make("UI Camera", null, typeof(Camera), typeof(CameraInstance_UI), typeof(ScreenFader), typeof(TouchController), typeof(AssetBundleHandler), typeof(AudioSnapshotManager), typeof(AndroidMainMenuBackListener)).GetComponent<Camera>();
         camera.GetComponent<TouchController>()._orderedSceneCameras = new Camera[] { camera };
+        AudioSnapshotManager snapshots = camera.GetComponent<AudioSnapshotManager>();
+        AudioMixer mixer = new AudioMixer();
+        snapshots._defaultSnapshot = new AudioMixerSnapshot { name = "Default", audioMixer = mixer };
+        snapshots._muteMusicSnapshot = new AudioMixerSnapshot { name = "MuteMusic", audioMixer = mixer };
+        Make("VOManager", null, typeof(AudioSource), typeof(VOManager));
         // The panels sit at z 0, the depth-2 plane the carousel and its drags are measured on.
         camera.transform.position = new Vector3(0f, 0f, -2f);
         // The swipe area: the carousel only takes touches that hit its own collider.
         Make("ChapterMenu", null, typeof(SlidingPanelMotionControl), typeof(SlidingPanelMenu), typeof(PRSlidingPanelFactory)).AddComponent<BoxCollider>().size = new Vector3(4.2f, 2.4f, 0f);
         Make("Ray", Make("MainMenuParticles", null, typeof(ParticleSystem), typeof(MainMenuParticles)));
+    }
+
+    // The movie plays on the stand-in; a tap on the skip button or the controller's timer goes on to the next scene.
+    static void ComicMovieScene()
+    {
+        Camera camera = Make("Main Camera", null, typeof(Camera), typeof(TouchController)).GetComponent<Camera>();
+        camera.GetComponent<TouchController>()._orderedSceneCameras = new Camera[] { camera };
+        camera.transform.position = new Vector3(0f, 0f, -2f);
+        Make("ComicMovieSceneController", null, typeof(ComicMovieSceneController));
+        Make("NextSceneButton", null, typeof(NextSceneButton), typeof(BoxCollider)).GetComponent<NextSceneButton>()._associatedCamera = camera;
+    }
+
+    // PRRangerXPOverlay's children: one portrait per ranger name, with its level bar and text; any tap closes it.
+    static void RangerProgressScreen(GameObject screen)
+    {
+        screen.AddComponent<PRRangerXPOverlay>();
+        Make("RangerXPBackground", screen, typeof(Renderer));
+        Make("BackgroundOverlay", screen, typeof(Renderer), typeof(BoxCollider));
+        foreach (string ranger in GlobalVariables.rangerNameToID.Keys)
+        {
+            GameObject portrait = Make(ranger, screen, typeof(Renderer));
+            Make("LevelBar", portrait, typeof(Renderer));
+            Make("LevelText", portrait, typeof(DynamicText));
+        }
     }
 
     // The children PRSlidingPanel.ProcessPanelData finds, with the renderers and colliders it asks them for.
@@ -94,9 +126,12 @@ public static class StartScenes
         panel.AddComponent<PRSlidingPanel>();
         Make("MainTexture", panel, typeof(Renderer), typeof(BoxCollider));
         Make("TouchGlow", Make("Border", panel), typeof(Renderer));
+        // The sub-images and the preview button sit apart on the panel, in front of the main texture.
         for (int i = 1; i <= 3; i++)
         {
             GameObject subImage = Make("SubImage" + i, panel, typeof(Renderer), typeof(BoxCollider));
+            subImage.transform.localPosition = new Vector3(-0.6f + 0.3f * i, -0.3f, -0.01f);
+            subImage.transform.localScale = new Vector3(0.25f, 0.25f, 1f);
             Make("TouchGlow", subImage, typeof(Renderer));
             for (int star = 1; star <= 3; star++)
             {
@@ -105,7 +140,10 @@ public static class StartScenes
         }
         Make("SubImageGlow", panel);
         Make("ChapterText", panel, typeof(DynamicText));
-        Make("TouchGlow", Make("previewVideoButton", panel, typeof(Renderer), typeof(BoxCollider)), typeof(Renderer));
+        GameObject preview = Make("previewVideoButton", panel, typeof(Renderer), typeof(BoxCollider));
+        preview.transform.localPosition = new Vector3(0.35f, 0.3f, -0.01f);
+        preview.transform.localScale = new Vector3(0.2f, 0.2f, 1f);
+        Make("TouchGlow", preview, typeof(Renderer));
         Make("lockImage", panel, typeof(Renderer));
         Make("lockOverlay", panel, typeof(Renderer));
     }

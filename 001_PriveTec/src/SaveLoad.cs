@@ -574,8 +574,8 @@ public static class SaveLoad
   //********* Private Methods
   private static void Load()
   {
-    // Set before reading so that Save calls made during the load do not load again; if loading
-    // throws, the defaults stay in use.
+    // Set before reading so that Save calls made during the load do not load again; if the file
+    // can't be read, the defaults stay in use.
     _hasLoaded = true;
 
     string path = Application.persistentDataPath + _saveFile;   
@@ -586,10 +586,16 @@ public static class SaveLoad
       bf.Binder = new SaveGameBinder();
       FileStream stream = File.Open(path, FileMode.Open);
 
-      _savedGame = (GameSave)bf.Deserialize(stream);
+      try
+      {
+        _savedGame = (GameSave)bf.Deserialize(stream);
+        Debug.Log("Loaded save file from : " + path);
+      }
+      catch (SerializationException e)
+      {
+        Debug.LogError("Unreadable save file at : " + path + " (" + e.Message + ")");
+      }
       stream.Close();
-
-      Debug.Log("Loaded save file from : " + path);
     }
     else
     {

@@ -46,7 +46,7 @@ public class MainMenuTests : EngineTest
     [Fact]
     public void ATapOnTheCurrentChapterFadesOutAndLaunchesItsNextScene()
     {
-        StartTests.Boot(() => EngineHost.RegisterScene("ComicMovieScene", () => { }));
+        StartTests.Boot();
         Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
         EngineHost.Step(60);
 

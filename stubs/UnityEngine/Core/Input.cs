@@ -89,19 +89,20 @@ namespace UnityEngine
             return buttons.Contains(button) && !lastButtons.Contains(button);
         }
 
+        // "Fire1" is the left mouse button, which a touch drives too (the engine simulates the mouse with touches).
         public static bool GetButton(string buttonName)
         {
-            return buttonName == "Fire1" && GetMouseButton(0);
+            return buttonName == "Fire1" && (GetMouseButton(0) || touchList.Exists(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled));
         }
 
         public static bool GetButtonDown(string buttonName)
         {
-            return buttonName == "Fire1" && GetMouseButtonDown(0);
+            return buttonName == "Fire1" && (GetMouseButtonDown(0) || touchList.Exists(t => t.phase == TouchPhase.Began));
         }
 
         public static bool GetButtonUp(string buttonName)
         {
-            return buttonName == "Fire1" && !buttons.Contains(0) && lastButtons.Contains(0);
+            return buttonName == "Fire1" && ((!buttons.Contains(0) && lastButtons.Contains(0)) || touchList.Exists(t => t.phase == TouchPhase.Ended));
         }
 
         public static Vector3 acceleration

@@ -78,7 +78,7 @@ namespace UnityEngine
             return f == 0f ? 0f : 1f / f;
         }
 
-        internal Vector3 TransformPoint(Vector3 point)
+        public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 v = localPos + localRot * Mul(localScl, point);
             return parentRef == null ? v : parentRef.TransformPoint(v);

@@ -22,12 +22,17 @@ namespace UnityEngine
             isPlaying = false;
         }
 
+        // The host's record (no engine member): the last clip played as a one-shot.
+        public AudioClip lastOneShot { get; private set; }
+
         public void PlayOneShot(AudioClip clip)
         {
+            lastOneShot = clip;
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
+            lastOneShot = clip;
         }
     }
 }
