@@ -75,6 +75,7 @@ public static class StartScenes
         SplashScreenManager manager = splash.GetComponent<SplashScreenManager>();
         manager._associatedCamera = camera;
         manager._splashScreens = new List<SplashScreenTextures> { new SplashScreenTextures { SplashLogo = new Texture2D(1, 1), SplashBackground = new Texture2D(1, 1) } };
+        ServicesScenes.Splash();
     }
 
     static void MainMenu()
@@ -86,6 +87,7 @@ public static class StartScenes
         // The swipe area: the carousel only takes touches that hit its own collider.
         Make("ChapterMenu", null, typeof(SlidingPanelMotionControl), typeof(SlidingPanelMenu), typeof(PRSlidingPanelFactory)).AddComponent<BoxCollider>().size = new Vector3(4.2f, 2.4f, 0f);
         Make("Ray", Make("MainMenuParticles", null, typeof(ParticleSystem), typeof(MainMenuParticles)));
+        ServicesScenes.MainMenu();
     }
 
     // The children PRSlidingPanel.ProcessPanelData finds, with the renderers and colliders it asks them for.

@@ -6,10 +6,26 @@ using UnityEngine;
 /// <summary>
 /// The current language as the game uses it (a Locale, or its lower-case code as a file suffix),
 /// kept by LocalisationService. The default language is the service's first supported locale.
+/// The STType components are told whenever the service's language changes.
 /// </summary>
 public class LocalisationManager
 {
     public static readonly LocalisationManager Instance = new LocalisationManager();
+
+    private LocalisationService _service;
+
+    private LocalisationService Service
+    {
+        get
+        {
+            if (_service != LocalisationService.Instance)
+            {
+                _service = LocalisationService.Instance;
+                _service.LocaleChanged += locale => BroadcastOnLanguageChangedMessage();
+            }
+            return _service;
+        }
+    }
 
     public Locale GetCurrentLocale()
     {
@@ -18,26 +34,24 @@ public class LocalisationManager
 
     public string GetCurrentLocaleAsString()
     {
-        return LocalisationService.Instance.CurrentLocale.UniqueIdentifier.ToLowerInvariant();
+        return Service.CurrentLocale.UniqueIdentifier.ToLowerInvariant();
     }
 
     public bool CurrentLocaleIsDefault()
     {
-        return LocalisationService.Instance.CurrentLocale == DefaultLocale();
+        return Service.CurrentLocale == DefaultLocale();
     }
 
-    /// <summary>
-    /// The STType components are told when this changes the language.
-    /// </summary>
     public void SetLanguageToDefault()
     {
-        if (!CurrentLocaleIsDefault())
+        Service.CurrentLocale = DefaultLocale();
+    }
+
+    private void BroadcastOnLanguageChangedMessage()
+    {
+        foreach (STType listener in Object.FindObjectsOfType<STType>())
         {
-            LocalisationService.Instance.CurrentLocale = DefaultLocale();
-            foreach (STType listener in Object.FindObjectsOfType<STType>())
-            {
-                listener.OnLanguageChanged();
-            }
+            listener.OnLanguageChanged();
         }
     }
 
@@ -49,8 +63,8 @@ public class LocalisationManager
         }
     }
 
-    private static LocaleDefinition DefaultLocale()
+    private LocaleDefinition DefaultLocale()
     {
-        return LocalisationService.Instance.SupportedLocales.First();
+        return Service.SupportedLocales.First();
     }
 }

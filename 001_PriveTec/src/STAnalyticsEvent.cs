@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Globalization;
 
 /// <summary>
-/// A named analytics event with string parameters; Send tags it with Localytics, where the game's
-/// other events go.
+/// A named analytics event with string parameters; Send hands it to Swrve, which may hold a
+/// marketing message for it.
 /// </summary>
 public class STAnalyticsEvent
 {
@@ -38,7 +38,8 @@ public class STAnalyticsEvent
 
     public void Send()
     {
-        LocalyticsUnity.Localytics.TagEvent(Name, Values, 0);
+        SwrveComponent.Instance.SDK.NamedEvent(Name, Values);
+        STMarketingMessage.ShowMessageForEvent(Name);
     }
 
     public static void Send(string name)

@@ -1,8 +1,5 @@
-using UnityEngine;
-
 /// <summary>
-/// Asks for the store's review prompt. The prompt itself belongs to the device, so the request is
-/// logged.
+/// Asks the store for its review prompt; the device decides whether it shows.
 /// </summary>
 public class STInAppReview
 {
@@ -10,6 +7,6 @@ public class STInAppReview
 
     public void TryShowInAppReview()
     {
-        Debug.Log("STInAppReview: in-app review requested");
+        StoreReview.ReviewPrompt.RequestReview();
     }
 }

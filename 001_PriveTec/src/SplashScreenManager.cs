@@ -41,6 +41,8 @@ public class SplashScreenManager : TouchBasic
 		_backgroundStyle.normal.background = _overlayTexture;
 		// Begins fully covered so the first splash fades in from black.
 		SetScreenOverlayAlpha(1f);
+		// The saved language's bundle loads while the splashes show; the last one waits for it.
+		AssetBundleHandler.Instance.StartCoroutine(AssetBundleHandler.Instance.LoadInitialLocalisedAssetBundleCoroutine());
 		StartCoroutine(StartNextSplashScreenState());
 		PlayerPrefs.SetInt ("HasHadChapter2Unlocked", 1);
 	}

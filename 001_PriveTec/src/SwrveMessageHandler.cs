@@ -20,6 +20,9 @@ public class SwrveMessageHandler : MonoBehaviour {
 	//---------------------------------------------------------------------
 	void Start () {
 
+		// Created here, the interface becomes the listener the marketing message is handed to.
+		new SwrveMessageInterface( this );
+
 		bool shouldRequestSwrveMessage = false;
 
 		DateTime lastMessageDateTime;

@@ -1,5 +1,6 @@
-// Stand-in for the Localytics SDK (analytics, inbox campaigns): records calls in memory; sends nothing.
+// Stand-in for the Localytics SDK (analytics, inbox campaigns): records calls in memory and logs each event and dimension it is given; sends nothing.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace LocalyticsUnity
 {
@@ -62,16 +63,19 @@ namespace LocalyticsUnity
         public static void SetCustomDimension(int dimension, string value)
         {
             dimensions[dimension] = value;
+            UnityEngine.Debug.Log("[Localytics] dimension " + dimension + " = " + value);
         }
 
         public static void TagEvent(string eventName, Dictionary<string, string> attributes, long customerValueIncrease)
         {
             events.Add((eventName, attributes == null ? null : new Dictionary<string, string>(attributes), customerValueIncrease));
+            UnityEngine.Debug.Log("[Localytics] event " + eventName + (attributes == null || attributes.Count == 0 ? "" : " {" + string.Join(", ", attributes.Select(a => a.Key + "=" + a.Value)) + "}"));
         }
 
         public static void TagScreen(string screen)
         {
             screens.Add(screen);
+            UnityEngine.Debug.Log("[Localytics] screen " + screen);
         }
 
         public static void Upload()

@@ -1,5 +1,7 @@
-// Stand-in for the Swrve SDK (analytics, marketing messages): records events in memory; sends nothing and has no campaigns offline.
+// Stand-in for the Swrve SDK (analytics, marketing messages): records and logs the events it is given; sends nothing. Its campaigns are
+// only those a test or the player gives it (none by default): each shows one message, with one custom button, for one event.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Swrve;
 
@@ -40,7 +42,22 @@ namespace Swrve
         public List<Dictionary<string, string>> UserUpdates { get; } = new List<Dictionary<string, string>>();
         public List<(int Quantity, string ProductId, double Price, string Currency)> Iaps { get; } = new List<(int, string, double, string)>();
 
+        // The campaigns, kept across SDK instances: event name, message name, the reply of its one custom button.
+        static readonly List<(string EventName, string Message, string ButtonReply)> campaigns = new List<(string, string, string)>();
+
+        public static void AddCampaign(string eventName, string message, string buttonReply)
+        {
+            campaigns.Add((eventName, message, buttonReply));
+        }
+
+        public static void ClearForTest()
+        {
+            campaigns.Clear();
+        }
+
         public string Language { get; set; }
+        public List<string> ShownMessages { get; } = new List<string>();
+        public List<SwrveButton> PressedButtons { get; } = new List<SwrveButton>();
 
         public void UserUpdate(Dictionary<string, string> attributes)
         {
@@ -50,6 +67,7 @@ namespace Swrve
         public void NamedEvent(string name, Dictionary<string, string> payload)
         {
             NamedEvents.Add((name, payload == null ? null : new Dictionary<string, string>(payload)));
+            Debug.Log("[Swrve] event " + name + (payload == null || payload.Count == 0 ? "" : " {" + string.Join(", ", payload.Select(a => a.Key + "=" + a.Value)) + "}"));
         }
 
         public void Iap(int quantity, string productId, double productPrice, string currency)
@@ -59,6 +77,17 @@ namespace Swrve
 
         public SwrveMessage GetMessageForEvent(string eventName)
         {
+            foreach ((string EventName, string Message, string ButtonReply) campaign in campaigns)
+            {
+                if (campaign.EventName == eventName)
+                {
+                    SwrveMessageFormat format = new SwrveMessageFormat { Name = campaign.Message };
+                    format.Buttons.Add(new SwrveButton { ActionType = SwrveActionType.Custom, Action = campaign.ButtonReply });
+                    SwrveMessage message = new SwrveMessage { Name = campaign.Message };
+                    message.Formats.Add(format);
+                    return message;
+                }
+            }
             return null;
         }
 
@@ -67,20 +96,24 @@ namespace Swrve
             return null;
         }
 
-        // Queueing, sending and message callbacks have nothing to do offline.
+        public void MessageWasShownToUser(SwrveMessageFormat format)
+        {
+            ShownMessages.Add(format.Name);
+            Debug.Log("[Swrve] message shown: " + format.Name);
+        }
+
+        public void ButtonWasPressedByUser(SwrveButton button)
+        {
+            PressedButtons.Add(button);
+            Debug.Log("[Swrve] button pressed: " + button.Action);
+        }
+
+        // Queueing and sending have nothing to do offline.
         public void FlushToDisk(bool force)
         {
         }
 
         public void SendQueuedEvents()
-        {
-        }
-
-        public void MessageWasShownToUser(SwrveMessageFormat format)
-        {
-        }
-
-        public void ButtonWasPressedByUser(SwrveButton button)
         {
         }
 
@@ -94,7 +127,8 @@ namespace Swrve.Messaging
 {
     public enum SwrveActionType
     {
-        Install
+        Install,
+        Custom
     }
 
     public struct Point
@@ -122,5 +156,6 @@ namespace Swrve.Messaging
         public Texture2D Texture;
         public int GameId;
         public SwrveActionType ActionType;
+        public string Action;
     }
 }

@@ -17,6 +17,9 @@ public abstract class EngineTest : IDisposable
         typeof(GameLoader).GetField("SceneInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Localytics.ClearForTest();
         UnityPurchasing.ClearForTest();
+        Swrve.SwrveSDK.ClearForTest();
+        Android.NativeAppStoreController.OpenedInStore.Clear();
+        (Android.HapticController.DeviceSupportsVibration, Android.HapticController.KeyClicks, StoreReview.ReviewPrompt.Requests) = (false, 0, 0);
     }
 
     // The game's static save state, as at a fresh launch.

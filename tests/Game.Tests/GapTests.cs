@@ -50,6 +50,7 @@ public class GapTests : EngineTest
         GameData.Instance._currentChapter = 1;
         GameData.Instance._currentScene = (int)GlobalVariables.BattleSceneIndexs.thirdBattle;
         new GameObject("arena").AddComponent<ArenaManager>();
+        new GameObject("externals").AddComponent<STExternalsInit>();
         BattleScene battle = new GameObject("battle").AddComponent<BattleScene>();
         battle._progress = new BattleProgress();
         battle._rangers_live.Add(new GameObject("red"));
@@ -61,7 +62,7 @@ public class GapTests : EngineTest
         Assert.True(progress.HasReachedEndOfChapter(1));
         Assert.True(progress.HasReached(2, 0));
         Assert.False(progress.HasReachedEndOfChapter(2));
-        Assert.Contains(Localytics.TaggedEvents, e => e.Name.EndsWith(".ChapterReached") && e.Attributes["chapter"] == "2");
+        Assert.Contains(Localytics.TaggedEvents, e => e.Name == "progress.chapter.reached" && e.Attributes["Chapter Name"] == "2");
     }
 
     static (string, bool) StoreTab()

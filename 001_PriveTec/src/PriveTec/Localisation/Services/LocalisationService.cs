@@ -28,7 +28,8 @@ namespace PriveTec.Localisation.Services
 
         LocaleDefinition currentLocale;
         /// <summary>
-        /// Only a different instance raises LocaleChanged. Listeners run before the log line.
+        /// Only a different instance raises LocaleChanged, and is saved under LocalePrefKey.
+        /// Listeners run before the log line.
         /// </summary>
         public LocaleDefinition CurrentLocale
         {
@@ -38,6 +39,8 @@ namespace PriveTec.Localisation.Services
                 if (currentLocale != value)
                 {
                     currentLocale = value;
+                    PlayerPrefs.SetString(LocalePrefKey, value.UniqueIdentifier);
+                    PlayerPrefs.Save();
                     OnLocaleChanged(currentLocale);
                     UnityEngine.Debug.unityLogger.Log(LocalisationLogChannel, string.Format("LocalisationService::SetCurrentLocale - Setting Locale to '{0}'.", value.ToString()));
                 }
@@ -102,11 +105,11 @@ namespace PriveTec.Localisation.Services
             ReadLocales();
             ReadTextStrings();
 
-            // Keeps a locale set before initialization. Otherwise it takes the first supported
-            // locale. The device culture is not consulted here.
+            // Keeps a locale set before initialization. Otherwise it takes the saved locale, else
+            // the first supported locale. The device culture is not consulted here.
             if (currentLocale == null)
             {
-                currentLocale = locales[0];
+                currentLocale = locales.Find(locale => locale.UniqueIdentifier == PlayerPrefs.GetString(LocalePrefKey)) ?? locales[0];
             }
 
             UI.ConsoleView.RegisterCommand("set_lang", (args) =>
