@@ -38,6 +38,12 @@ public class STAnalyticsEvent
 
     public void Send()
     {
+        // Swrve is set up by STExternalsInit in the first scene; a scene started on its own has
+        // none, and its events go nowhere.
+        if (SwrveComponent.Instance == null)
+        {
+            return;
+        }
         SwrveComponent.Instance.SDK.NamedEvent(Name, Values);
         STMarketingMessage.ShowMessageForEvent(Name);
     }

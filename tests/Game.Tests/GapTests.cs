@@ -50,7 +50,6 @@ public class GapTests : EngineTest
         GameData.Instance._currentChapter = 1;
         GameData.Instance._currentScene = (int)GlobalVariables.BattleSceneIndexs.thirdBattle;
         new GameObject("arena").AddComponent<ArenaManager>();
-        new GameObject("externals").AddComponent<STExternalsInit>();
         BattleScene battle = new GameObject("battle").AddComponent<BattleScene>();
         battle._progress = new BattleProgress();
         battle._rangers_live.Add(new GameObject("red"));

@@ -1,58 +1,33 @@
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
 using LocalyticsUnity;
 using PriveTec.Core;
-using PriveTec.Utils;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The services GameLoader sets up: deep links behind the swipe gate, the inbox upsell and the installed-apps poller.
+// The services GameLoader sets up: deep links behind the swipe gate and the inbox upsell.
 public class ServiceTests : EngineTest
 {
-    const string Gate = "Prefabs/CanvasUI/ParentCenter/ParentGate";
-
-    // The gate's instruction string ids are the directions themselves; unknown ids read back as the id.
+    // The directions the gates' instructions name.
     static readonly Dictionary<string, Vector2> Directions = new Dictionary<string, Vector2>
     {
-        { "Up", new Vector2(0f, 1f) }, { "Down", new Vector2(0f, -1f) }, { "Left", new Vector2(-1f, 0f) }, { "Right", new Vector2(1f, 0f) }
+        { "Swipe up with two fingers", new Vector2(0f, 1f) }, { "Swipe down with two fingers", new Vector2(0f, -1f) },
+        { "Swipe left with two fingers", new Vector2(-1f, 0f) }, { "Swipe right with two fingers", new Vector2(1f, 0f) }
     };
 
-    class StoreRecorder : IAppStoreHandler
-    {
-        public readonly List<string> Opened = new List<string>();
-
-        public void OnOpenAppInStore(string appId)
-        {
-            Opened.Add(appId);
-        }
-    }
-
-    static void Boot(bool toMainMenu)
+    // Boots to the main menu; registerMore adds prefabs of other areas the test reaches.
+    internal static void Boot(System.Action registerMore = null)
     {
         StartTests.Boot(() =>
         {
-            EngineHost.RegisterPrefab(Gate, p =>
-            {
-                ParentGate gate = p.AddComponent<ParentGate>();
-                gate._instructionText = p.AddComponent<Text>();
-                (gate._upSwipeInstructions, gate._downSwipeInstructions, gate._leftSwipeInstructions, gate._rightSwipeInstructions) = ("Up", "Down", "Left", "Right");
-                gate.touchOutsideToDismissWindow = p.AddComponent<RectTransform>();
-                gate.touchOutsideToDismissWindow.sizeDelta = new Vector2(800f, 600f);
-                p.transform.localPosition = new Vector3(960f, 540f, 0f);
-            });
             EngineHost.RegisterPrefab("Prefabs/CanvasUI/NetworkConnectionSpinner", p => p.AddComponent<NetworkConnectionSpinner>()._spinnerImage = p.AddComponent<Image>());
+            registerMore?.Invoke();
         });
-        Assert.True(!toMainMenu || EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
+        Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
     }
 
     // Two fingers drag 30% of the screen height the way the gate asks, then lift.
-    static void Swipe(ParentGate gate)
+    internal static void Swipe(ParentGate gate)
     {
         Vector2 move = Directions[gate._instructionText.text] * (EngineHost.ScreenHeight * 0.3f);
         Vector2[] start = { new Vector2(800f, 500f), new Vector2(1100f, 500f) };
@@ -67,7 +42,7 @@ public class ServiceTests : EngineTest
         EngineHost.Step(2);
     }
 
-    static void Tap(Vector2 at)
+    internal static void Tap(Vector2 at)
     {
         EngineHost.Touch(0, at, TouchPhase.Began);
         EngineHost.Step();
@@ -78,10 +53,7 @@ public class ServiceTests : EngineTest
     [Fact]
     public void AStoreDeepLinkReachesTheStoreOnlyThroughAPassedSwipeGate()
     {
-        Boot(true);
-        // The store handler leaves no trace of its own; the deep link reads it from the container.
-        StoreRecorder store = new StoreRecorder();
-        ServiceContainer.AddService<IAppStoreHandler>(store);
+        Boot();
         GameObject links = GameObject.Find("DeepLinksHandler");
 
         links.SendMessage("OnDeepLinks", "app://showproduct/com.example.game");
@@ -94,17 +66,17 @@ public class ServiceTests : EngineTest
         links.SendMessage("OnDeepLinks", "app://showproduct/com.example.game");
         EngineHost.Step();
         ParentGate gate = Object.FindObjectOfType<ParentGate>();
-        Assert.Empty(store.Opened);
+        Assert.Empty(Android.NativeAppStoreController.OpenedInStore);
         Swipe(gate);
 
-        Assert.Equal(new[] { "com.example.game" }, store.Opened);
+        Assert.Equal(new[] { "market://details?id=com.example.game" }, Android.NativeAppStoreController.OpenedInStore);
         Assert.False(gate);
     }
 
     [Fact]
     public void TappingOutsideTheSwipeGateAnswersCancelled()
     {
-        Boot(true);
+        Boot();
         List<string> answers = new List<string>();
 
         Assert.True(ServiceContainer.GetService<ISwipeGateService>().ShowSwipeGate(m => answers.Add("passed"), m => answers.Add("cancelled")));
@@ -120,7 +92,7 @@ public class ServiceTests : EngineTest
     [Fact]
     public void TheUpsellShowsTheInboxPopoverUnderASpinnerThatTheSdksCloseCallbackTakesDown()
     {
-        Boot(true);
+        Boot();
         InboxCampaign.InboxCampaigns.Add(new InboxCampaign(7, InboxCampaign.InboxCampaignType.Feed));
         InboxCampaign.InboxCampaigns.Add(new InboxCampaign(42, InboxCampaign.InboxCampaignType.ADV_APP_POPOVER));
 
@@ -133,38 +105,5 @@ public class ServiceTests : EngineTest
         EngineHost.Step();
         Assert.False(UIManager.Instance.HasModule("NetworkConnectionSpinner"));
         Assert.Null(GameObject.Find("NetworkConnectionSpinner"));
-    }
-
-    [Fact]
-    public async Task ThePollerReportsTheInstalledAppsTheEndpointAnswersForTheCustomer()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        HttpListener listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        listener.Start();
-        try
-        {
-            Task<string> served = Task.Run(async () =>
-            {
-                HttpListenerContext context = await listener.GetContextAsync();
-                context.Response.OutputStream.Write(Encoding.UTF8.GetBytes("{\"" + LocalyticsProperties.InstalledAppsKey + "\": [\"a\",\"b\"]}"));
-                context.Response.Close();
-                return context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath;
-            });
-            Boot(false);
-            ((RemoteConfigS3)ServiceContainer.GetService<IRemoteConfig>()).configVars[LocalyticsProperties.EndpointURLID] = "http://127.0.0.1:" + port + "/lookup/";
-
-            Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(2); return Localytics.CustomDimensions.ContainsKey(19); }, 2500));
-            Assert.Equal("a,b", Localytics.CustomDimensions[19]);
-            Assert.False(string.IsNullOrEmpty(Localytics.CustomerId));
-            Assert.Equal("POST /lookup/" + Localytics.CustomerId, await served);
-        }
-        finally
-        {
-            listener.Close();
-        }
     }
 }

@@ -79,7 +79,7 @@ namespace LocalyticsUnity
 			if (sections.Length < 1)
 			{
 				UnityEngine.Debug.LogError("Unrecognized DeepLink format! : " + deepLink);
-				return new InvalidDeepLink();
+				return new InvalidDeepLink(deepLink);
 			}
 
 			//Get the command section
@@ -88,7 +88,7 @@ namespace LocalyticsUnity
 			if( FactoryRegistry.ContainsKey(command) == false)
 			{
 				UnityEngine.Debug.LogError("Unrecognized DeepLink Command! : " + deepLink);
-				return new InvalidDeepLink();
+				return new InvalidDeepLink(deepLink);
 			}
 
 			//Get the parameters
@@ -109,10 +109,9 @@ namespace LocalyticsUnity
 
 					parameters.Base = args[0];
 
-					// The pairs are read as (args[i], args[i+1]) for i = 1, 2, 3…, so they
-					// overlap. Add throws if a key repeats, including when a value matches an
-					// earlier key.
-					for (int i = 1, j = 2; i < args.Length && j < args.Length; i++, j++)
+					// The pairs are read as (args[i], args[i+1]) for i = 1, 3, 5…; a key without
+					// a value is dropped, and Add throws if a key repeats.
+					for (int i = 1, j = 2; i < args.Length && j < args.Length; i += 2, j += 2)
 					{
 						UnityEngine.Debug.Log(String.Format("Adding Parameter: key[{0}] value[{1}]", args[i], args[j]));
 						parameters.Add(args[i], args[j]);
@@ -148,6 +147,11 @@ namespace LocalyticsUnity
 
 	public class InvalidDeepLink : DeepLink
 	{
+		public InvalidDeepLink(string url)
+		{
+			SetParameters(new DeepLinksParameters { URL = url });
+		}
+
 		public override void Execute()
 		{
 			UnityEngine.Debug.LogErrorFormat("Invalid Deep Link [{0}]", _params.URL);
