@@ -22,7 +22,7 @@ namespace UnityEngine
 
         // A Java object asked for comes back as a stand-in of the same class, so chained calls reach the same plugin;
         // every other answer without a plugin is the type's default (false, 0, null).
-        protected T Blank<T>(string methodName, object[] args)
+        protected T Answer<T>(string methodName, object[] args)
         {
             object answer = plugins.TryGetValue(className, out object plugin) ? plugin.GetType().GetMethod(methodName)?.Invoke(plugin, args) : null;
             if (typeof(T) == typeof(AndroidJavaObject))
@@ -34,12 +34,12 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args)
         {
-            Blank<object>(methodName, args);
+            Answer<object>(methodName, args);
         }
 
         public T Call<T>(string methodName, params object[] args)
         {
-            return Blank<T>(methodName, args);
+            return Answer<T>(methodName, args);
         }
 
         public void Dispose()
@@ -55,12 +55,12 @@ namespace UnityEngine
 
         public T CallStatic<T>(string methodName, params object[] args)
         {
-            return Blank<T>(methodName, args);
+            return Answer<T>(methodName, args);
         }
 
         public T GetStatic<T>(string fieldName)
         {
-            return Blank<T>(fieldName, new object[0]);
+            return Answer<T>(fieldName, new object[0]);
         }
     }
 
