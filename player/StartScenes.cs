@@ -78,6 +78,7 @@ public static class StartScenes
         SplashScreenManager manager = splash.GetComponent<SplashScreenManager>();
         manager._associatedCamera = camera;
         manager._splashScreens = new List<SplashScreenTextures> { new SplashScreenTextures { SplashLogo = new Texture2D(1, 1), SplashBackground = new Texture2D(1, 1) } };
+        ServicesScenes.Splash();
     }
 
     static void MainMenu()
@@ -94,6 +95,7 @@ public static class StartScenes
         // The swipe area: the carousel only takes touches that hit its own collider.
         Make("ChapterMenu", null, typeof(SlidingPanelMotionControl), typeof(SlidingPanelMenu), typeof(PRSlidingPanelFactory)).AddComponent<BoxCollider>().size = new Vector3(4.2f, 2.4f, 0f);
         Make("Ray", Make("MainMenuParticles", null, typeof(ParticleSystem), typeof(MainMenuParticles)));
+        ServicesScenes.MainMenu();
     }
 
     // The movie plays on the stand-in; a tap on the skip button or the controller's timer goes on to the next scene.
