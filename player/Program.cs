@@ -19,7 +19,7 @@ public static class Program
     public static int Main(string[] args)
     {
         List<string> steps = new List<string>();
-        string data = null, scene = null;
+        string data = null, scene = null, language = null;
         int menuFrames = 120;
         for (int i = 0; i < args.Length; i++)
         {
@@ -28,6 +28,8 @@ public static class Program
                 case "--frames": menuFrames = int.Parse(args[++i]); break;
                 case "--data": data = Path.GetFullPath(args[++i]); break;
                 case "--scene": scene = args[++i]; break;
+                case "--campaign": Swrve.SwrveSDK.AddCampaign(args[++i], args[++i], args[++i]); break;
+                case "--lang": language = args[++i]; break;
                 case "--script": steps.AddRange(File.ReadAllLines(args[++i]).Where(l => !l.TrimStart().StartsWith("#")).SelectMany(l => l.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))); break;
                 default: steps.Add(args[i]); break;
             }
@@ -37,6 +39,15 @@ public static class Program
         SceneManager.sceneLoaded += (loaded, mode) => Console.WriteLine("[player] scene " + loaded.name + " loaded at frame " + Time.frameCount);
         StartScenes.Register();
         EngineHost.Boot(typeof(GameLoader).Assembly, StartScenes.FirstScene);
+        // The profile-lookup server the installed-apps poller asks, at the address the remote config names.
+        string lookupUrl;
+        ServiceContainer.GetService<IRemoteConfig>().TryGetValue(LocalyticsProperties.EndpointURLID, out lookupUrl);
+        using ProfileLookup.ProfileLookupServer lookup = ProfileLookup.ProfileLookupServer.Start(lookupUrl);
+        if (language != null)
+        {
+            // The console's command; the language is saved for the next run.
+            PriveTec.UI.ConsoleView.ExecuteCommand("set_lang", language);
+        }
         object[] services = { ServiceContainer.GetService<IRemoteConfig>(), ServiceContainer.GetService<IAppStoreHandler>(), ServiceContainer.GetService<ISwipeGateService>(), ServiceContainer.GetService<IDeepLinkSystem>() };
         Console.WriteLine("[player] services: " + string.Join(", ", services.Select(s => s == null ? "none" : s.GetType().Name)));
 
@@ -296,8 +307,8 @@ public static class Program
         Console.WriteLine("[player] scene: " + SceneManager.GetActiveScene().name);
         foreach (UIModule module in UnityEngine.Object.FindObjectsOfType<UIModule>())
         {
-            MessageBox box = module as MessageBox;
-            Console.WriteLine("[player] open: " + module.name + (box != null && box._messageText != null ? " \"" + box._messageText.text + "\"" : ""));
+            IEnumerable<string> texts = module.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t));
+            Console.WriteLine("[player] open: " + module.name + string.Concat(texts.Select(t => " \"" + t + "\"")));
         }
         foreach (GameObject go in Tappables())
         {
