@@ -9,7 +9,10 @@ public class LoadingScreen : MonoBehaviour
 {
 	void Start()
 	{
-		UIManager.Instance.RemoveAllModules();
+		if (FindObjectOfType<UIManager>() != null)
+		{
+			UIManager.Instance.RemoveAllModules();
+		}
 		SceneManager.LoadScene(AppController.Instance.sceneToLoad);
 	}
 }
