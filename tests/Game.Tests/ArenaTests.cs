@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,6 +6,34 @@ using Xunit;
 // The arena: its menus from the main menu's arena panel, training, challenges, saved scores and adverts.
 public class ArenaTests : EngineTest
 {
+    // The scenes loaded, in order.
+    readonly System.Collections.Generic.List<string> loads = new System.Collections.Generic.List<string>();
+
+    int seen;
+
+    // Whether the scene was loaded anew (since the last call) through the loading screen; then it runs for two seconds.
+    bool Loaded(string scene)
+    {
+        bool loaded = EngineHost.RunUntil(() => loads.IndexOf(scene, seen) > 0, 600) && loads[loads.IndexOf(scene, seen) - 1] == "LoadingScreen";
+        seen = loads.IndexOf(scene, seen) + 1;
+        EngineHost.Step(120);
+        return loaded;
+    }
+
+    public ArenaTests()
+    {
+        RelaunchArenaSave();
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => loads.Add(scene.name);
+    }
+
+    // The arena save as at a fresh launch: read again from its file.
+    static void RelaunchArenaSave()
+    {
+        const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+        typeof(ArenaSaveLoad).GetField("_hasLoaded", flags).SetValue(null, false);
+        typeof(ArenaSaveLoad).GetField("_arenaSavedGame", flags).SetValue(null, new ArenaGameSave());
+    }
+
     static void TouchAt(Vector2 point)
     {
         EngineHost.Touch(0, point, TouchPhase.Began);
@@ -166,20 +193,6 @@ public class ArenaTests : EngineTest
         }
     }
 
-    // The arena save as at a fresh launch: read again from its file.
-    static void RelaunchArenaSave()
-    {
-        const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
-        typeof(ArenaSaveLoad).GetField("_hasLoaded", flags).SetValue(null, false);
-        typeof(ArenaSaveLoad).GetField("_arenaSavedGame", flags).SetValue(null, new ArenaGameSave());
-    }
-
-    public ArenaTests()
-    {
-        RelaunchArenaSave();
-        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => loads.Add(scene.name);
-    }
-
     [Fact]
     public void TheArenaSaveKeepsTheBestStarsAndTheBestScoreEachFromItsOwnAttempt()
     {
@@ -249,19 +262,6 @@ public class ArenaTests : EngineTest
             }
         }
         battle.TurnComplete();
-    }
-
-    readonly System.Collections.Generic.List<string> loads = new System.Collections.Generic.List<string>();
-
-    int seen;
-
-    // Whether the scene was loaded anew (since the last call) through the loading screen; then it runs for two seconds.
-    bool Loaded(string scene)
-    {
-        bool loaded = EngineHost.RunUntil(() => loads.IndexOf(scene, seen) > 0, 600) && loads[loads.IndexOf(scene, seen) - 1] == "LoadingScreen";
-        seen = loads.IndexOf(scene, seen) + 1;
-        EngineHost.Step(120);
-        return loaded;
     }
 
     [Fact]
