@@ -35,6 +35,8 @@ public static class StartScenes
         {
             p.AddComponent<PriveTecButton_3D>();
             Make("Glow", p);
+            p.AddComponent<BoxCollider>();
+            BookshelfScenes.MoreFromButton(p);
         });
         EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/RangersButton", p => p.AddComponent<TouchBasic>());
         EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/ParentsButton", p => p.AddComponent<TouchBasic>());
@@ -86,6 +88,7 @@ public static class StartScenes
         // The swipe area: the carousel only takes touches that hit its own collider.
         Make("ChapterMenu", null, typeof(SlidingPanelMotionControl), typeof(SlidingPanelMenu), typeof(PRSlidingPanelFactory)).AddComponent<BoxCollider>().size = new Vector3(4.2f, 2.4f, 0f);
         Make("Ray", Make("MainMenuParticles", null, typeof(ParticleSystem), typeof(MainMenuParticles)));
+        Make("BookShelfAssetLoader", null, typeof(BookShelfAssetsLoader));
     }
 
     // The children PRSlidingPanel.ProcessPanelData finds, with the renderers and colliders it asks them for.

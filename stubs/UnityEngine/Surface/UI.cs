@@ -1,4 +1,4 @@
-// Stand-in for the engine's UI layer (Canvas, UnityEngine.UI, EventSystems, Events): components keep the values set on them; nothing is laid out or drawn.
+// Stand-in for the engine's UI layer (Canvas, UnityEngine.UI, EventSystems, Events): components keep the values set on them; nothing is drawn, and only a horizontal layout group lays out its children.
 // The EventSystem clicks a button when a touch begins and ends on it; a rect's world corners are screen pixels (a screen-space canvas).
 using System;
 using System.Collections.Generic;
@@ -217,6 +217,24 @@ namespace UnityEngine.UI
     public class HorizontalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
+
+        // Lays the active children out in a row from the group's left edge after padding.left, each as large as its
+        // LayoutElement's minimum size and centred vertically.
+        void LateUpdate()
+        {
+            float x = -((RectTransform)transform).sizeDelta.x * 0.5f + padding.left;
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                RectTransform child = transform.GetChild(i) as RectTransform;
+                LayoutElement size = child == null ? null : child.GetComponent<LayoutElement>();
+                if (size != null && child.gameObject.activeSelf)
+                {
+                    child.sizeDelta = new Vector2(size.minWidth, size.minHeight);
+                    child.localPosition = new Vector3(x + size.minWidth * 0.5f, 0f, 0f);
+                    x += size.minWidth + spacing;
+                }
+            }
+        }
     }
 
     public class LayoutElement : UIBehaviour
