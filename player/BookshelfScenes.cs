@@ -8,7 +8,8 @@ public static class BookshelfScenes
     public static void Register()
     {
         EngineHost.RegisterPrefab("Bookshelf/BookShelfUnityUI", Shelf);
-        // The more-from button opens it while it brings up the shelf; the parents area's table registers it too (keep one).
+        // The spinner the more-from button puts up while it opens the shelf or the inbox campaign (the parents area's table
+        // registers it too: keep one).
         EngineHost.RegisterPrefab("Prefabs/CanvasUI/NetworkConnectionSpinner", p =>
         {
             NetworkConnectionSpinner spinner = p.AddComponent<NetworkConnectionSpinner>();
