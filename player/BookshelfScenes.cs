@@ -17,6 +17,12 @@ public static class BookshelfScenes
         });
     }
 
+    // The shelf's asset loader, a main-menu object that outlives the scene.
+    public static void MainMenu()
+    {
+        Make("BookShelfAssetLoader", null, typeof(BookShelfAssetsLoader));
+    }
+
     // The more-from button's parts the shelf content sends to (its renderer, the "MoreFrom" text) and the shelf's content.
     internal static void MoreFromButton(GameObject button)
     {

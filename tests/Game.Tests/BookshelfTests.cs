@@ -80,7 +80,7 @@ public class BookshelfTests : EngineTest
         Tap(item.transform.position);
 
         Assert.Equal(new[] { "market://details?id=com.example.puzzles" }, EngineHost.OpenedUrls);
-        Assert.Contains(Localytics.TaggedEvents, e => e.Name == "Mainmenu.MoreFrom.ProductTapped" && e.Attributes["ProductName"] == "ExamplePuzzles");
+        Assert.Contains(SwrveComponent.Instance.SDK.NamedEvents, e => e.Name == "Mainmenu.MoreFrom.ProductTapped" && e.Payload["ProductName"] == "ExamplePuzzles");
     }
 
     [Fact]
