@@ -30,6 +30,7 @@ public static class Program
                 case "--scene": scene = args[++i]; break;
                 case "--campaign": Swrve.SwrveSDK.AddCampaign(args[++i], args[++i], args[++i]); break;
                 case "--lang": language = args[++i]; break;
+                case "--inbox": InboxCampaign.InboxCampaigns.Add(new InboxCampaign(int.Parse(args[i + 2]), (InboxCampaign.InboxCampaignType)Enum.Parse(typeof(InboxCampaign.InboxCampaignType), args[i + 1]))); i += 2; break;
                 case "--script": steps.AddRange(File.ReadAllLines(args[++i]).Where(l => !l.TrimStart().StartsWith("#")).SelectMany(l => l.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))); break;
                 default: steps.Add(args[i]); break;
             }

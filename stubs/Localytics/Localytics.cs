@@ -96,6 +96,7 @@ namespace LocalyticsUnity
         public static void ShowInboxCampaign(int campaignId)
         {
             shownCampaigns.Add(campaignId);
+            UnityEngine.Debug.Log("[Localytics] inbox campaign shown: " + campaignId);
         }
 
         // Test hook: forgets every record, the customer id and the inbox campaigns.
