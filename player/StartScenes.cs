@@ -37,6 +37,7 @@ public static class StartScenes
         {
             Add(p, typeof(PriveTecButton_3D), typeof(BoxCollider));
             Make("Glow", p);
+            BookshelfScenes.MoreFromButton(p);
         });
         EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/RangersButton", p => Add(p, typeof(TouchBasic), typeof(BoxCollider)));
         EngineHost.RegisterPrefab("Prefabs/ChapterSelect/Buttons/ParentsButton", p => Add(p, typeof(TouchBasic), typeof(BoxCollider)));
@@ -97,6 +98,7 @@ public static class StartScenes
         Make("ChapterMenu", null, typeof(SlidingPanelMotionControl), typeof(SlidingPanelMenu), typeof(PRSlidingPanelFactory)).AddComponent<BoxCollider>().size = new Vector3(4.2f, 2.4f, 0f);
         Make("Ray", Make("MainMenuParticles", null, typeof(ParticleSystem), typeof(MainMenuParticles)));
         ServicesScenes.MainMenu();
+        BookshelfScenes.MainMenu();
     }
 
     // The movie plays on the stand-in; a tap on the skip button or the controller's timer goes on to the next scene.
