@@ -34,7 +34,8 @@ public static class ArenaScenes
         });
         EngineHost.RegisterPrefab(Menu + "amTrainingPortraitButton", p =>
         {
-            Root(p, 0f, 0f, 140f, 140f, typeof(Image), typeof(Button));
+            Root(p, 0f, 0f, 100f, 100f, typeof(Image), typeof(Button));
+            Cell(p, 100f, 100f);
             amTrainingPortrait portrait = p.AddComponent<amTrainingPortrait>();
             portrait._portrait = StartScenes.Make("Portrait", p, typeof(Image)).GetComponent<Image>();
             portrait._selectedOverlay = StartScenes.Make("SelectedOverlay", p, typeof(Image));
@@ -42,7 +43,7 @@ public static class ArenaScenes
             portrait._iapLockOverlay = StartScenes.Make("IAPLockOverlay", p, typeof(Image));
             portrait._activeGlow = StartScenes.Make("ActiveGlow", p, typeof(Image));
         });
-        EngineHost.RegisterPrefab(Menu + "amTrainingPortraitBlank", p => Root(p, 0f, 0f, 140f, 140f));
+        EngineHost.RegisterPrefab(Menu + "amTrainingPortraitBlank", p => Cell(Root(p, 0f, 0f, 100f, 100f), 100f, 100f));
         EngineHost.RegisterPrefab(Menu + "amRangerChallengeMode", p => Module<amRangerChallengeMode>(p, true).contentPanel = ChallengeList(p));
         EngineHost.RegisterPrefab(Menu + "amMegazordChallengeMode", p => Module<amMegazordChallengeMode>(p, true).contentPanel = ChallengeList(p));
         EngineHost.RegisterPrefab(Menu + "amChallengeButton", ChallengeButton);
@@ -133,9 +134,19 @@ public static class ArenaScenes
         return StartScenes.Add(p, components);
     }
 
+    // A row of portraits, side by side.
     static RectTransform Panel(string name, GameObject parent, float x, float y)
     {
-        return (RectTransform)StartScenes.UI(name, parent, x, y, 800f, 160f).transform;
+        return (RectTransform)StartScenes.UI(name, parent, x, y, 800f, 160f, typeof(HorizontalLayoutGroup)).transform;
+    }
+
+    // The size a layout group gives the element.
+    static GameObject Cell(GameObject p, float w, float h)
+    {
+        LayoutElement cell = p.AddComponent<LayoutElement>();
+        cell.minWidth = w;
+        cell.minHeight = h;
+        return p;
     }
 
     // The scroll view of a challenge list: the buttons go into its content, whose layout the list freezes after a few frames.
@@ -144,13 +155,13 @@ public static class ArenaScenes
         StartScenes.UIButton("BackButton", p, -800f, 450f, p.GetComponent<UIModule>().ExitPanel);
         GameObject view = StartScenes.UI("ScrollView", p, 0f, -50f, 1400f, 800f, typeof(ScrollRect));
         view.GetComponent<ScrollRect>().verticalNormalizedPosition = 1f;
-        return (RectTransform)StartScenes.UI("Content", view, 0f, 0f, 1400f, 800f, typeof(LayoutGroup), typeof(ContentSizeFitter)).transform;
+        return (RectTransform)StartScenes.UI("Content", view, 0f, 0f, 1400f, 800f, typeof(HorizontalLayoutGroup), typeof(ContentSizeFitter)).transform;
     }
 
     // The objects amChallengeButton and the lists fill in, under the child the list looks up as child/CentralPanel/Score/Stars.
     static void ChallengeButton(GameObject p)
     {
-        Root(p, 0f, 0f, 1400f, 260f, typeof(Image), typeof(Button));
+        Cell(Root(p, 0f, 0f, 440f, 260f, typeof(Image), typeof(Button)), 440f, 260f);
         amChallengeButton button = p.AddComponent<amChallengeButton>();
         button.button = p.GetComponent<Button>();
         GameObject child = StartScenes.Make("child", p);

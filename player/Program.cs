@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using LocalyticsUnity;
 using PriveTec.Core;
 using PriveTec.Utils;
@@ -31,7 +32,7 @@ public static class Program
                 case "--campaign": Swrve.SwrveSDK.AddCampaign(args[++i], args[++i], args[++i]); break;
                 case "--lang": language = args[++i]; break;
                 case "--inbox": InboxCampaign.InboxCampaigns.Add(new InboxCampaign(int.Parse(args[i + 2]), (InboxCampaign.InboxCampaignType)Enum.Parse(typeof(InboxCampaign.InboxCampaignType), args[i + 1]))); i += 2; break;
-                case "--script": steps.AddRange(File.ReadAllLines(args[++i]).Where(l => !l.TrimStart().StartsWith("#")).SelectMany(l => l.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))); break;
+                case "--script": steps.AddRange(File.ReadAllLines(args[++i]).Where(l => !l.TrimStart().StartsWith("#")).SelectMany(l => Regex.Matches(l, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')))); break;
                 default: steps.Add(args[i]); break;
             }
         }
@@ -218,20 +219,29 @@ public static class Program
         return p.z >= 0f && p.x >= 0f && p.y >= 0f && p.x <= Screen.width && p.y <= Screen.height;
     }
 
-    // The active objects a finger can touch: UI buttons and colliders on screen.
+    // The active objects a finger can touch: UI buttons not under another module, and colliders on screen.
     static IEnumerable<GameObject> Tappables()
     {
         foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
         {
             Button button = go.GetComponent<Button>();
-            if (((button != null && button.interactable) || go.GetComponent<Collider>() != null) && ScreenPoint(go) != null)
+            Vector2? point = ScreenPoint(go);
+            if (point != null && (button != null ? EventSystem.ButtonAt(point.Value) == button : go.GetComponent<Collider>() != null))
             {
                 yield return go;
             }
         }
     }
 
-    // An object a finger can touch called NAME, or at the end of a path (Parent/Child).
+    // What the user sees on a tappable: its text, else its picture's name.
+    static string Label(GameObject go)
+    {
+        string text = go.GetComponentsInChildren<Text>().Select(t => t.text).FirstOrDefault(t => !string.IsNullOrEmpty(t));
+        Image picture = go.GetComponentsInChildren<Image>().FirstOrDefault(i => i.sprite != null);
+        return text ?? (picture != null ? Path.GetFileName(picture.sprite.name) : null);
+    }
+
+    // An object a finger can touch called NAME, or at the end of a path (Parent/Child), or showing NAME.
     static GameObject Find(string name)
     {
         string[] path = name.Split('/');
@@ -239,6 +249,10 @@ public static class Program
         GameObject found = Tappables().OrderBy(go => Vector2.Distance(ScreenPoint(go).Value, new Vector2(Screen.width / 2f, Screen.height / 2f))).FirstOrDefault(go =>
         {
             Transform t = go.transform;
+            if (Label(go) == name)
+            {
+                return true;
+            }
             for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
             {
                 if (t == null || t.name != path[i])
@@ -314,7 +328,8 @@ public static class Program
         foreach (GameObject go in Tappables())
         {
             Vector2 p = ScreenPoint(go).Value;
-            Console.WriteLine("[player] tappable: " + (go.transform.parent != null ? go.transform.parent.name + "/" : "") + go.name + " at " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
+            string label = Label(go);
+            Console.WriteLine("[player] tappable: " + (go.transform.parent != null ? go.transform.parent.name + "/" : "") + go.name + (label != null ? " \"" + label + "\"" : "") + " at " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
         }
     }
 
