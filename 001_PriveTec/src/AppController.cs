@@ -148,8 +148,8 @@ public class AppController
 	
 	public void LaunchIapUpsellWindow(string iapName, string upsellPath = "MainMenu")
 	{
-		// A missing key reads as "enabled"; only the exact value "disabled" blocks the upsell.
-		if(PlayerPrefs.GetString("ST_IAP_ENABLED_STATUS", "enabled") == "disabled")
+		// The purchases setting of the parents' centre; a missing value reads as enabled.
+		if(!st.PrivetecPrefs.IsEnabled(st.PrefTypes.ST_IAPS_STATUS, PrefSettings.ENABLED))
 		{
 			UIManager.Instance.CreateMessageBox("U_STR_IAP_DISABLED_SETTINGS_MESSAGE");
 			return;

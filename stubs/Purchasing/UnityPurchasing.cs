@@ -1,4 +1,5 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing, billing): answers unpaid — no receipts, purchases fail, restore finds nothing.
+// Only a product a test has marked owned has a receipt, and buying it completes.
 using System;
 using System.Collections.Generic;
 
@@ -57,6 +58,11 @@ namespace UnityEngine.Purchasing
     public class PurchaseEventArgs
     {
         public Product purchasedProduct { get; private set; }
+
+        internal PurchaseEventArgs(Product product)
+        {
+            purchasedProduct = product;
+        }
     }
 
     public class ProductDefinition
@@ -155,6 +161,11 @@ namespace UnityEngine.Purchasing
 
         public void InitiatePurchase(Product product)
         {
+            if (product.hasReceipt)
+            {
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
+                return;
+            }
             listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable);
         }
 

@@ -27,6 +27,7 @@ namespace UnityEngine
             Input.Clear();
             Application.dataFolder = persistentDataPath;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Application.platform = RuntimePlatform.Android;
             Resources.root = Path.Combine(AppContext.BaseDirectory, "Resources");
             Random.InitState(0);
         }
@@ -109,6 +110,12 @@ namespace UnityEngine
         {
             get { return Application.internetReachability; }
             set { Application.internetReachability = value; }
+        }
+
+        public static RuntimePlatform Platform
+        {
+            get { return Application.platform; }
+            set { Application.platform = value; }
         }
 
         public static void Touch(int fingerId, Vector2 position, TouchPhase phase)
