@@ -86,6 +86,7 @@ public static class StartScenes
         // The swipe area: the carousel only takes touches that hit its own collider.
         Make("ChapterMenu", null, typeof(SlidingPanelMotionControl), typeof(SlidingPanelMenu), typeof(PRSlidingPanelFactory)).AddComponent<BoxCollider>().size = new Vector3(4.2f, 2.4f, 0f);
         Make("Ray", Make("MainMenuParticles", null, typeof(ParticleSystem), typeof(MainMenuParticles)));
+        Make("VOManager", null, typeof(AudioSource), typeof(VOManager));
     }
 
     // The children PRSlidingPanel.ProcessPanelData finds, with the renderers and colliders it asks them for.
@@ -105,7 +106,11 @@ public static class StartScenes
         }
         Make("SubImageGlow", panel);
         Make("ChapterText", panel, typeof(DynamicText));
-        Make("TouchGlow", Make("previewVideoButton", panel, typeof(Renderer), typeof(BoxCollider)), typeof(Renderer));
+        // The preview button is a small box in the panel's corner, so the rest of a locked panel reaches its main texture.
+        GameObject preview = Make("previewVideoButton", panel, typeof(Renderer), typeof(BoxCollider));
+        preview.transform.localPosition = new Vector3(0.35f, -0.35f, 0f);
+        preview.transform.localScale = new Vector3(0.2f, 0.2f, 1f);
+        Make("TouchGlow", preview, typeof(Renderer));
         Make("lockImage", panel, typeof(Renderer));
         Make("lockOverlay", panel, typeof(Renderer));
     }

@@ -82,9 +82,9 @@ public class GapTests : EngineTest
     [Fact]
     public void TheStoreTabSellsTheUnlockUntilTheTestMarksItOwned()
     {
-        Assert.Equal(("U_STR_IAP_BUY_NOW", true), StoreTab());
+        Assert.Equal(("Buy now", true), StoreTab());
         UnityPurchasing.MarkOwnedForTest("UnlockAllChaptes");
-        Assert.Equal(("U_STR_IAP_CONTENT_PURCHASED", false), StoreTab());
+        Assert.Equal(("Purchased", false), StoreTab());
     }
 
     [Fact]

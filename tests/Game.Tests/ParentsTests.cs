@@ -33,11 +33,32 @@ public class ParentsTests : EngineTest
         EngineHost.Step(2);
     }
 
-    // A tap on the active UI object of this name.
-    static void Tap(string name)
+    // The active object of this name, or of a path ending in it (Parent/Child).
+    static GameObject Find(string path)
     {
-        GameObject target = Object.FindObjectsOfType<RectTransform>().Select(r => r.gameObject).Single(g => g.name == name);
-        Tap((Vector2)target.transform.position);
+        return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).SingleOrDefault(g =>
+        {
+            Transform t = g.transform;
+            foreach (string name in path.Split('/').Reverse())
+            {
+                if (t == null || t.name != name)
+                {
+                    return false;
+                }
+                t = t.parent;
+            }
+            return true;
+        });
+    }
+
+    static bool Shown(string path)
+    {
+        return Find(path) != null;
+    }
+
+    static void Tap(string path)
+    {
+        Tap((Vector2)Find(path).transform.position);
     }
 
     // Two fingers moved together by the offset over ten frames and lifted.
@@ -92,5 +113,147 @@ public class ParentsTests : EngineTest
         Assert.NotNull(Object.FindObjectOfType<PC_TabControlScript>());
         Assert.Equal("Home", Object.FindObjectOfType<PC_HomeTab>().name);
         Assert.Contains("Welcome to the parents' area.", Object.FindObjectOfType<pcHomeTabTranslations>()._body.text);
+    }
+
+    [Fact]
+    public void HomeLinksOpenTheirPagesAndCreditsOpensAndCloses()
+    {
+        ToMainMenu();
+        OpenParentCentre();
+
+        foreach (string link in new[] { "MailButton", "FacebookButton", "TwitterButton", "GooglePlusButton", "PrivacyPolicyButton" })
+        {
+            Tap(link);
+        }
+        Assert.Equal(new[] { "http://newsletter.example/signup", "http://facebook.com/ExampleStudio", "http://twitter.com/ExampleStudio", "http://plus.google.com/100000000000000000000", "http://examplestudio.example/privacy" }, EngineHost.OpenedUrls);
+
+        Tap("CreditsButton");
+        Assert.True(Find("CreditsPanel(Clone)"));
+        Tap(new Vector2(100f, 100f));
+        Tap(new Vector2(100f, 100f));
+        Assert.False(Find("CreditsPanel(Clone)"));
+        Assert.True(Object.FindObjectOfType<PC_HomeTab>());
+    }
+
+    [Fact]
+    public void TheUpsellBuysThroughTheIAPGateAndTheUnpaidStoreSaysItFailed()
+    {
+        ToMainMenu();
+        AppController.Instance.LaunchIapUpsellWindow("UnlockAllChaptes", "MainMenu");
+        EngineHost.Step(2);
+        UpsellWindow upsell = Open<UpsellWindow>();
+        Assert.Equal("Buy now", upsell._buyButton.transform.Find("Text").GetComponent<Text>().text);
+
+        Tap("BuyButton");
+        IAPGate gate = Open<IAPGate>();
+        Swipe2(Asked(gate));
+
+        Assert.False(gate);
+        Assert.Equal("The purchase could not be completed.", Message());
+        Assert.Null(Open<NetworkConnectionSpinner>());
+        Assert.True(upsell);
+        Tap("OKButton");
+        Assert.Null(Message());
+        Assert.True(upsell);
+        Assert.True(StartTests.On("MainMenu"));
+    }
+
+    [Fact]
+    public void SettingsResetTutorialsAndDifficultyAndKeepTheirTogglesAcrossRuns()
+    {
+        ToMainMenu();
+        GameData.Instance.data.tutorials.SetTutorialPlayed(TutorialType.TUT_TAP);
+        GameData.Instance.data.difficulty.UpdateDifficulty(1f, DifficultySettings.diffGameType.gt_kick);
+        OpenParentCentre();
+        Tap("SettingsTab");
+        Assert.False(Shown("HapticTitle") || Shown("HapticToggle"));
+        Assert.Equal("In-app purchases", Find("IAPsTitle").GetComponent<Text>().text);
+
+        Tap("ResetTutorialsButton");
+        Tap("ResetDifficultyButton");
+        Tap("IAPsToggle/OnButton");
+        Tap("MoreAppsToggle/OnButton");
+        Assert.True(Shown("IAPsToggle/OffButton") && Shown("MoreAppsToggle/OffButton"));
+
+        Relaunch();
+        EngineHost.PersistentDataPath = Application.persistentDataPath;
+        Assert.True(GameData.Instance.data.tutorials.ShouldPlayTutorial(TutorialType.TUT_TAP));
+        Assert.Equal(0.25f, GameData.Instance.data.difficulty.GetCurrentDifficulty(DifficultySettings.diffGameType.gt_kick));
+        Assert.False(st.PrivetecPrefs.IsEnabled(st.PrefTypes.ST_IAPS_STATUS, st.PrefSettings.ENABLED));
+        Assert.False(st.PrivetecPrefs.IsEnabled(st.PrefTypes.ST_MORE_APPS_STATUS, st.PrefSettings.ENABLED));
+    }
+
+    // Carousel drags of one panel each to the left, then a tap on the chapter in the middle.
+    static void TapChapter(int chapter)
+    {
+        for (int i = 0; i < chapter; i++)
+        {
+            EngineHost.Touch(0, new Vector2(1400f, 540f), TouchPhase.Began);
+            EngineHost.Step();
+            for (float x = 1370f; x >= 470f; x -= 30f)
+            {
+                EngineHost.Touch(0, new Vector2(x, 540f), TouchPhase.Moved, new Vector2(-30f, 0f));
+                EngineHost.Step();
+            }
+            EngineHost.Touch(0, new Vector2(470f, 540f), TouchPhase.Ended);
+            EngineHost.Step(90);
+        }
+        Tap(new Vector2(960f, 540f));
+    }
+
+    [Fact]
+    public void PurchasesSwitchedOffInSettingsStopTheLockedChaptersUpsell()
+    {
+        ToMainMenu();
+        OpenParentCentre();
+        Tap("SettingsTab");
+        Tap("IAPsToggle/OnButton");
+        Tap("ExitButton");
+
+        TapChapter(2);
+        Assert.Null(Open<UpsellWindow>());
+        Assert.Equal("In-app purchases are switched off in the parents' area settings.", Message());
+        Tap("OKButton");
+
+        OpenParentCentre();
+        Tap("SettingsTab");
+        Tap("IAPsToggle/OffButton");
+        Tap("ExitButton");
+        Tap(new Vector2(960f, 540f));
+        Assert.NotNull(Open<UpsellWindow>());
+    }
+
+    [Fact]
+    public void TheStoreTabShowsItsPriceAndBuysAtOnce()
+    {
+        ToMainMenu();
+        OpenParentCentre();
+        Tap("StoreTab");
+        Assert.Equal("Buy now", Find("PurchaseButton/Text").GetComponent<Text>().text);
+        Assert.False(Shown("RestoreButton"));
+
+        Tap("PurchaseButton");
+
+        Assert.Equal("The purchase could not be completed.", Message());
+        Assert.True(Object.FindObjectOfType<PC_StoreTab>());
+    }
+
+    [Fact]
+    public void RestoringOnTheUnpaidStoreFindsNothingAndGoesToTheMainMenu()
+    {
+        ToMainMenu();
+        OpenParentCentre();
+        Tap("StoreTab");
+        EngineHost.Platform = RuntimePlatform.IPhonePlayer;
+
+        Object.FindObjectOfType<PC_StoreTab>().OnRestorePurchasesPressed();
+        EngineHost.Step(2);
+
+        Assert.Equal("There are no purchases to restore.", Message());
+        MenuButtons menu = Object.FindObjectOfType<MenuButtons>();
+        Tap("OKButton");
+        Assert.False(Object.FindObjectOfType<PC_TabControlScript>());
+        Assert.False(menu);
+        Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
     }
 }
