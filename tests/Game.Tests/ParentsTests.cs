@@ -1,7 +1,12 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
+using Utopia;
 using Xunit;
+using Object = UnityEngine.Object;
 
 // The parents' gate and centre, the upsell and the purchase path, from the main menu.
 public class ParentsTests : EngineTest
@@ -61,16 +66,17 @@ public class ParentsTests : EngineTest
         Tap((Vector2)Find(path).transform.position);
     }
 
-    // Two fingers moved together by the offset over ten frames and lifted.
-    static void Swipe2(Vector2 offset)
+    // Two fingers moved by their offsets (the same one unless a second is given) over ten frames and lifted.
+    static void Swipe2(Vector2 offset, Vector2? second = null)
     {
+        Vector2[] offsets = { offset, second ?? offset };
         Vector2[] starts = { new Vector2(860f, 540f), new Vector2(1060f, 540f) };
         for (int f = 0; f <= 11; f++)
         {
             for (int finger = 0; finger < 2; finger++)
             {
                 TouchPhase phase = f == 0 ? TouchPhase.Began : f > 10 ? TouchPhase.Ended : TouchPhase.Moved;
-                EngineHost.Touch(finger, starts[finger] + offset * (Mathf.Min(f, 10) / 10f), phase, f == 0 || f > 10 ? Vector2.zero : offset / 10f);
+                EngineHost.Touch(finger, starts[finger] + offsets[finger] * (Mathf.Min(f, 10) / 10f), phase, f == 0 || f > 10 ? Vector2.zero : offsets[finger] / 10f);
             }
             EngineHost.Step();
         }
@@ -255,5 +261,127 @@ public class ParentsTests : EngineTest
         Assert.False(Object.FindObjectOfType<PC_TabControlScript>());
         Assert.False(menu);
         Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
+    }
+
+    static ParentGate OpenGate()
+    {
+        Object.FindObjectOfType<MenuButtons>().OnParentsTapped(null);
+        EngineHost.Step(2);
+        return Open<ParentGate>();
+    }
+
+    [Fact]
+    public void TheGateWobblesAndAsksAgainUnlessBothFingersSwipeFarEnoughTheAskedWay()
+    {
+        ToMainMenu();
+        ParentGate gate = OpenGate();
+        Func<Vector2, Vector2[]>[] wrongSwipes =
+        {
+            a => new[] { a * -1f, a * -1f },
+            // 160 pixels, under a fifth of the screen's height.
+            a => new[] { a * 0.4f, a * 0.4f },
+            // Diagonal: not three times longer on one axis than on the other.
+            a => new[] { a + new Vector2(a.y, a.x) * 0.5f, a + new Vector2(a.y, a.x) * 0.5f },
+            // The fingers disagree.
+            a => new[] { a, new Vector2(a.y, a.x) },
+        };
+
+        foreach (Func<Vector2, Vector2[]> wrong in wrongSwipes)
+        {
+            string asked = gate._instructionText.text;
+            Vector2[] swipe = wrong(Asked(gate));
+            Swipe2(swipe[0], swipe[1]);
+            EngineHost.Step(40);
+            Assert.True(gate);
+            Assert.NotEqual(asked, gate._instructionText.text);
+        }
+        Assert.Null(Object.FindObjectOfType<PC_TabControlScript>());
+
+        Swipe2(Asked(gate));
+        Assert.False(gate);
+        Assert.NotNull(Object.FindObjectOfType<PC_TabControlScript>());
+    }
+
+    [Fact]
+    public void ATapInsideWobblesTheGateWhileATapOutsideOrTheBackKeyClosesIt()
+    {
+        ToMainMenu();
+        ParentGate gate = OpenGate();
+        string asked = gate._instructionText.text;
+        Tap(new Vector2(960f, 540f));
+        EngineHost.Step(40);
+        Assert.True(gate);
+        Assert.NotEqual(asked, gate._instructionText.text);
+
+        Tap(new Vector2(100f, 100f));
+        Assert.False(gate);
+        Assert.False(TouchController.Instance.TouchesAreDisabled());
+
+        gate = OpenGate();
+        EngineHost.KeyDown(KeyCode.Escape);
+        EngineHost.Step();
+        EngineHost.KeyUp(KeyCode.Escape);
+        EngineHost.Step(2);
+        Assert.False(gate);
+        Assert.Null(Object.FindObjectOfType<PC_TabControlScript>());
+    }
+
+    [Fact]
+    public void APurchaseNeedsTheNetworkThePurchasesSettingAndNoOtherPurchaseUnderway()
+    {
+        ToMainMenu();
+        EngineHost.InternetReachability = NetworkReachability.NotReachable;
+        UIInAppPurchaseUtils.Instance.PurchaseIAP("UnlockAllChaptes");
+        EngineHost.Step();
+        Assert.Equal("No internet connection. Please connect and try again.", Message());
+        Tap("OKButton");
+        EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        st.PrivetecPrefs.SetValue(st.PrefTypes.ST_IAPS_STATUS, st.PrefSettings.DISABLED);
+        UIInAppPurchaseUtils.Instance.PurchaseIAP("UnlockAllChaptes");
+        EngineHost.Step();
+        Assert.Equal("In-app purchases are switched off in the parents' area settings.", Message());
+        Tap("OKButton");
+        st.PrivetecPrefs.SetValue(st.PrefTypes.ST_IAPS_STATUS, st.PrefSettings.ENABLED);
+
+        FieldInfo inProgress = typeof(InAppPurchaseUnityIAP).GetField("_purchaseInProgress", BindingFlags.NonPublic | BindingFlags.Static);
+        inProgress.SetValue(null, true);
+        try
+        {
+            UIInAppPurchaseUtils.Instance.PurchaseIAP("UnlockAllChaptes");
+            EngineHost.Step();
+        }
+        finally
+        {
+            inProgress.SetValue(null, false);
+        }
+        Assert.Equal("The purchase could not be completed.", Message());
+        Assert.Null(Open<NetworkConnectionSpinner>());
+        Assert.Contains("[Log] InAppPurchaseUnityIAP - PurchaseSKU() - purchase already in progress", EngineHost.Log);
+        Assert.DoesNotContain(EngineHost.Log, line => line.Contains("Purchasing product asychronously"));
+    }
+
+    [Fact]
+    public void BuyingTheProductATestMarkedOwnedUnlocksChaptersThreeToSeven()
+    {
+        ToMainMenu();
+        // As the end of chapter 2 does: chapter 3 reached, then the menu with the upsell.
+        GameData.Instance.data.progress.SetReached(2, 0);
+        AppController.Instance.GoToMainMenuAndLaunchUpsell("UnlockAllChaptes");
+        Assert.True(EngineHost.RunUntil(() => Open<UpsellWindow>() != null, 600));
+        EngineHost.Step(90);
+        UnityPurchasing.MarkOwnedForTest("UnlockAllChaptes");
+
+        Tap("BuyButton");
+        Swipe2(Asked(Open<IAPGate>()));
+        Assert.Equal("Thank you! All chapters are now unlocked.", Message());
+        Tap("OKButton");
+
+        Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu") && Object.FindObjectsOfType<PRSlidingPanel>().Length == 7, 600));
+        Assert.Null(Open<UpsellWindow>());
+        PRSlidingPanel[] premium = Object.FindObjectsOfType<PRSlidingPanel>().Where(p => p.IsPremium()).OrderBy(p => p.GetInitialPosition()).ToArray();
+        Assert.Equal(5, premium.Length);
+        Assert.All(premium, p => Assert.False(p.transform.Find("lockImage").GetComponent<Renderer>().enabled));
+        Assert.False(premium[0].IsLocked());
     }
 }
