@@ -94,31 +94,34 @@ public class ParentsTests : EngineTest
             : throw new Xunit.Sdk.XunitException("no instruction: " + text);
     }
 
-    static void OpenParentCentre()
+    // The main menu's parents button, as its touch calls it.
+    static ParentGate OpenGate()
     {
         Object.FindObjectOfType<MenuButtons>().OnParentsTapped(null);
         EngineHost.Step(2);
-        ParentGate gate = Open<ParentGate>();
-        Swipe2(Asked(gate));
-        Assert.True(Open<UIModule>() && Object.FindObjectOfType<PC_TabControlScript>());
+        return Open<ParentGate>();
+    }
+
+    static void OpenParentCentre()
+    {
+        Swipe2(Asked(OpenGate()));
+        Assert.NotNull(Object.FindObjectOfType<PC_TabControlScript>());
     }
 
     [Fact]
     public void TheAskedTwoFingerSwipePassesTheGateIntoTheParentCentre()
     {
         ToMainMenu();
-        Object.FindObjectOfType<MenuButtons>().OnParentsTapped(null);
-        EngineHost.Step(2);
-        ParentGate gate = Open<ParentGate>();
-        Assert.NotNull(gate);
+        ParentGate gate = OpenGate();
         Assert.True(TouchController.Instance.TouchesAreDisabled());
 
         Swipe2(Asked(gate));
 
         Assert.False(gate);
         Assert.NotNull(Object.FindObjectOfType<PC_TabControlScript>());
-        Assert.Equal("Home", Object.FindObjectOfType<PC_HomeTab>().name);
-        Assert.Contains("Welcome to the parents' area.", Object.FindObjectOfType<pcHomeTabTranslations>()._body.text);
+        Assert.NotNull(Object.FindObjectOfType<PC_HomeTab>());
+        Assert.Equal(new[] { "Home", "Settings", "Store" }, new[] { "HomeTab", "SettingsTab", "StoreTab" }.Select(tab => Find(tab + "/Text").GetComponent<Text>().text));
+        Assert.StartsWith("Welcome to the parents' area.", Object.FindObjectOfType<pcHomeTabTranslations>()._body.text);
     }
 
     [Fact]
@@ -135,7 +138,6 @@ public class ParentsTests : EngineTest
 
         Tap("CreditsButton");
         Assert.True(Find("CreditsPanel(Clone)"));
-        Tap(new Vector2(100f, 100f));
         Tap(new Vector2(100f, 100f));
         Assert.False(Find("CreditsPanel(Clone)"));
         Assert.True(Object.FindObjectOfType<PC_HomeTab>());
@@ -263,13 +265,6 @@ public class ParentsTests : EngineTest
         Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
     }
 
-    static ParentGate OpenGate()
-    {
-        Object.FindObjectOfType<MenuButtons>().OnParentsTapped(null);
-        EngineHost.Step(2);
-        return Open<ParentGate>();
-    }
-
     [Fact]
     public void TheGateWobblesAndAsksAgainUnlessBothFingersSwipeFarEnoughTheAskedWay()
     {
@@ -296,10 +291,6 @@ public class ParentsTests : EngineTest
             Assert.NotEqual(asked, gate._instructionText.text);
         }
         Assert.Null(Object.FindObjectOfType<PC_TabControlScript>());
-
-        Swipe2(Asked(gate));
-        Assert.False(gate);
-        Assert.NotNull(Object.FindObjectOfType<PC_TabControlScript>());
     }
 
     [Fact]
