@@ -361,6 +361,9 @@ public class ParentsTests : EngineTest
         AppController.Instance.GoToMainMenuAndLaunchUpsell("UnlockAllChaptes");
         Assert.True(EngineHost.RunUntil(() => Open<UpsellWindow>() != null, 600));
         EngineHost.Step(90);
+        // A completed purchase is reported to Swrve, whose component STExternalsInit adds; nothing in the start's table
+        // holds that yet (the services issue), and without it the report throws again from its finalizer.
+        new GameObject("STExternals").AddComponent<SwrveComponent>();
         UnityPurchasing.MarkOwnedForTest("UnlockAllChaptes");
 
         Tap("BuyButton");
