@@ -8,13 +8,6 @@ public static class BookshelfScenes
     public static void Register()
     {
         EngineHost.RegisterPrefab("Bookshelf/BookShelfUnityUI", Shelf);
-        // The spinner the more-from button puts up while it opens the shelf or the inbox campaign (the parents area's table
-        // registers it too: keep one).
-        EngineHost.RegisterPrefab("Prefabs/CanvasUI/NetworkConnectionSpinner", p =>
-        {
-            NetworkConnectionSpinner spinner = p.AddComponent<NetworkConnectionSpinner>();
-            spinner._spinnerImage = UI("Spinner", p, 960f, 540f, 100f, 100f, typeof(Image)).GetComponent<Image>();
-        });
     }
 
     // The shelf's asset loader, a main-menu object that outlives the scene.

@@ -272,6 +272,11 @@ public class ArenaTests : EngineTest
         amTrainingMode training = Object.FindObjectOfType<amTrainingMode>();
         Pick(training, "blue");
         Assert.Equal("ArenaTraining", AppController.Instance.UpsellPathForAnalytics);
+        // The locked ranger's upsell opens over the menu; the back key closes it.
+        Assert.True(UIManager.Instance.HasModule("UpsellWindow"));
+        EngineHost.KeyUp(KeyCode.Escape);
+        EngineHost.Step();
+        Assert.False(UIManager.Instance.HasModule("UpsellWindow"));
         Assert.Empty(Names(training.playerTeamPanel));
         Pick(training, "red");
         Pick(training, "green");

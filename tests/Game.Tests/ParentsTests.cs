@@ -30,14 +30,6 @@ public class ParentsTests : EngineTest
         return box == null ? null : box._messageText.text;
     }
 
-    static void Tap(Vector2 point)
-    {
-        EngineHost.Touch(0, point, TouchPhase.Began);
-        EngineHost.Step();
-        EngineHost.Touch(0, point, TouchPhase.Ended);
-        EngineHost.Step(2);
-    }
-
     // The active object of this name, or of a path ending in it (Parent/Child).
     static GameObject Find(string path)
     {
@@ -59,6 +51,13 @@ public class ParentsTests : EngineTest
     static bool Shown(string path)
     {
         return Find(path) != null;
+    }
+
+    // A tap, and a frame for what it opened to start.
+    static void Tap(Vector2 point)
+    {
+        ServiceTests.Tap(point);
+        EngineHost.Step();
     }
 
     static void Tap(string path)
