@@ -8,8 +8,7 @@ public static class ServicesScenes
 
     public static void Register()
     {
-        // The swipe gate deep links open, and the gate a marketing message's link opens.
-        EngineHost.RegisterPrefab("Prefabs/CanvasUI/ParentCenter/ParentGate", p => Gate(p.AddComponent<ParentGate>()));
+        // The gate a marketing message's link opens (deep links open the parents' gate, registered with the parents' prefabs).
         EngineHost.RegisterPrefab("Prefabs/CanvasUI/GoToUrlGate", p => Gate(p.AddComponent<GoToUrlGate>()));
         // The module under a marketing message; its button stands for the message's own button.
         EngineHost.RegisterPrefab("Prefabs/CanvasUI/SwrveMessageDummyUI", p =>
@@ -36,10 +35,10 @@ public static class ServicesScenes
     {
         Window(gate);
         gate._instructionText = StartScenes.UI("Instruction", gate.gameObject, 0f, 200f, 600f, 80f, typeof(Text)).GetComponent<Text>();
-        gate._upSwipeInstructions = "U_STR_GATE_SWIPE_UP";
-        gate._downSwipeInstructions = "U_STR_GATE_SWIPE_DOWN";
-        gate._leftSwipeInstructions = "U_STR_GATE_SWIPE_LEFT";
-        gate._rightSwipeInstructions = "U_STR_GATE_SWIPE_RIGHT";
+        gate._upSwipeInstructions = "U_STR_PARENT_GATE_UP";
+        gate._downSwipeInstructions = "U_STR_PARENT_GATE_DOWN";
+        gate._leftSwipeInstructions = "U_STR_PARENT_GATE_LEFT";
+        gate._rightSwipeInstructions = "U_STR_PARENT_GATE_RIGHT";
     }
 
     // A centred window; a touch outside it dismisses the module.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using LocalyticsUnity;
 using PriveTec.Core;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The services GameLoader sets up: deep links behind the swipe gate and the inbox upsell.
@@ -18,11 +17,7 @@ public class ServiceTests : EngineTest
     // Boots to the main menu; registerMore adds prefabs of other areas the test reaches.
     internal static void Boot(System.Action registerMore = null)
     {
-        StartTests.Boot(() =>
-        {
-            EngineHost.RegisterPrefab("Prefabs/CanvasUI/NetworkConnectionSpinner", p => p.AddComponent<NetworkConnectionSpinner>()._spinnerImage = p.AddComponent<Image>());
-            registerMore?.Invoke();
-        });
+        StartTests.Boot(registerMore);
         Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
     }
 

@@ -26,12 +26,6 @@ public class ServicesTests : EngineTest
         get { return SwrveComponent.Instance.SDK; }
     }
 
-    // The parents' message box, which the purchase's answer is shown in.
-    static void MessageBoxPrefab()
-    {
-        EngineHost.RegisterPrefab("Prefabs/CanvasUI/MessageBox", p => p.AddComponent<MessageBox>()._messageText = p.AddComponent<Text>());
-    }
-
     static int FreePort()
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -75,7 +69,7 @@ public class ServicesTests : EngineTest
     [Fact]
     public void ABuyDeepLinkBuysOnlyBehindThePassedGateAndUnpaidShowsTheFailure()
     {
-        ServiceTests.Boot(MessageBoxPrefab);
+        ServiceTests.Boot();
 
         GameObject.Find("DeepLinksHandler").SendMessage("OnDeepLinks", "app://buyiap/anything");
         EngineHost.Step();
