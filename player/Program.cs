@@ -70,7 +70,7 @@ public static class Program
         else
         {
             // The menu fades in before it takes touches.
-            Frames(60);
+            Frames(70);
         }
 
         for (int i = 0; i < steps.Count; i++)

@@ -83,6 +83,9 @@ public class StoryTests : EngineTest
         GoToChapter(2);
         Tap(Chapter(2).transform.Find("previewVideoButton").gameObject);
         Assert.Contains("[Log] Loading preview movie : Movies/Chapter3_Preview.mp4", EngineHost.Log);
+        Assert.False(UIManager.Instance.HasModule("UpsellWindow"));
+        Tap(Chapter(2).transform.Find("MainTexture").gameObject);
+        Assert.True(UIManager.Instance.HasModule("UpsellWindow"));
         Assert.True(StartTests.On("MainMenu"));
     }
 
@@ -174,8 +177,10 @@ public class StoryTests : EngineTest
         music = Corner("MusicButton(Clone)");
         Assert.StartsWith("MusicButton_OFF", music.GetComponent<Renderer>().material.name);
 
+        Assert.False(UIManager.Instance.HasModule("MessageBox"));
         Tap(music);
         Assert.Equal(0, PlayerPrefs.GetInt("MusicStatus"));
+        Assert.Equal("Music is on again.", Object.FindObjectOfType<MessageBox>()._messageText.text);
         Assert.StartsWith("MusicButton_ON", music.GetComponent<Renderer>().material.name);
     }
 
