@@ -61,7 +61,7 @@ public class GapTests : EngineTest
         Assert.True(progress.HasReachedEndOfChapter(1));
         Assert.True(progress.HasReached(2, 0));
         Assert.False(progress.HasReachedEndOfChapter(2));
-        Assert.Contains(Localytics.TaggedEvents, e => e.Name.EndsWith(".ChapterReached") && e.Attributes["chapter"] == "2");
+        Assert.Contains(Localytics.TaggedEvents, e => e.Name == "progress.chapter.reached" && e.Attributes["Chapter Name"] == "2");
     }
 
     static (string, bool) StoreTab()
@@ -82,9 +82,9 @@ public class GapTests : EngineTest
     [Fact]
     public void TheStoreTabSellsTheUnlockUntilTheTestMarksItOwned()
     {
-        Assert.Equal(("U_STR_IAP_BUY_NOW", true), StoreTab());
+        Assert.Equal(("Buy now", true), StoreTab());
         UnityPurchasing.MarkOwnedForTest("UnlockAllChaptes");
-        Assert.Equal(("U_STR_IAP_CONTENT_PURCHASED", false), StoreTab());
+        Assert.Equal(("Purchased", false), StoreTab());
     }
 
     [Fact]
