@@ -199,6 +199,8 @@ public static class BattleScenes
         main.transform.position = new Vector3(0f, 2f, -9f);
         main.transform.LookAt(Vector3.zero);
         Camera ui = Make("UI Camera", null, typeof(Camera), typeof(CameraInstance_UI), typeof(ScreenFader), typeof(TouchController)).GetComponent<Camera>();
+        // The HUD is laid out in front of this camera, which looks at no part of the battlefield (its culling mask's part).
+        ui.transform.position = new Vector3(0f, 1000f, 0f);
         ui.GetComponent<TouchController>()._orderedSceneCameras = new Camera[] { ui, main };
 
         Make("Holder_Rangers", null);

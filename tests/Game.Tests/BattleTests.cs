@@ -142,7 +142,7 @@ public class BattleTests : EngineTest
     [Fact]
     public void AWonBattleSavesItsProgressAndStarsAndContinueOpensTheNextComic()
     {
-        BattlePlayer.Open(0, 1, () => EngineHost.RegisterScene("ComicMovieScene", () => { }));
+        BattlePlayer.Open(0, 1);
         int moves = 0;
         Assert.True(BattlePlayer.Play(() => GameObject.Find("EndScreen3(Clone)") != null, 60 * 300, () => moves++ % 4));
         BattleScene battle = BattleScene.Instance;
