@@ -131,12 +131,12 @@ public static class BattleScenes
 
         foreach (string ranger in Rangers)
         {
-            EngineHost.RegisterPrefab(Characters + "rangers/" + ranger, p => Ranger(p, typeof(BattleCharacter_Ranger)));
+            EngineHost.RegisterPrefab(Characters + "rangers/" + ranger, p => Tappable(Ranger(p, typeof(BattleCharacter_Ranger))));
             EngineHost.RegisterPrefab(Characters + "clones/clone_" + ranger, p => Ranger(p, typeof(BattleCharacter_Enemy)));
         }
         foreach (string megazord in Megazords)
         {
-            EngineHost.RegisterPrefab(Characters + "rangers/" + megazord, p => Megazord(p, typeof(BattleCharacter_Megazord)));
+            EngineHost.RegisterPrefab(Characters + "rangers/" + megazord, p => Tappable(Megazord(p, typeof(BattleCharacter_Megazord))));
             EngineHost.RegisterPrefab(Characters + "clones/clone_" + megazord, p => Megazord(p, typeof(BattleCharacter_Enemy)));
         }
         EngineHost.RegisterPrefab(Characters + "vivex", p => Character(p, typeof(BattleCharacter_Enemy), typeof(VivexAnimation), Bip + "EnemyWeapon/Tip; Blaster=Renderer,Blaster; Blaster/Tip"));
@@ -216,23 +216,28 @@ public static class BattleScenes
         Make("BattleInitialiser", null, typeof(BattleInitialiser));
     }
 
-    // A character: its BattleCharacter and animation components, the collider its touches hit, the sound sources and the bones it
-    // is found by.
+    // A character: its BattleCharacter and animation components, the sound sources and the bones it is found by.
     static GameObject Character(GameObject p, Type character, Type animations, string bones)
     {
-        Add(p, typeof(Animation), character, animations, typeof(OnRangerTapped), typeof(Renderer));
-        p.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        Add(p, typeof(Animation), character, animations, typeof(Renderer));
         return Parts(p, "VO_SoundSource=AudioSource; SFX_SoundSource=AudioSource; SFX_SpecialSoundSource=AudioSource; " + bones);
     }
 
-    static void Ranger(GameObject p, Type character)
+    // A ranger or megazord of the player's team is picked by a tap on it too.
+    static void Tappable(GameObject p)
     {
-        Character(p, character, typeof(RangerAnimations), Bip + "Saber=Renderer,Saber; Saber/Tip; Blaster=Renderer,Blaster; Blaster/Tip; BlasterExtended=Renderer,BlasterExtended; BlasterExtended/Tip");
+        p.AddComponent<OnRangerTapped>();
+        p.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
     }
 
-    static void Megazord(GameObject p, Type character)
+    static GameObject Ranger(GameObject p, Type character)
     {
-        Character(p, character, typeof(MegazordAnimations), Bip + "MegazordSwordTRexHead; MegazordSwordTRexTail; MegazordDrill; MegazordClaw; MegazordBlaster; MegazordSword=Renderer,MegazordSword; MegazordSword/Tip");
+        return Character(p, character, typeof(RangerAnimations), Bip + "Saber=Renderer,Saber; Saber/Tip; Blaster=Renderer,Blaster; Blaster/Tip; BlasterExtended=Renderer,BlasterExtended; BlasterExtended/Tip");
+    }
+
+    static GameObject Megazord(GameObject p, Type character)
+    {
+        return Character(p, character, typeof(MegazordAnimations), Bip + "MegazordSwordTRexHead; MegazordSwordTRexTail; MegazordDrill; MegazordClaw; MegazordBlaster; MegazordSword=Renderer,MegazordSword; MegazordSword/Tip");
     }
 
     static void RegisterUI()
@@ -252,12 +257,7 @@ public static class BattleScenes
             menu._backButton = MenuButton("BackButton", menu._pauseOverlayBackground, -0.1f, typeof(OnGoToMainMenuTapped));
             MenuButton("ReplayButton", menu._pauseOverlayBackground, 0.1f, typeof(OnReplayTapped));
         });
-        EngineHost.RegisterPrefab(UIPrefabs + "hpBar_ranger", p =>
-        {
-            Bar(p, typeof(hpBar_ranger));
-            Make("portrait_selected", p, typeof(Renderer));
-            Make("glow_selected", p, typeof(Renderer));
-        });
+        EngineHost.RegisterPrefab(UIPrefabs + "hpBar_ranger", p => Parts(Bar(p, typeof(hpBar_ranger)), "portrait_selected=Renderer; glow_selected=Renderer"));
         EngineHost.RegisterPrefab(UIPrefabs + "hpBar_enemy", p =>
         {
             Bar(p, typeof(hpBar_enemy));
@@ -265,17 +265,8 @@ public static class BattleScenes
             // The target tutorial waits for a tap on another enemy's bar.
             p.GetComponent<TouchBasic>()._activeForTargetTutorial = true;
         });
-        EngineHost.RegisterPrefab(UIPrefabs + "ComboButton", p =>
-        {
-            Button(p, typeof(ComboButton));
-            Make("charged", p, typeof(Renderer));
-            Make("glow", p, typeof(Renderer));
-        });
-        EngineHost.RegisterPrefab(UIPrefabs + "SymbolButtonPrefab", p =>
-        {
-            Button(p, typeof(SymbolButton));
-            Make("Symbol", p, typeof(Renderer));
-        });
+        EngineHost.RegisterPrefab(UIPrefabs + "ComboButton", p => Parts(Button(p, typeof(ComboButton)), "charged=Renderer; glow=Renderer"));
+        EngineHost.RegisterPrefab(UIPrefabs + "SymbolButtonPrefab", p => Parts(Button(p, typeof(SymbolButton)), "Symbol=Renderer"));
         for (int i = 0; i < 4; i++)
         {
             EngineHost.RegisterPrefab(UIPrefabs + "ComboParticles_seperator_" + i, p => p.AddComponent<ParticleSystem>());
@@ -407,13 +398,11 @@ public static class BattleScenes
         button.transform.localScale = new Vector3(0.11f, 0.15f, 1f);
     }
 
-    static void Bar(GameObject p, Type bar)
+    static GameObject Bar(GameObject p, Type bar)
     {
         Add(p, bar, typeof(TouchBasic));
         p.AddComponent<BoxCollider>().size = Flat;
-        Make("healthBar", p, typeof(Renderer));
-        Make("portrait", p, typeof(Renderer));
-        Make("glow", p, typeof(Renderer));
+        return Parts(p, "healthBar=Renderer; portrait=Renderer; glow=Renderer");
     }
 
     static void Hand(GameObject p)
