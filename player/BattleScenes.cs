@@ -212,7 +212,8 @@ public static class BattleScenes
         battle.GetComponent<BattleScene>()._audioMixer = new AudioMixer();
         Make("TutorialManager", battle, typeof(TutorialManager), typeof(AudioSource));
         Make("VOManager", battle, typeof(VOManager), typeof(AudioSource));
-        Make("AndroidBattleBackListener", battle, typeof(AndroidBattleBackListener));
+        // The back key pauses, and in the pause leaves the battle.
+        Make("AndroidBattleBackListener", battle, typeof(AndroidBattleBackListener)).GetComponent<TouchBasic>()._activeWhenPaused = true;
         Make("BattleInitialiser", null, typeof(BattleInitialiser));
     }
 

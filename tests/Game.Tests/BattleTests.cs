@@ -253,6 +253,23 @@ public class BattleTests : EngineTest
         Assert.False(GameData.Instance.data.tutorials.ShouldPlayTutorial(TutorialType.TUT_TARGET_SELECT));
     }
 
+    // The back key pauses the battle (time stops, the pause menu shows); in the pause it leaves for the main menu.
+    [Fact]
+    public void TheBackKeyPausesTheBattleAndInThePauseLeavesIt()
+    {
+        BattlePlayer.Open(0, 1);
+        EngineHost.Step(100);
+        EngineHost.KeyUp(KeyCode.Escape);
+        EngineHost.Step(20);
+        Assert.Equal(TouchController.TouchState.PAUSED, TouchController.Instance.GetTouchState());
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(GameObject.Find("MainMenuButton") != null);
+
+        EngineHost.KeyUp(KeyCode.Escape);
+        Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
     // Stars from the average move score of a won battle: over 0.8 three, over 0.6 two, over 0.4 one; a lost battle none.
     [Fact]
     public void StarsComeFromTheAverageScoreOfAWonBattle()
