@@ -76,6 +76,7 @@ public class BattleTests : EngineTest
         Assert.InRange(damage, 0.9f * expected - 0.01f, 1.1f * expected + 0.01f);
         Assert.Equal(1, battle._progress.totalMoves);
         Assert.Equal(score, battle._progress.averageScore);
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("[Exception]"));
     }
 
     [Fact]
@@ -135,6 +136,7 @@ public class BattleTests : EngineTest
         Assert.True(fury.GetComponent<BattleCharacter>().HasDeathEffectBeenTriggered());
         Assert.Empty(battle._bossEnemies);
         Assert.True(battle._progress.IsWon());
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("[Exception]"));
     }
 
     // A won story battle marks the next scene reached and saves, the end screen awards its stars and XP, and Continue goes
@@ -151,6 +153,7 @@ public class BattleTests : EngineTest
         Assert.InRange(stars, 1, 3);
         Assert.True(GameData.Instance.data.progress.HasReached(0, 2));
         Assert.True(GameData.Instance.data.progress.HasReached(0, 3));
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("[Exception]"));
 
         // Stars, then XP ticking into the levels, then the buttons wait.
         EngineHost.Step(60 * 8);
