@@ -155,11 +155,20 @@ public class BattleTests : EngineTest
         Assert.True(GameData.Instance.data.progress.HasReached(0, 3));
         Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("[Exception]"));
 
-        // Stars, then XP ticking into the levels, then the buttons wait.
-        EngineHost.Step(60 * 8);
+        // Stars, then XP ticking into the levels (a level gained shows a +1), then the buttons wait. Each move made is a
+        // point of XP; level 1 takes 1.2.
+        bool plusOne = false;
+        for (int frame = 0; frame < 60 * 8; frame++)
+        {
+            EngineHost.Step();
+            plusOne |= Object.FindObjectOfType<PlusOne>() != null;
+        }
+        Assert.True(plusOne);
+        string hero = battle._progress.rangerMoves.OrderByDescending(r => r.Value.Values.Sum()).First().Key;
+        int level = GameData.Instance.data.rangerLevels.GetLevel(hero);
+        Assert.True(level > 1);
         Assert.True(GameObject.Find("NextButton") != null);
         Assert.True(GameObject.Find("BackButton") == null);
-        Assert.True(GameData.Instance.data.rangerLevels.GetXpT("red") > 0f || GameData.Instance.data.rangerLevels.GetLevel("red") > 1);
         BattlePlayer.Tap("NextButton");
         Assert.True(EngineHost.RunUntil(() => StartTests.On("ComicMovieScene"), 600));
         Assert.Equal(2, GameData.Instance._currentScene);
@@ -168,7 +177,7 @@ public class BattleTests : EngineTest
         GameSave save = SaveLoad.GetSavedGame();
         Assert.True(save.progress.HasReached(0, 3));
         Assert.Equal(stars, save.scores.chapters[0].stars[1]);
-        Assert.True(save.rangerLevels.GetXpT("red") > 0f || save.rangerLevels.GetLevel("red") > 1);
+        Assert.Equal(level, save.rangerLevels.GetLevel(hero));
     }
 
     // A lost battle saves no progress, its end screen offers only Replay, and Replay starts the same battle again.
