@@ -106,10 +106,12 @@ public class BattleTests : EngineTest
         Assert.True(ranger.GetHealthT() > hit);
     }
 
-    // Chapter 1's third battle (a vivex and the boss fury): the boss's special attack comes, the guard targets tapped
-    // put up a shield that takes part of the hit, and the battle is won once the KO'd boss has had its last words.
+    // Chapter 1's third battle (a vivex and the boss fury): the enemy AI's turns follow its rules (a special attack comes
+    // no sooner than the third enemy turn, then with one or two other turns between, and with no fodder left the boss
+    // attacks); the guard targets tapped put up a shield that takes part of the special's hit; and the battle is won once
+    // the KO'd boss has had its last words.
     [Fact]
-    public void TheBossSpecialIsGuardedAndTheBattleEndsWithTheKodBoss()
+    public void TheBossBattleFollowsTheEnemyRulesGuardsTheSpecialAndEndsWithTheKodBoss()
     {
         BattlePlayer.Open(0, 5);
         EngineHost.Step();
@@ -118,20 +120,39 @@ public class BattleTests : EngineTest
         Assert.Equal("fury", fury.name);
         Assert.Equal(new[] { "fury", "vivex" }, battle._totalEnemies.Select(e => e.name));
 
-        Dictionary<GameObject, float> before = null;
+        // Each enemy turn as it starts: "S" for the special, else the attacker, with "!" when no fodder is left.
+        List<string> turns = new List<string>();
+        bool normal = false, special = false;
+        Dictionary<GameObject, float> beforeSpecial = null;
+        float guardedHit = -1f;
         Assert.True(BattlePlayer.Play(() =>
         {
-            before = before ?? (Object.FindObjectsOfType<NewGuardTarget>().Length > 0 ? battle._rangers_live.ToDictionary(r => r, r => r.GetComponent<BattleCharacter>().GetHealthT()) : null);
-            return before != null && EnemyTurn_Special.Instance._state == EnemyTurn_Special.State.MoveCompleted;
-        }, 60 * 300, () => 1));
-        Assert.NotNull(before);
-        foreach (var pair in before)
-        {
-            // An unguarded special takes at least 76.5 points.
-            Assert.InRange((pair.Value - pair.Key.GetComponent<BattleCharacter>().GetHealthT()) * GlobalVariables.hp_ranger, 1f, 76f);
-        }
+            if (!normal && EnemyTurn_Normal.Instance._chosenMove != null)
+            {
+                turns.Add(battle.GetChosenEnemy().name + (battle._foderEnemies.Count == 0 ? "!" : ""));
+            }
+            if (!special && EnemyTurn_Special.Instance._chosenMove != null)
+            {
+                turns.Add("S");
+                beforeSpecial = battle._rangers_live.ToDictionary(r => r, r => r.GetComponent<BattleCharacter>().GetHealthT());
+            }
+            if (special && EnemyTurn_Special.Instance._chosenMove == null && guardedHit < 0f)
+            {
+                guardedHit = beforeSpecial.Max(pair => (pair.Value - pair.Key.GetComponent<BattleCharacter>().GetHealthT()) * GlobalVariables.hp_ranger);
+            }
+            normal = EnemyTurn_Normal.Instance._chosenMove != null;
+            special = EnemyTurn_Special.Instance._chosenMove != null;
+            return GameObject.Find("EndScreen3(Clone)") != null;
+        }, 60 * 400, () => 1));
 
-        Assert.True(BattlePlayer.Play(() => GameObject.Find("EndScreen3(Clone)") != null, 60 * 400, () => 1));
+        string sequence = string.Join(" ", turns);
+        Assert.Contains("S", turns);
+        Assert.True(turns.IndexOf("S") >= 2, sequence);
+        Assert.DoesNotMatch(@"S S|S [^S ]+ [^S ]+ [^S ]+", sequence);
+        Assert.All(turns.Where(t => t.EndsWith("!")), t => Assert.Equal("fury!", t));
+        // An unguarded special takes at least 76.5 points from each ranger.
+        Assert.InRange(guardedHit, 1f, 76f);
+
         Assert.True(fury.GetComponent<BattleCharacter>().IsDead());
         Assert.True(fury.GetComponent<BattleCharacter>().HasDeathEffectBeenTriggered());
         Assert.Empty(battle._bossEnemies);
