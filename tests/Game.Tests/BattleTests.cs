@@ -9,11 +9,6 @@ using Object = UnityEngine.Object;
 // Story battles on the battle scene of the player's table, driven by touches through the TouchController.
 public class BattleTests : EngineTest
 {
-    static string SaveFile
-    {
-        get { return Application.persistentDataPath + "/stSavedGamesTest_14.gd"; }
-    }
-
     [Fact]
     public void TheBattleSetsUpTheChaptersTeamsAndTappingARangerOffersItsMoves()
     {
@@ -79,6 +74,7 @@ public class BattleTests : EngineTest
         Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("[Exception]"));
     }
 
+    // A power-up left unplayed scores 0, and the attack still deals the fixed quarter of the damage.
     [Fact]
     public void AMissedMiniGameStillDealsTheFixedQuarterOfTheDamage()
     {
@@ -307,13 +303,11 @@ public class BattleTests : EngineTest
     [Fact]
     public void StarsComeFromTheAverageScoreOfAWonBattle()
     {
-        StartTests.Boot();
         Assert.Equal(new[] { 0, 1, 1, 2, 2, 3, 0 }, new[] { 0.4f, 0.41f, 0.6f, 0.61f, 0.8f, 0.81f, 1f }.Select((score, i) =>
         {
             BattleProgress progress = new BattleProgress();
             progress.RegisterRanger("red");
-            progress.AddRangerMove("red", GlobalVariables.AttackID.ATTACK_ID_PUNCH, 1f);
-            progress.AddRangerMove("red", GlobalVariables.AttackID.ATTACK_ID_PUNCH, 2f * score - 1f);
+            progress.AddRangerMove("red", GlobalVariables.AttackID.ATTACK_ID_PUNCH, score);
             progress.rangersWon = i < 6;
             return progress.GetNumStarsWon();
         }));
@@ -324,9 +318,9 @@ public class BattleTests : EngineTest
 static class BattlePlayer
 {
     // Boots to the main menu and opens a chapter's battle scene as GameData.GoToNextScene does after its comic.
-    internal static void Open(int chapter, int scene, Action registerMore = null)
+    internal static void Open(int chapter, int scene)
     {
-        StartTests.Boot(registerMore);
+        StartTests.Boot();
         Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
         AppController.Instance.GoToScene(chapter, scene);
         Assert.True(EngineHost.RunUntil(() => StartTests.On("BattleScene"), 600));
