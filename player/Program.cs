@@ -233,12 +233,13 @@ public static class Program
         }
     }
 
-    // What the user sees on a tappable: its text, else its picture's name.
+    // What the user sees on a tappable: its text, else its picture's name, else the look of a part on it (a symbol).
     static string Label(GameObject go)
     {
         string text = go.GetComponentsInChildren<Text>().Select(t => t.text).FirstOrDefault(t => !string.IsNullOrEmpty(t));
         Image picture = go.GetComponentsInChildren<Image>().FirstOrDefault(i => i.sprite != null);
-        return text ?? (picture != null ? Path.GetFileName(picture.sprite.name) : null);
+        Renderer part = go.GetComponentsInChildren<Renderer>().FirstOrDefault(r => r.gameObject != go && r.sharedMaterial != null && !r.sharedMaterial.name.StartsWith("Default-Material"));
+        return text ?? (picture != null ? Path.GetFileName(picture.sprite.name) : part != null ? Path.GetFileName(part.sharedMaterial.name.Replace(" (Instance)", "")) : null);
     }
 
     // An object a finger can touch called NAME, or at the end of a path (Parent/Child), or showing NAME.
@@ -246,7 +247,8 @@ public static class Program
     {
         string[] path = name.Split('/');
         // Of several, the one nearest the middle of the screen, where the user looks.
-        GameObject found = Tappables().OrderBy(go => Vector2.Distance(ScreenPoint(go).Value, new Vector2(Screen.width / 2f, Screen.height / 2f))).FirstOrDefault(go =>
+        // Of several at one distance, the newest.
+        GameObject found = Tappables().Reverse().OrderBy(go => Vector2.Distance(ScreenPoint(go).Value, new Vector2(Screen.width / 2f, Screen.height / 2f))).FirstOrDefault(go =>
         {
             Transform t = go.transform;
             if (Label(go) == name)
@@ -329,7 +331,10 @@ public static class Program
         {
             Vector2 p = ScreenPoint(go).Value;
             string label = Label(go);
-            Console.WriteLine("[player] tappable: " + (go.transform.parent != null ? go.transform.parent.name + "/" : "") + go.name + (label != null ? " \"" + label + "\"" : "") + " at " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
+            // A part turned in the screen's plane (a swipe guide's bar) shows its angle.
+            Vector3? axis = go.GetComponentsInChildren<Transform>().Select(t => (Vector3?)(t.rotation * new Vector3(1f, 0f, 0f))).FirstOrDefault(r => Math.Abs(r.Value.z) < 0.01f && Math.Abs(r.Value.y) > 0.01f);
+            string turned = axis == null ? "" : " turned " + Mathf.RoundToInt((float)(Math.Atan2(axis.Value.y, axis.Value.x) * 180.0 / Math.PI)) + " degrees";
+            Console.WriteLine("[player] tappable: " + (go.transform.parent != null ? go.transform.parent.name + "/" : "") + go.name + (label != null ? " \"" + label + "\"" : "") + turned + " at " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
         }
     }
 
