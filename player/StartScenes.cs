@@ -67,6 +67,7 @@ public static class StartScenes
         ArenaScenes.Register();
         ServicesScenes.Register();
         BookshelfScenes.Register();
+        InBattleScenes.Register();
     }
 
     static void SplashScreen()
