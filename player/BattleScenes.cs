@@ -210,7 +210,8 @@ public static class BattleScenes
         battle.GetComponent<BattleScene>()._audioMixer = new AudioMixer();
         Make("TutorialManager", battle, typeof(TutorialManager), typeof(AudioSource));
         Make("VOManager", battle, typeof(VOManager), typeof(AudioSource));
-        Make("AndroidBattleBackListener", battle, typeof(AndroidBattleBackListener));
+        // The back key is heard while paused too, where a second press leaves the battle.
+        Make("AndroidBattleBackListener", battle, typeof(AndroidBattleBackListener)).GetComponent<TouchBasic>()._activeWhenPaused = true;
         Make("BattleInitialiser", null, typeof(BattleInitialiser));
     }
 

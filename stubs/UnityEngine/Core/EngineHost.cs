@@ -25,6 +25,7 @@ namespace UnityEngine
             Application.ClearLogHandlers();
             Time.Clear();
             Input.Clear();
+            GUI.labels.Clear();
             Application.dataFolder = persistentDataPath;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Application.platform = RuntimePlatform.Android;

@@ -1,12 +1,23 @@
-// Stand-in for the engine's immediate-mode GUI, GUIText, GUITexture and Gizmos: values are kept, nothing is drawn.
+// Stand-in for the engine's immediate-mode GUI, GUIText, GUITexture and Gizmos: values are kept, nothing is drawn; a text
+// label is shown as a log line when the text at its place changes.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public static class GUI
     {
+        internal static readonly Dictionary<Rect, string> labels = new Dictionary<Rect, string>();
+
         public static int depth { get; set; }
 
         public static void Label(Rect position, string text)
         {
+            string shown;
+            if (!labels.TryGetValue(position, out shown) || shown != text)
+            {
+                labels[position] = text;
+                Debug.Log("[GUI] " + text);
+            }
         }
 
         public static void Label(Rect position, Texture image, GUIStyle style)
