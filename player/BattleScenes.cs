@@ -248,7 +248,8 @@ public static class BattleScenes
             menu._burgerButton = MenuButton("BurgerButton", p, 0.09f, typeof(OnPauseTapped));
             menu._pauseButton = MenuButton("PauseButton", p, 0.09f, typeof(OnPauseTapped));
             menu._mainMenuButton = MenuButton("MainMenuButton", menu._pauseOverlayBackground, -0.1f, typeof(OnGoToMainMenuTapped));
-            menu._backButton = MenuButton("BackButton", menu._pauseOverlayBackground, -0.1f, typeof(OnGoToMainMenuTapped));
+            // The arena's back button, which leads out to the arena's battle select.
+            menu._backButton = MenuButton("BackButton", menu._pauseOverlayBackground, -0.1f, typeof(OnGoToChapterSelectTapped));
             MenuButton("ReplayButton", menu._pauseOverlayBackground, 0.1f, typeof(OnReplayTapped));
         });
         EngineHost.RegisterPrefab(UIPrefabs + "hpBar_ranger", p =>
