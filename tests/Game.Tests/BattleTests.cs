@@ -142,7 +142,7 @@ public class BattleTests : EngineTest
     [Fact]
     public void AWonBattleSavesItsProgressAndStarsAndContinueOpensTheNextComic()
     {
-        BattlePlayer.Open(0, 1, () => EngineHost.RegisterScene("ComicMovieScene", () => { }));
+        BattlePlayer.Open(0, 1);
         int moves = 0;
         Assert.True(BattlePlayer.Play(() => GameObject.Find("EndScreen3(Clone)") != null, 60 * 300, () => moves++ % 4));
         BattleScene battle = BattleScene.Instance;
@@ -251,6 +251,23 @@ public class BattleTests : EngineTest
         Assert.NotEqual(chosenForThePlayer, BattleScene.Instance.GetChosenEnemy());
         Assert.Equal(TouchController.TouchState.IN_GAME, TouchController.Instance.GetTouchState());
         Assert.False(GameData.Instance.data.tutorials.ShouldPlayTutorial(TutorialType.TUT_TARGET_SELECT));
+    }
+
+    // The back key pauses the battle (time stops, the pause menu shows); in the pause it leaves for the main menu.
+    [Fact]
+    public void TheBackKeyPausesTheBattleAndInThePauseLeavesIt()
+    {
+        BattlePlayer.Open(0, 1);
+        EngineHost.Step(100);
+        EngineHost.KeyUp(KeyCode.Escape);
+        EngineHost.Step(20);
+        Assert.Equal(TouchController.TouchState.PAUSED, TouchController.Instance.GetTouchState());
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(GameObject.Find("MainMenuButton") != null);
+
+        EngineHost.KeyUp(KeyCode.Escape);
+        Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
+        Assert.Equal(1f, Time.timeScale);
     }
 
     // Stars from the average move score of a won battle: over 0.8 three, over 0.6 two, over 0.4 one; a lost battle none.

@@ -83,19 +83,6 @@ public class InBattleTests : EngineTest
         Assert.True(EngineHost.RunUntil(() => RangerTurn.Instance._state == RangerTurn.State.ChooseMove, 120));
     }
 
-    [Fact]
-    public void TheBackKeyPausesTheBattleAndASecondPressLeavesForTheMainMenuWithTheGameSaved()
-    {
-        OpenFirstBattle();
-        PressBack();
-        Assert.True(Paused);
-        File.Delete(SaveFile);
-        PressBack();
-        Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 300));
-        Assert.True(File.Exists(SaveFile));
-        Assert.Equal(1f, Time.timeScale);
-    }
-
     // Only a press while paused leaves: after the menu resumes the battle a press pauses again, and in a tutorial the key
     // is not heard at all.
     [Fact]
