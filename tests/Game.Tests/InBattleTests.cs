@@ -127,13 +127,22 @@ public class InBattleTests : EngineTest
 
         Assert.True(BattlePlayer.Play(() => turn._state == RangerTurn.State.PowerUp, 60 * 30, () => 3));
         Assert.Equal(0f, battle._progress.GetComboT());
-        BattleCharacter target = battle.GetChosenEnemy().GetComponent<BattleCharacter>();
-        float health = target.GetHealthT();
         int moves = battle._progress.totalMoves;
+        Assert.True(BattlePlayer.Play(() => turn._state == RangerTurn.State.AnimateMove, 60 * 60, () => 3));
+        EngineHost.Step();
+        // Both rangers of the pair attack the same enemy, each at one and a half times the damage the score gives.
+        Attack_Base[] attacks = AttackManager.Instance.GetComponents<Attack_Base>();
+        Assert.Equal(new[] { battle.GetComboRanger1(), battle.GetComboRanger2() }, attacks.Select(a => Field<GameObject>(a, "_actor")));
+        Assert.All(attacks, a => Assert.Same(battle.GetChosenEnemy(), Field<GameObject>(a, "_target")));
+        float expected = 1.5f * (25f + 75f * turn._achievedScore);
+        Assert.All(attacks, a => Assert.InRange(Field<float>(a, "_damage"), 0.9f * expected - 0.01f, 1.1f * expected + 0.01f));
         Assert.True(BattlePlayer.Play(() => turn._state == RangerTurn.State.MoveCompleted, 60 * 60, () => 3));
         Assert.Equal(moves + 2, battle._progress.totalMoves);
-        float expected = 1.5f * (25f + 75f * turn._achievedScore);
-        Assert.InRange((health - target.GetHealthT()) * GlobalVariables.hp_enemy, Mathf.Min(health * GlobalVariables.hp_enemy, 2f * 0.9f * expected) - 0.01f, 2f * 1.1f * expected + 0.01f);
+    }
+
+    static T Field<T>(Attack_Base attack, string name)
+    {
+        return (T)typeof(Attack_Base).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(attack);
     }
 
     // The combo button does nothing until the meter is full; full, it switches the combo on and off; with one ranger left
