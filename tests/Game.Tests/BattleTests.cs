@@ -9,11 +9,6 @@ using Object = UnityEngine.Object;
 // Story battles on the battle scene of the player's table, driven by touches through the TouchController.
 public class BattleTests : EngineTest
 {
-    static string SaveFile
-    {
-        get { return Application.persistentDataPath + "/stSavedGamesTest_14.gd"; }
-    }
-
     [Fact]
     public void TheBattleSetsUpTheChaptersTeamsAndTappingARangerOffersItsMoves()
     {
@@ -76,8 +71,10 @@ public class BattleTests : EngineTest
         Assert.InRange(damage, 0.9f * expected - 0.01f, 1.1f * expected + 0.01f);
         Assert.Equal(1, battle._progress.totalMoves);
         Assert.Equal(score, battle._progress.averageScore);
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("[Exception]"));
     }
 
+    // A power-up left unplayed scores 0, and the attack still deals the fixed quarter of the damage.
     [Fact]
     public void AMissedMiniGameStillDealsTheFixedQuarterOfTheDamage()
     {
@@ -105,10 +102,12 @@ public class BattleTests : EngineTest
         Assert.True(ranger.GetHealthT() > hit);
     }
 
-    // Chapter 1's third battle (a vivex and the boss fury): the boss's special attack comes, the guard targets tapped
-    // put up a shield that takes part of the hit, and the battle is won once the KO'd boss has had its last words.
+    // Chapter 1's third battle (a vivex and the boss fury): the enemy AI's turns follow its rules (a special attack comes
+    // no sooner than the third enemy turn, then with one or two other turns between, and with no fodder left the boss
+    // attacks); the guard targets tapped put up a shield that takes part of the special's hit; and the battle is won once
+    // the KO'd boss has had its last words.
     [Fact]
-    public void TheBossSpecialIsGuardedAndTheBattleEndsWithTheKodBoss()
+    public void TheBossBattleFollowsTheEnemyRulesGuardsTheSpecialAndEndsWithTheKodBoss()
     {
         BattlePlayer.Open(0, 5);
         EngineHost.Step();
@@ -117,24 +116,44 @@ public class BattleTests : EngineTest
         Assert.Equal("fury", fury.name);
         Assert.Equal(new[] { "fury", "vivex" }, battle._totalEnemies.Select(e => e.name));
 
-        Dictionary<GameObject, float> before = null;
+        // Each enemy turn as it starts: "S" for the special, else the attacker, with "!" when no fodder is left.
+        List<string> turns = new List<string>();
+        bool normal = false, special = false;
+        Dictionary<GameObject, float> beforeSpecial = null;
+        float guardedHit = -1f;
         Assert.True(BattlePlayer.Play(() =>
         {
-            before = before ?? (Object.FindObjectsOfType<NewGuardTarget>().Length > 0 ? battle._rangers_live.ToDictionary(r => r, r => r.GetComponent<BattleCharacter>().GetHealthT()) : null);
-            return before != null && EnemyTurn_Special.Instance._state == EnemyTurn_Special.State.MoveCompleted;
-        }, 60 * 300, () => 1));
-        Assert.NotNull(before);
-        foreach (var pair in before)
-        {
-            // An unguarded special takes at least 76.5 points.
-            Assert.InRange((pair.Value - pair.Key.GetComponent<BattleCharacter>().GetHealthT()) * GlobalVariables.hp_ranger, 1f, 76f);
-        }
+            if (!normal && EnemyTurn_Normal.Instance._chosenMove != null)
+            {
+                turns.Add(battle.GetChosenEnemy().name + (battle._foderEnemies.Count == 0 ? "!" : ""));
+            }
+            if (!special && EnemyTurn_Special.Instance._chosenMove != null)
+            {
+                turns.Add("S");
+                beforeSpecial = battle._rangers_live.ToDictionary(r => r, r => r.GetComponent<BattleCharacter>().GetHealthT());
+            }
+            if (special && EnemyTurn_Special.Instance._chosenMove == null && guardedHit < 0f)
+            {
+                guardedHit = beforeSpecial.Max(pair => (pair.Value - pair.Key.GetComponent<BattleCharacter>().GetHealthT()) * GlobalVariables.hp_ranger);
+            }
+            normal = EnemyTurn_Normal.Instance._chosenMove != null;
+            special = EnemyTurn_Special.Instance._chosenMove != null;
+            return GameObject.Find("EndScreen3(Clone)") != null;
+        }, 60 * 400, () => 1));
 
-        Assert.True(BattlePlayer.Play(() => GameObject.Find("EndScreen3(Clone)") != null, 60 * 400, () => 1));
+        string sequence = string.Join(" ", turns);
+        Assert.Contains("S", turns);
+        Assert.True(turns.IndexOf("S") >= 2, sequence);
+        Assert.DoesNotMatch(@"S S|S [^S ]+ [^S ]+ [^S ]+", sequence);
+        Assert.All(turns.Where(t => t.EndsWith("!")), t => Assert.Equal("fury!", t));
+        // An unguarded special takes at least 76.5 points from each ranger.
+        Assert.InRange(guardedHit, 1f, 76f);
+
         Assert.True(fury.GetComponent<BattleCharacter>().IsDead());
         Assert.True(fury.GetComponent<BattleCharacter>().HasDeathEffectBeenTriggered());
         Assert.Empty(battle._bossEnemies);
         Assert.True(battle._progress.IsWon());
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("[Exception]"));
     }
 
     // A won story battle marks the next scene reached and saves, the end screen awards its stars and XP, and Continue goes
@@ -151,12 +170,22 @@ public class BattleTests : EngineTest
         Assert.InRange(stars, 1, 3);
         Assert.True(GameData.Instance.data.progress.HasReached(0, 2));
         Assert.True(GameData.Instance.data.progress.HasReached(0, 3));
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("[Exception]"));
 
-        // Stars, then XP ticking into the levels, then the buttons wait.
-        EngineHost.Step(60 * 8);
+        // Stars, then XP ticking into the levels (a level gained shows a +1), then the buttons wait. Each move made is a
+        // point of XP; level 1 takes 1.2.
+        bool plusOne = false;
+        for (int frame = 0; frame < 60 * 8; frame++)
+        {
+            EngineHost.Step();
+            plusOne |= Object.FindObjectOfType<PlusOne>() != null;
+        }
+        Assert.True(plusOne);
+        string hero = battle._progress.rangerMoves.OrderByDescending(r => r.Value.Values.Sum()).First().Key;
+        int level = GameData.Instance.data.rangerLevels.GetLevel(hero);
+        Assert.True(level > 1);
         Assert.True(GameObject.Find("NextButton") != null);
         Assert.True(GameObject.Find("BackButton") == null);
-        Assert.True(GameData.Instance.data.rangerLevels.GetXpT("red") > 0f || GameData.Instance.data.rangerLevels.GetLevel("red") > 1);
         BattlePlayer.Tap("NextButton");
         Assert.True(EngineHost.RunUntil(() => StartTests.On("ComicMovieScene"), 600));
         Assert.Equal(2, GameData.Instance._currentScene);
@@ -165,7 +194,7 @@ public class BattleTests : EngineTest
         GameSave save = SaveLoad.GetSavedGame();
         Assert.True(save.progress.HasReached(0, 3));
         Assert.Equal(stars, save.scores.chapters[0].stars[1]);
-        Assert.True(save.rangerLevels.GetXpT("red") > 0f || save.rangerLevels.GetLevel("red") > 1);
+        Assert.Equal(level, save.rangerLevels.GetLevel(hero));
     }
 
     // A lost battle saves no progress, its end screen offers only Replay, and Replay starts the same battle again.
@@ -274,13 +303,11 @@ public class BattleTests : EngineTest
     [Fact]
     public void StarsComeFromTheAverageScoreOfAWonBattle()
     {
-        StartTests.Boot();
         Assert.Equal(new[] { 0, 1, 1, 2, 2, 3, 0 }, new[] { 0.4f, 0.41f, 0.6f, 0.61f, 0.8f, 0.81f, 1f }.Select((score, i) =>
         {
             BattleProgress progress = new BattleProgress();
             progress.RegisterRanger("red");
-            progress.AddRangerMove("red", GlobalVariables.AttackID.ATTACK_ID_PUNCH, 1f);
-            progress.AddRangerMove("red", GlobalVariables.AttackID.ATTACK_ID_PUNCH, 2f * score - 1f);
+            progress.AddRangerMove("red", GlobalVariables.AttackID.ATTACK_ID_PUNCH, score);
             progress.rangersWon = i < 6;
             return progress.GetNumStarsWon();
         }));
@@ -291,9 +318,9 @@ public class BattleTests : EngineTest
 static class BattlePlayer
 {
     // Boots to the main menu and opens a chapter's battle scene as GameData.GoToNextScene does after its comic.
-    internal static void Open(int chapter, int scene, Action registerMore = null)
+    internal static void Open(int chapter, int scene)
     {
-        StartTests.Boot(registerMore);
+        StartTests.Boot();
         Assert.True(EngineHost.RunUntil(() => StartTests.On("MainMenu"), 600));
         AppController.Instance.GoToScene(chapter, scene);
         Assert.True(EngineHost.RunUntil(() => StartTests.On("BattleScene"), 600));
