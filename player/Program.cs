@@ -220,17 +220,23 @@ public static class Program
     }
 
     // The active objects a finger can touch: UI buttons not under another module, and colliders on screen.
-    static IEnumerable<GameObject> Tappables()
+    static IEnumerable<GameObject> Tappables(bool covered = false)
     {
         foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
         {
             Button button = go.GetComponent<Button>();
             Vector2? point = ScreenPoint(go);
-            if (point != null && (button != null ? EventSystem.ButtonAt(point.Value) == button : go.GetComponent<Collider>() != null))
+            if (point != null && (button != null ? button.interactable && (covered || EventSystem.ButtonAt(point.Value) == button) : go.GetComponent<Collider>() != null))
             {
                 yield return go;
             }
         }
+    }
+
+    static bool Covered(GameObject go)
+    {
+        Button button = go.GetComponent<Button>();
+        return button != null && EventSystem.ButtonAt(ScreenPoint(go).Value) != button;
     }
 
     // What the user sees on a tappable: its text, else its picture's name, else the look of a part on it (a symbol).
@@ -246,9 +252,9 @@ public static class Program
     static GameObject Find(string name)
     {
         string[] path = name.Split('/');
-        // Of several, the one nearest the middle of the screen, where the user looks.
-        // Of several at one distance, the newest.
-        GameObject found = Tappables().Reverse().OrderBy(go => Vector2.Distance(ScreenPoint(go).Value, new Vector2(Screen.width / 2f, Screen.height / 2f))).FirstOrDefault(go =>
+        // A finger lands where a button shows even under another module's window (a tap outside that window). Of several,
+        // an uncovered one, then the one nearest the middle, then the newest.
+        GameObject found = Tappables(true).Reverse().OrderBy(Covered).ThenBy(go => Vector2.Distance(ScreenPoint(go).Value, new Vector2(Screen.width / 2f, Screen.height / 2f))).FirstOrDefault(go =>
         {
             Transform t = go.transform;
             if (Label(go) == name)
