@@ -330,8 +330,9 @@ public static class Program
         Console.WriteLine("[player] scene: " + SceneManager.GetActiveScene().name);
         foreach (UIModule module in UnityEngine.Object.FindObjectsOfType<UIModule>())
         {
-            IEnumerable<string> texts = module.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t));
-            Console.WriteLine("[player] open: " + module.name + string.Concat(texts.Select(t => " \"" + t + "\"")));
+            // Its texts, and the pictures it shows (a star won, a portrait), in the order they are laid out.
+            IEnumerable<string> texts = module.GetComponentsInChildren<Graphic>().Select(g => g is Text ? (string.IsNullOrEmpty(((Text)g).text) ? null : "\"" + ((Text)g).text + "\"") : g is Image && g.enabled && ((Image)g).sprite != null ? Path.GetFileName(((Image)g).sprite.name) : null).Where(t => t != null);
+            Console.WriteLine("[player] open: " + module.name + string.Concat(texts.Select(t => " " + t)));
         }
         foreach (GameObject go in Tappables())
         {
