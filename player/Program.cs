@@ -80,16 +80,17 @@ public static class Program
             switch (step)
             {
                 case "tap":
-                    int count = 1;
-                    if (i + 2 < steps.Count && int.TryParse(steps[i + 2], out count))
+                    string tapped = steps[++i];
+                    int count;
+                    if (i + 1 < steps.Count && int.TryParse(steps[i + 1], out count))
                     {
-                        steps.RemoveAt(i + 2);
+                        i++;
                     }
                     else
                     {
                         count = 1;
                     }
-                    if (!Tap(steps[++i], count)) return 1;
+                    if (!Tap(tapped, count)) return 1;
                     break;
                 case "swipe":
                     if (!Swipe(steps[i + 1], float.Parse(steps[i + 2]), float.Parse(steps[i + 3]))) return 1;
@@ -219,19 +220,20 @@ public static class Program
         return p.z >= 0f && p.x >= 0f && p.y >= 0f && p.x <= Screen.width && p.y <= Screen.height;
     }
 
-    // The active objects a finger can touch: UI buttons not under another module, and colliders on screen.
-    static IEnumerable<GameObject> Tappables(bool covered = false)
+    // The active objects a finger can touch: interactable UI buttons, covered or not, and colliders on screen.
+    static IEnumerable<GameObject> Tappables()
     {
         foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
         {
             Button button = go.GetComponent<Button>();
-            Vector2? point = ScreenPoint(go);
-            if (point != null && (button != null ? button.interactable && (covered || EventSystem.ButtonAt(point.Value) == button) : go.GetComponent<Collider>() != null))
+            if (ScreenPoint(go) != null && (button != null ? button.interactable : go.GetComponent<Collider>() != null))
             {
                 yield return go;
             }
         }
     }
+
+    // A button under another module's window.
 
     static bool Covered(GameObject go)
     {
@@ -254,7 +256,7 @@ public static class Program
         string[] path = name.Split('/');
         // A finger lands where a button shows even under another module's window (a tap outside that window). Of several,
         // an uncovered one, then the one nearest the middle, then the newest.
-        GameObject found = Tappables(true).Reverse().OrderBy(Covered).ThenBy(go => Vector2.Distance(ScreenPoint(go).Value, new Vector2(Screen.width / 2f, Screen.height / 2f))).FirstOrDefault(go =>
+        GameObject found = Tappables().Reverse().OrderBy(Covered).ThenBy(go => Vector2.Distance(ScreenPoint(go).Value, new Vector2(Screen.width / 2f, Screen.height / 2f))).FirstOrDefault(go =>
         {
             Transform t = go.transform;
             if (Label(go) == name)
@@ -334,7 +336,7 @@ public static class Program
             IEnumerable<string> texts = module.GetComponentsInChildren<Graphic>().Select(g => g is Text ? (string.IsNullOrEmpty(((Text)g).text) ? null : "\"" + ((Text)g).text + "\"") : g is Image && g.enabled && ((Image)g).sprite != null ? Path.GetFileName(((Image)g).sprite.name) : null).Where(t => t != null);
             Console.WriteLine("[player] open: " + module.name + string.Concat(texts.Select(t => " " + t)));
         }
-        foreach (GameObject go in Tappables())
+        foreach (GameObject go in Tappables().Where(go => !Covered(go)))
         {
             Vector2 p = ScreenPoint(go).Value;
             string label = Label(go);

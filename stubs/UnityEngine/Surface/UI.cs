@@ -89,14 +89,20 @@ namespace UnityEngine.EventSystems
         public static Button ButtonAt(Vector2 point)
         {
             UIBehaviour top = null;
+            List<int> topOrder = null;
             foreach (Object o in Engine.FindObjects(typeof(UIBehaviour)))
             {
                 UIBehaviour ui = (UIBehaviour)o;
                 RectTransform rect = ui.transform as RectTransform;
                 bool target = ui is Button || (ui is Graphic && ((Graphic)ui).raycastTarget && rect != null && rect.sizeDelta.x * rect.sizeDelta.y > 0f);
-                if (target && ui.enabled && rect != null && RectTransformUtility.RectangleContainsScreenPoint(rect, point, null) && (top == null || !Above(top.transform, ui.transform)))
+                if (target && ui.enabled && rect != null && RectTransformUtility.RectangleContainsScreenPoint(rect, point, null))
                 {
-                    top = ui;
+                    List<int> order = DrawOrder(ui.transform);
+                    if (top == null || !Above(topOrder, order))
+                    {
+                        top = ui;
+                        topOrder = order;
+                    }
                 }
             }
             for (Transform t = top == null ? null : top.transform; t != null; t = t.parent)
@@ -122,9 +128,8 @@ namespace UnityEngine.EventSystems
         }
 
         // Later siblings, and children over their parents, are drawn on top.
-        static bool Above(Transform a, Transform b)
+        static bool Above(List<int> x, List<int> y)
         {
-            List<int> x = DrawOrder(a), y = DrawOrder(b);
             for (int i = 0; i < Math.Min(x.Count, y.Count); i++)
             {
                 if (x[i] != y[i])
