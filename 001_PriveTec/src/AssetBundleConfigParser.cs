@@ -83,6 +83,11 @@ public class AssetBundleConfigParser
 
 				foreach (XmlNode node in platformNode.ChildNodes)
 				{
+					if ( node.NodeType != XmlNodeType.Element )
+					{
+						continue;
+					}
+
 					// A single bad entry fails the whole parse, and the entries added before it
 					// stay in _configData.
 					if ( !ParseConfigNode( node ) )
