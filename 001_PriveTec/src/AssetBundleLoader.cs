@@ -214,6 +214,7 @@ public class AssetBundleLoader : MonoBehaviour
 			}
 		}
 		//Memory is freed from the web stream
+		_www = null;
 		
 		SucceedDownload();
 	}
@@ -223,6 +224,8 @@ public class AssetBundleLoader : MonoBehaviour
 	/// </summary>
 	private void FailDownload(string errorMessageStringID)
 	{
+		_www = null;
+
 		if ( _onDownloadFailedDelegate != null )
 		{
 			_onDownloadFailedDelegate( errorMessageStringID );
@@ -237,6 +240,7 @@ public class AssetBundleLoader : MonoBehaviour
 	private void SucceedDownload()
 	{
 		AssetBundleHandler.Instance.SetAssetBundle( _bundleBeingDownloaded );
+		_bundleBeingDownloaded = null;
 
 		if ( _onDownloadSucceededDelegate != null )
 		{
