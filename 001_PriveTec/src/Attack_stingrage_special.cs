@@ -114,6 +114,7 @@ public class Attack_stingrage_special : Attack_Base
 		if (_isTestingEnvironment)
 		{
 			SpawnDetonation(_target);
+			HitTarget();
 		}
 	}
 
