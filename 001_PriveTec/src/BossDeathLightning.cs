@@ -62,8 +62,8 @@ public class BossDeathLightning : MonoBehaviour
         int arcs = Random.Range(_minArcs, _maxArcs);
         float time = Random.Range(_minTime, _maxTime);
 
-        // The target is built without adding this transform's position, so it is a world position
-        // near the origin rather than an offset from the character.
+        // The target is built as an offset from the character and is added to this transform's
+        // position before the lightning is moved.
         Vector3 targetPos = new Vector3(Random.Range(_minDist, _maxDist), Random.Range(-0.5f, _maxHeight), Random.Range(_minDist, _maxDist));
         if (Random.value > 0.5f)
         {
@@ -75,7 +75,7 @@ public class BossDeathLightning : MonoBehaviour
             targetPos.z *= -1;
         }
 
-        mover.Move(targetPos, time, arcs, arcRadius, OnLightningComplete);
+        mover.Move(this.transform.position + targetPos, time, arcs, arcRadius, OnLightningComplete);
     }
 
 
