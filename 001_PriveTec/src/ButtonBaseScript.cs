@@ -285,7 +285,8 @@ public abstract class ButtonBaseScript : TouchBasic
 		else
 			newPos.y = _botLeft.y + pheight*yOffset + halfHeight;
 		
-		// Only the scale is applied here; newPos is not assigned to the transform.
+		// apply position and scale
+		gameObject.transform.position = newPos;
 		gameObject.transform.localScale = new Vector3(widthLocal, heightLocal, 0.0f);
 	}
 	
@@ -365,7 +366,7 @@ public abstract class ButtonBaseScript : TouchBasic
 			{
 				_delayT += Time.deltaTime;
 			}
-			else if (_fadeT > 0.0f)
+			else
 			{
 				if (fadeOutTime <= 0.0f)
 				{
@@ -398,6 +399,7 @@ public abstract class ButtonBaseScript : TouchBasic
 	public void FadeOut ()
 	{
 		_fadeOut = true;
+		_fadeIn = false;
 		// FadeIn does not reset _delayT, so after a fade-out the fade-in delay already counts as
 		// elapsed.
 		_delayT = 0.0f;
@@ -406,6 +408,7 @@ public abstract class ButtonBaseScript : TouchBasic
 	public void FadeIn ()
 	{
 		_fadeIn = true;
+		_fadeOut = false;
 	}
 	
 	#endregion
