@@ -122,6 +122,7 @@ public class CameraController : MonoBehaviour
 		if (_isInited) {
 			return;
 		}
+		_isInited = true;
 		_camera = CameraInstance_Main.Instance.GetCamera ();
 		
 
@@ -314,8 +315,11 @@ public class CameraController : MonoBehaviour
 			_defaultLookAt.lastLookAT = DefaultLookAt.LookAtType.LOOK_AT_RANGER;
 		}
 
-		// Random.Range with int bounds leaves out the upper bound; an empty list here would throw
-		// on the index.
+		if (enemyArray.Count == 0) {
+			return;
+		}
+
+		// Random.Range with int bounds leaves out the upper bound.
 		int i = Random.Range (0, enemyArray.Count);
 
 		_defaultLookAt.lookAtTargetStart = _defaultLookAt.lookAtTargetCurrent;
@@ -633,7 +637,7 @@ public class CameraController : MonoBehaviour
 		_f_followDuration = followDuration;
 
 		StopLookAtCoroutines ();
-		StartCoroutine (FollowTargetCameraCoroutine ());
+		StartCoroutine ("FollowTargetCameraCoroutine");
 	}
 
 	private float _o_orbitTime;
