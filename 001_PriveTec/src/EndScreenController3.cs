@@ -382,7 +382,7 @@ public class EndScreenController3 : MonoBehaviour {
         {
             case EndScreenButtonResult.END_SCREEN_BUTTON_CONTINUE:
             {
-                if(ArenaManager.Instance.IsArenaTrainingBattle())
+                if(ArenaManager.Instance.IsArenaTrainingBattle() || ArenaManager.Instance.IsArenaChallengeBattle())
                 {
                     ArenaManager.Instance.ExitArena();
                 }
