@@ -7,6 +7,7 @@ public class GameObjectColorComponent : MonoBehaviour
   private OnColorComplete _callback = null;
 
   private float _totalTime = 0.0f;
+  private Coroutine _colorCoroutine = null;
   private Color _startColor;
   private Color _targetColor;
 
@@ -28,8 +29,11 @@ public class GameObjectColorComponent : MonoBehaviour
     _totalTime = time;
     // Zero or negative time sets the target colour at once and calls back synchronously, so no
     // division by zero ever reaches the coroutine.
-    StopCoroutine(ColorCoroutine());
-    StartCoroutine(ColorCoroutine());
+    if (_colorCoroutine != null)
+    {
+      StopCoroutine(_colorCoroutine);
+    }
+    _colorCoroutine = StartCoroutine(ColorCoroutine());
   }
 
   private void SetColor(Color col)
