@@ -57,6 +57,9 @@ public class GameObjectFader
 		// Immediately fade to the target color
 		if (time <= 0.0f)
 		{
+			_isRunning = false;
+			_gameObject = null;
+
 			gameObject.GetComponent<Renderer>().material.color = endColor;
 
 			callback(gameObject);
@@ -76,7 +79,7 @@ public class GameObjectFader
 
 	public void Begin()
 	{
-		_isRunning = true;
+		_isRunning = (_gameObject != null);
 	}
 
 	public void Stop()
