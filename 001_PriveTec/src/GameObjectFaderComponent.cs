@@ -47,7 +47,7 @@ public class GameObjectFaderComponent : MonoBehaviour
       return;
     }
 
-    StopCoroutine(FadeCoroutine());
+    StopAllCoroutines();
     StartCoroutine(FadeCoroutine());
   }
 
