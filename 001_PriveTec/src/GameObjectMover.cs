@@ -56,6 +56,9 @@ public class GameObjectMover
 		// Immediately move to the target
 		if (time <= 0.0f)
 		{
+			_isRunning = false;
+			_gameObject = null;
+
 			gameObject.transform.position = targetPosition;
 
 			callback(gameObject);
@@ -75,7 +78,7 @@ public class GameObjectMover
 
 	public void Begin()
 	{
-		_isRunning = true;
+		_isRunning = (_gameObject != null);
 	}
 
 	public void Stop()
