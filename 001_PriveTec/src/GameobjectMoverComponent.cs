@@ -11,6 +11,7 @@ public class GameobjectMoverComponent : MonoBehaviour
   private Vector3 _targetPosition;
   private bool _hasArc = false;
   private Vector3 _arcOffset = Vector3.zero;
+  private Coroutine _moveCoroutine = null;
 
   //********* ARC SINGLE AXIS **********
   public enum ArcAxis
@@ -57,6 +58,8 @@ public class GameobjectMoverComponent : MonoBehaviour
     if(time <= 0.0f)
     {
       gameObject.transform.position = targetPosition;
+      _hasArc = false;
+      hasSingleAxisArc = false;
       if (callback != null)
       {
         callback(gameObject);
@@ -69,12 +72,19 @@ public class GameobjectMoverComponent : MonoBehaviour
     _targetPosition = targetPosition;
     _callback = callback;
     _totalTime = time;
-    StopCoroutine(MoveCoroutine());
-    StartCoroutine(MoveCoroutine());
+    if (_moveCoroutine != null)
+    {
+      StopCoroutine(_moveCoroutine);
+    }
+    _moveCoroutine = StartCoroutine(MoveCoroutine());
   }
 
   private IEnumerator MoveCoroutine()
   {
+    bool hasArc = _hasArc;
+    bool singleAxisArc = hasSingleAxisArc;
+    _hasArc = false;
+    hasSingleAxisArc = false;
     float time = 0.0f;
     while(time < _totalTime)
     {
@@ -82,7 +92,7 @@ public class GameobjectMoverComponent : MonoBehaviour
       float moveT = Mathf.Clamp(time / _totalTime, 0.0f, 1.0f);
       Vector3 position = Vector3.Lerp(_startPosition, _targetPosition, moveT);
 
-      if (_hasArc)
+      if (hasArc)
       {
         // Sin(t*PI) is 0 at both ends and 1 at the midpoint, so the arc never moves the start or
         // end points; at t=0.5 the full offset is added.
@@ -92,7 +102,7 @@ public class GameobjectMoverComponent : MonoBehaviour
       }
 
       // Handle singleAxisArc
-      if (hasSingleAxisArc)
+      if (singleAxisArc)
       {
         float arc = Mathf.Sin(moveT * Mathf.PI);
         float combinedArc = arc * _singleAxisArcMagnitude;
