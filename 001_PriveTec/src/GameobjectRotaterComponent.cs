@@ -18,6 +18,8 @@ public class GameobjectRotaterComponent : MonoBehaviour
   private Quaternion _targetRotation = Quaternion.identity;
   private float _totalRotationTime = 0;
   private bool _isEased = false;
+  private Coroutine _infiniteRotationRoutine = null;
+  private Coroutine _targetRotationRoutine = null;
 
   public void RotateInfinite(Axis axis, float speed)
   {
@@ -34,9 +36,12 @@ public class GameobjectRotaterComponent : MonoBehaviour
         break;
     }
 
-    // Each call starts another coroutine, so several calls make the speeds apply more than once
-    // per frame.
-    StartCoroutine(InfiniteRoation());
+    // Each call restarts the single coroutine, so the speeds apply once per frame.
+    if (_infiniteRotationRoutine != null)
+    {
+      StopCoroutine(_infiniteRotationRoutine);
+    }
+    _infiniteRotationRoutine = StartCoroutine(InfiniteRoation());
   }
 
   public void RotateOverTime(Quaternion changeInRotation, float rotationTime, bool isEased=true)
@@ -51,7 +56,11 @@ public class GameobjectRotaterComponent : MonoBehaviour
     _targetRotation = newRotation;
     _totalRotationTime = rotationTime;
     _isEased = isEased;
-    StartCoroutine(TargetRotation());
+    if (_targetRotationRoutine != null)
+    {
+      StopCoroutine(_targetRotationRoutine);
+    }
+    _targetRotationRoutine = StartCoroutine(TargetRotation());
   }
 
   private IEnumerator InfiniteRoation()
