@@ -55,7 +55,7 @@ public class GuardShieldLogic : MonoBehaviour
         {
             // The fade advances by the most recent frame delta, so it stalls if updates stop.
             time += deltaT;
-            float alpha = time / totalTime;
+            float alpha = 1f - time / totalTime;
             Color col = startColor;
             col.a = alpha;
             GetComponent<Renderer>().material.color = col;
