@@ -18,6 +18,8 @@ public class HealthParticleMover : MonoBehaviour {
     private bool _hasArc;
     private Vector3 _arcOffset = Vector3.zero;
 
+    private Coroutine _moveCoroutine;
+
     public void MoveWithArc(Vector3 targetPosition, float time, float arcAngle, float arcMagnitude, OnMoveComplete callback = null)
     {
         Vector3 min = targetPosition - transform.position;
@@ -39,6 +41,7 @@ public class HealthParticleMover : MonoBehaviour {
         if(time <= 0)
         {
             gameObject.transform.position = targetPosition;
+            _hasArc = false;
             if(callback != null)
             {
                 callback(gameObject);
@@ -50,14 +53,18 @@ public class HealthParticleMover : MonoBehaviour {
         _targetPosition = targetPosition;
         _callback = callback;
         _totalTime = time;
-        // MoveCoroutine() creates a new enumerator here, so this stop does not end a move that is
-        // already running.
-        StopCoroutine(MoveCoroutine());
-        StartCoroutine(MoveCoroutine());
+        // Stops a move that is already running before starting the new one.
+        if(_moveCoroutine != null)
+        {
+            StopCoroutine(_moveCoroutine);
+        }
+        _moveCoroutine = StartCoroutine(MoveCoroutine());
     }
 
     private IEnumerator MoveCoroutine()
     {
+        bool hasArc = _hasArc;
+        _hasArc = false;
         float time = 0.0f;
         while(time < _totalTime)
         {
@@ -65,7 +72,7 @@ public class HealthParticleMover : MonoBehaviour {
             float moveT = Mathf.Clamp(time / _totalTime, 0, 1);
             Vector3 position = Vector3.Lerp(_startPosition, _targetPosition, moveT);
 
-            if (_hasArc)
+            if (hasArc)
             {
                 // The sideways offset is zero at both ends and peaks at the halfway point.
                 float arc = Mathf.Sin(moveT * Mathf.PI);
