@@ -13,6 +13,7 @@ public class LightningMover : MonoBehaviour
 	private Vector3 _startPosition;
 	private Vector3 _targetPosition;
 	private List<Vector3> arcPoints = new List<Vector3>();
+	private Coroutine _moveCoroutine;
 
 	public void Move(Vector3 targetPosition, float time, int numArcs, float arcRadius, GameobjectMoverComponent.OnMoveComplete callback = null)
 	{
@@ -33,8 +34,9 @@ public class LightningMover : MonoBehaviour
 		_totalTime = time;
 		int arcs = numArcs;
 		// The point list is start, one offset point per arc, then the target, so it always holds
-		// numArcs + 2 entries. It is not cleared here, so a second Move on the same object appends
-		// to the old path.
+		// numArcs + 2 entries. It is cleared here, so a second Move on the same object starts
+		// a fresh path.
+		arcPoints.Clear();
 		arcPoints.Add(_startPosition);
 		for (int i = 0; i < arcs; i++)
 		{
@@ -63,10 +65,12 @@ public class LightningMover : MonoBehaviour
 
 		arcPoints.Add(_targetPosition);
 
-		// StopCoroutine gets a new iterator here, not the running one, so a coroutine already
-		// started keeps going.
-		StopCoroutine(MoveCoroutine());
-		StartCoroutine(MoveCoroutine());
+		// A coroutine already started is stopped, so only the new one moves the object.
+		if (_moveCoroutine != null)
+		{
+			StopCoroutine(_moveCoroutine);
+		}
+		_moveCoroutine = StartCoroutine(MoveCoroutine());
 	}
 
 	IEnumerator MoveCoroutine()
