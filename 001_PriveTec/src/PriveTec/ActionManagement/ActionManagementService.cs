@@ -58,7 +58,7 @@ namespace PriveTec.ActionManagement
 
 		public void Update()
 		{
-			foreach (KeyValuePair<IActionAgent, Queue<IAction>> entry in enqueuedActions)
+			foreach (KeyValuePair<IActionAgent, Queue<IAction>> entry in new List<KeyValuePair<IActionAgent, Queue<IAction>>>(enqueuedActions))
 			{
 				// An invalid agent's head is force-cancelled and its whole queue cleared before
 				// anything else runs for it.
@@ -114,7 +114,11 @@ namespace PriveTec.ActionManagement
 					{
 						replacementQueue.Enqueue(runningAction);
 					}
-					enqueuedActions[agent] = replacementQueue;
+					enqueuedActions[agent].Clear();
+					foreach (IAction queuedAction in replacementQueue)
+					{
+						enqueuedActions[agent].Enqueue(queuedAction);
+					}
 					Enqueue(agent, action);
 				}
 			}
