@@ -86,7 +86,7 @@ namespace PriveTec.ActionManagement
         {
             // The same force flag is passed to every child, so children that refuse cancellation
             // keep running under their own rules.
-            if (canCancel || forceCancel)
+            if (state != ActionState.Cancelled && (canCancel || forceCancel))
             {
                 state = ActionState.Cancelled;
 
