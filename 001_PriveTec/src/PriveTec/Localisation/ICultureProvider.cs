@@ -11,7 +11,7 @@ namespace PriveTec.Localisation
             get
             {
                 // The fallback returned when anything below throws.
-                CultureInfo cultureInfo = new CultureInfo("en-EN");
+                CultureInfo cultureInfo = new CultureInfo("en");
 
                 try
                 {
