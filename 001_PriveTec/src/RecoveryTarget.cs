@@ -70,6 +70,7 @@ public class RecoveryTarget : TouchBasic
 			_hitDelegate(gameObject);
 		}
 		
+		StopAllCoroutines();
 		StartCoroutine(DieCoroutine());
 		
 		// These calls pass new enumerator instances, so they do not stop the coroutines already

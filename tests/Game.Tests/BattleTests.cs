@@ -100,6 +100,8 @@ public class BattleTests : EngineTest
 
         Assert.True(BattlePlayer.Play(() => enemyTurn._state == EnemyTurn_Normal.State.MoveCompleted, 60 * 30, () => 0));
         Assert.True(ranger.GetHealthT() > hit);
+        // Each orb, tapped as it grows in, shrinks away before the mini-game ends, so it scores.
+        Assert.Contains(EngineHost.Log, line => line.StartsWith("[Log] [Localytics] event Minigames_recovery {Score=10,"));
     }
 
     // Chapter 1's third battle (a vivex and the boss fury): the enemy AI's turns follow its rules (a special attack comes
