@@ -341,13 +341,13 @@ public class SlidingPanelMotionControl : TouchBasic
         }
 
         // secondary panel index
-        if (_currentItemIndex == 0 || (_currentOffset < -ItemPositions[_currentItemIndex] && _currentItemIndex < (ItemPositions.Count - 1)))
+        if (_currentItemIndex < (ItemPositions.Count - 1) && (_currentItemIndex == 0 || _currentOffset < -ItemPositions[_currentItemIndex]))
         {
             _secondClosestIndex = _currentItemIndex + 1;
         }
         else
         {
-            _secondClosestIndex = _currentItemIndex - 1;
+            _secondClosestIndex = Mathf.Max(_currentItemIndex - 1, 0);
         }
     }
 
