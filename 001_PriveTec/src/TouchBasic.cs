@@ -233,6 +233,10 @@ public class TouchBasic : STType
 		// only relay if we 'own' it
 		if( OwnsTouch( data ) == false )
 		{
+			if( _ownedFingerID == data.fingerId )
+			{
+				_ownedFingerID = INVALID_TOUCH;
+			}
 			return;
 		}
 
@@ -349,7 +353,7 @@ public class TouchBasic : STType
 	protected bool OwnsTouch( TouchData data )
 	{
 		// Without a claim isOwned is never set here, so this stays false even for the tracked
-		// finger, which keeps _ownedFingerID set.
+		// finger.
 		return data.isOwned && _ownedFingerID == data.fingerId && _associatedCamera == data.cameraCurrent;
 	}
 
