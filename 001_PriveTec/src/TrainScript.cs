@@ -43,7 +43,7 @@ public class TrainScript : MonoBehaviour {
             if (t < 0.1f) {
                 intensity = t * 20f;
             } else if (t > 0.9f) {
-                intensity = t - 0.9f - 2f;
+                intensity = (1f - t) * 20f;
             }
             _light1.intensity = intensity;
             _light2.intensity = intensity;
