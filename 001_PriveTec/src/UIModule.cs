@@ -39,7 +39,7 @@ public class UIModule : MonoBehaviour
             {
                 //We must have an up-stroke because in the earlier frame atLeastOne phase was marked as ended.
                 //Which means they have finished tapping.
-                if (!_atLeastOneTouchEndedEventRecieved)
+                if (!_atLeastOneTouchEndedEventRecieved || Input.GetTouch(i).phase != TouchPhase.Ended)
                 {
                     continue;
                 }
