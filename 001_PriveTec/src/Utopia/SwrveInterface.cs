@@ -239,6 +239,9 @@ public class SwrveInterface : MonoBehaviour
 			Debug.Log("Loading: " + dataPath);
 			
 	        WWW imageLoader = new WWW("file://" + dataPath);
+			while( !imageLoader.isDone )
+			{
+			}
 
 			if( imageLoader != null && imageLoader.error == null )
 			{
