@@ -141,25 +141,25 @@ public class VivizordAnimations : CharacterAnimations
 		switch (UnityEngine.Random.Range(0, 7))
 		{
 			case 0:
-                newAttack = gameObject.AddComponent<Attack_vivizord_1>();
+                newAttack = attackController.AddComponent<Attack_vivizord_1>();
                 break;
 			case 1:
-                newAttack = gameObject.AddComponent<Attack_vivizord_2>();
+                newAttack = attackController.AddComponent<Attack_vivizord_2>();
                 break;
 			case 2:
-                newAttack = gameObject.AddComponent<Attack_vivizord_3>();
+                newAttack = attackController.AddComponent<Attack_vivizord_3>();
                 break;
 			case 3:
-                newAttack = gameObject.AddComponent<Attack_vivizord_4>();
+                newAttack = attackController.AddComponent<Attack_vivizord_4>();
                 break;
 			case 4:
-                newAttack = gameObject.AddComponent<Attack_vivizord_5>();
+                newAttack = attackController.AddComponent<Attack_vivizord_5>();
                 break;
 			case 5:
-                newAttack = gameObject.AddComponent<Attack_vivizord_6>();
+                newAttack = attackController.AddComponent<Attack_vivizord_6>();
                 break;
 			case 6:
-                newAttack = gameObject.AddComponent<Attack_vivizord_7>();
+                newAttack = attackController.AddComponent<Attack_vivizord_7>();
                 break;
 			default:
 				newAttack = attackController.AddComponent<Attack_vivizord_1>();
