@@ -11,10 +11,10 @@ using st;
 public class amMegazordChallengeMode : UIModule
 {
     /// <summary>
-    /// Static, so the frame count carries over between opens of this panel and the layout
-    /// switch-off below fires only the first time one reaches frame 4.
+    /// Per panel, so each open of this panel counts its own frames and the layout
+    /// switch-off below fires once when it reaches frame 4.
     /// </summary>
-    static int frames = 0;
+    int frames = 0;
 
     [SerializeField]
     public RectTransform contentPanel;
