@@ -486,6 +486,12 @@ public class amTrainingMode : UIModule
         
        
 
+        // Ranger-side blocks are lifted too; the team-type blocks below put back any that apply.
+        foreach (amTrainingPortrait portrait in _rangerPortraits)
+        {
+            portrait.SetBlocked(false);
+        }
+
         // The player side sets the team type first. Rangers or vivex mean a ranger battle, which
         // blocks megazords and vivizord; megazords or vivizord block rangers and vivex.
         if (IsRangerBattle())

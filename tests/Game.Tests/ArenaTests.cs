@@ -140,6 +140,10 @@ public class ArenaTests : EngineTest
         Pick(training, "vivizord");
         Assert.Equal(5, Names(training.enemyTeamPanel).Length);
         Assert.Equal(6, training.enemyTeamPanel.childCount);
+
+        // Taking the megazord off while the vivizords stay frees the other two megazords.
+        Pick(training, "megazord_ST");
+        Assert.False(Portrait(training, "megazord_SR").IsBlocked());
     }
 
     static amChallengeButton ChallengeButton(string title)
