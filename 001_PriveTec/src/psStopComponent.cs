@@ -6,6 +6,7 @@ public class psStopComponent : MonoBehaviour
   private float _startDelay = 0.0f;
   private float _ttl = 1.0f;
   private ParticleSystem[] systems;
+  private Coroutine _lifetime;
 
   public void StartCountdown(float ttl, float startDelay = 0.0f)
   {
@@ -15,8 +16,11 @@ public class psStopComponent : MonoBehaviour
     }
     _ttl = ttl;
     _startDelay = startDelay;
-    StopCoroutine(LifetimeCoroutine());
-    StartCoroutine(LifetimeCoroutine());
+    if (_lifetime != null)
+    {
+      StopCoroutine(_lifetime);
+    }
+    _lifetime = StartCoroutine(LifetimeCoroutine());
   }
 
   private IEnumerator LifetimeCoroutine()
