@@ -198,7 +198,7 @@ public static class BattleScenes
         Camera main = Make("Main Camera", null, typeof(Camera), typeof(CameraInstance_Main), typeof(CameraController), typeof(AudioSource)).GetComponent<Camera>();
         main.transform.position = new Vector3(0f, 2f, -9f);
         main.transform.LookAt(Vector3.zero);
-        Camera ui = Make("UI Camera", null, typeof(Camera), typeof(CameraInstance_UI), typeof(ScreenFader), typeof(TouchController)).GetComponent<Camera>();
+        Camera ui = Make("UI Camera", null, typeof(Camera), typeof(CameraInstance_UI), typeof(ScreenFader), typeof(TouchController), typeof(AssetBundleHandler)).GetComponent<Camera>();
         // The HUD is laid out in front of this camera, which looks at no part of the battlefield (its culling mask's part).
         ui.transform.position = new Vector3(0f, 1000f, 0f);
         ui.GetComponent<TouchController>()._orderedSceneCameras = new Camera[] { ui, main };

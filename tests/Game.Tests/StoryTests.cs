@@ -77,7 +77,7 @@ public class StoryTests : EngineTest
         BootToMainMenu();
         GoToChapter(1);
         Tap(Chapter(1).transform.Find("MainTexture").gameObject);
-        Assert.Equal("chapterLocked", Object.FindObjectOfType<VOManager>().GetComponent<AudioSource>().lastOneShot.name);
+        Assert.Equal("chapterLocked_en", Object.FindObjectOfType<VOManager>().GetComponent<AudioSource>().lastOneShot.name);
         Assert.True(StartTests.On("MainMenu"));
 
         GoToChapter(2);

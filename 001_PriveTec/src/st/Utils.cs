@@ -436,7 +436,19 @@ namespace st
 
 		public static float PlayVO(string soundPath, AudioSource source, float volume=1.0f)
 		{
-			return PlaySound(soundPath, source, volume);
+			AudioClip clip = null;
+			AssetBundle assetBundle = AssetBundleHandler.Instance.GetAssetBundle();
+			if (assetBundle != null)
+			{
+				clip = GetSoundFromAssetBundle(soundPath, assetBundle);
+			}
+
+			if (clip == null)
+			{
+				clip = GetSoundFromResources(soundPath);
+			}
+
+			return PlaySound(clip, soundPath, source, volume);
 		}
 
 		private static AudioClip GetSoundFromAssetBundle(string path, AssetBundle assetBundle)
@@ -552,7 +564,7 @@ namespace st
 
 			if (System.IO.File.Exists(path) == true)
 			{
-				return path;
+				return GetLocalisedMovieFileName(filePath);
 			}
 
 			Debug.LogWarning("Couldn't find localised movie in resources. Trying to find an unlocalised version");
