@@ -35,7 +35,8 @@
             GameObject moreFromButton = GameObject.Find("PriveTecButton");
             // A BookShelfContent on that object, if one exists, replaces the products set in the
             // inspector.
-            if (moreFromButton != null) products = (moreFromButton.GetComponent(typeof(BookShelfContent)) as BookShelfContent).products;
+            BookShelfContent shelfContent = moreFromButton != null ? moreFromButton.GetComponent(typeof(BookShelfContent)) as BookShelfContent : null;
+            if (shelfContent != null) products = shelfContent.products;
 
             layOut();
             // The slide-in animation uses realtimeSinceStartup rather than scaled time, because
