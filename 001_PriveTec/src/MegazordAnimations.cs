@@ -221,10 +221,6 @@ public class MegazordAnimations : CharacterAnimations
 
 
 
-    /// <summary>
-    /// Unlike the other controllers, the attack component is added to this object and
-    /// attackController is not used.
-    /// </summary>
     public override Attack_Base GetAttack(GameObject attackController)
     {
         Attack_Base attack;
@@ -240,55 +236,55 @@ public class MegazordAnimations : CharacterAnimations
                 switch (UnityEngine.Random.Range(0, 16))
                 {
                     case 0:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick1>(); ;
                         break;
                     case 1:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick2>(); ;
                         break;
                     case 2:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick3>(); ;
                         break;
                     case 3:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick4>(); ;
                         break;
                     case 4:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder1>(); ;
                         break;
                     case 5:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder2>(); ;
                         break;
                     case 6:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder3>(); ;
                         break;
                     case 7:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder4>(); ;
                         break;
                     case 8:
-                        attack = this.gameObject.AddComponent<Attack_megazordDrill1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordDrill1>(); ;
                         break;
                     case 9:
-                        attack = this.gameObject.AddComponent<Attack_megazordDrill2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordDrill2>(); ;
                         break;
                     case 10:
-                        attack = this.gameObject.AddComponent<Attack_megazordDrill3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordDrill3>(); ;
                         break;
                     case 11:
-                        attack = this.gameObject.AddComponent<Attack_megazordDrill4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordDrill4>(); ;
                         break;
                     case 12:
-                        attack = this.gameObject.AddComponent<Attack_megazordSword1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordSword1>(); ;
                         break;
                     case 13:
-                        attack = this.gameObject.AddComponent<Attack_megazordSword2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordSword2>(); ;
                         break;
                     case 14:
-                        attack = this.gameObject.AddComponent<Attack_megazordSword3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordSword3>(); ;
                         break;
                     case 15:
-                        attack = this.gameObject.AddComponent<Attack_megazordSword4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordSword4>(); ;
                         break;
                     default:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick1>(); ;
                         break;
                 }
                 break;
@@ -298,55 +294,55 @@ public class MegazordAnimations : CharacterAnimations
                 switch (UnityEngine.Random.Range(0, 16))
                 {
                     case 0:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick1>(); ;
                         break;
                     case 1:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick2>(); ;
                         break;
                     case 2:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick3>(); ;
                         break;
                     case 3:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick4>(); ;
                         break;
                     case 4:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder1>(); ;
                         break;
                     case 5:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder2>(); ;
                         break;
                     case 6:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder3>(); ;
                         break;
                     case 7:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder4>(); ;
                         break;
                     case 8:
-                        attack = this.gameObject.AddComponent<Attack_megazordClaw1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordClaw1>(); ;
                         break;
                     case 9:
-                        attack = this.gameObject.AddComponent<Attack_megazordClaw2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordClaw2>(); ;
                         break;
                     case 10:
-                        attack = this.gameObject.AddComponent<Attack_megazordClaw3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordClaw3>(); ;
                         break;
                     case 11:
-                        attack = this.gameObject.AddComponent<Attack_megazordClaw4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordClaw4>(); ;
                         break;
                     case 12:
-                        attack = this.gameObject.AddComponent<Attack_megazordSword1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordSword1>(); ;
                         break;
                     case 13:
-                        attack = this.gameObject.AddComponent<Attack_megazordSword2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordSword2>(); ;
                         break;
                     case 14:
-                        attack = this.gameObject.AddComponent<Attack_megazordSword3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordSword3>(); ;
                         break;
                     case 15:
-                        attack = this.gameObject.AddComponent<Attack_megazordSword4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordSword4>(); ;
                         break;
                     default:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick1>(); ;
                         break;
                 }
                 break;
@@ -356,55 +352,55 @@ public class MegazordAnimations : CharacterAnimations
                 switch (UnityEngine.Random.Range(0, 16))
                 {
                     case 0:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick1>(); ;
                         break;
                     case 1:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick2>(); ;
                         break;
                     case 2:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick3>(); ;
                         break;
                     case 3:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick4>(); ;
                         break;
                     case 4:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder1>(); ;
                         break;
                     case 5:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder2>(); ;
                         break;
                     case 6:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder3>(); ;
                         break;
                     case 7:
-                        attack = this.gameObject.AddComponent<Attack_megazordShoulder4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordShoulder4>(); ;
                         break;
                     case 8:
-                        attack = this.gameObject.AddComponent<Attack_megazordBlaster1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordBlaster1>(); ;
                         break;
                     case 9:
-                        attack = this.gameObject.AddComponent<Attack_megazordBlaster2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordBlaster2>(); ;
                         break;
                     case 10:
-                        attack = this.gameObject.AddComponent<Attack_megazordBlaster3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordBlaster3>(); ;
                         break;
                     case 11:
-                        attack = this.gameObject.AddComponent<Attack_megazordBlaster4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordBlaster4>(); ;
                         break;
                     case 12:
-                        attack = this.gameObject.AddComponent<Attack_megazordClaw1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordClaw1>(); ;
                         break;
                     case 13:
-                        attack = this.gameObject.AddComponent<Attack_megazordClaw2>(); ;
+                        attack = attackController.AddComponent<Attack_megazordClaw2>(); ;
                         break;
                     case 14:
-                        attack = this.gameObject.AddComponent<Attack_megazordClaw3>(); ;
+                        attack = attackController.AddComponent<Attack_megazordClaw3>(); ;
                         break;
                     case 15:
-                        attack = this.gameObject.AddComponent<Attack_megazordClaw4>(); ;
+                        attack = attackController.AddComponent<Attack_megazordClaw4>(); ;
                         break;
                     default:
-                        attack = this.gameObject.AddComponent<Attack_megazordKick1>(); ;
+                        attack = attackController.AddComponent<Attack_megazordKick1>(); ;
                         break;
                 }
                 break;
@@ -412,7 +408,7 @@ public class MegazordAnimations : CharacterAnimations
             default:
                 // An unknown name still returns an attack (kick 1), so callers never receive null.
                 UnityEngine.Debug.LogError("Invalid megazord clone name");
-                attack = this.gameObject.AddComponent<Attack_megazordKick1>(); ;
+                attack = attackController.AddComponent<Attack_megazordKick1>(); ;
                 break;
             }
 
