@@ -11,10 +11,10 @@ using UnityEngine.Events;
 public class amRangerChallengeMode : UIModule
 {
     /// <summary>
-    /// Static, so the count is shared by every instance and is not reset when the menu is opened
-    /// again; the layout freeze in Update then runs only on the first opening.
+    /// Per panel, so each opening of the menu counts its own frames and the layout freeze in
+    /// Update runs once when it reaches frame 4.
     /// </summary>
-    private static int frames = 0;
+    private int frames = 0;
 
     public RectTransform contentPanel;
     List<ChallengeDetails> challengeList;
