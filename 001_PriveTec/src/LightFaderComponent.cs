@@ -36,7 +36,7 @@ public class LightFaderComponent : MonoBehaviour
       return;
     }
 
-    StopCoroutine(FadeCoroutine());
+    StopAllCoroutines();
     StartCoroutine(FadeCoroutine());
   }
 
