@@ -7,8 +7,8 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// The classes the project lacked, as the game's own code reaches them.
-public class GapTests : EngineTest
+// The classes the screens and the battle rest on: the language fallback, chapter progress, the store tab and the health bar.
+public class SupportingClassesTests : EngineTest
 {
     [Fact]
     public void WithoutASavedBundleForFrenchTheLanguageFallsBackToEnglishAndTextFollows()
