@@ -73,12 +73,6 @@ public class RecoveryTarget : TouchBasic
 		StopAllCoroutines();
 		StartCoroutine(DieCoroutine());
 		
-		// These calls pass new enumerator instances, so they do not stop the coroutines already
-		// running.
-		StopCoroutine(LifespaneCoroutine(0.0f));		
-		StopCoroutine(FadeUpCoroutine());
-		StopCoroutine(FadeDownCoroutine());
-		
 		if(BattleScene.Instance != null) {
 			BattleScene.Instance.GetChosenRanger().SendMessage("Recover", _value);
 		}
