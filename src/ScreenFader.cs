@@ -46,8 +46,8 @@ public class ScreenFader : MonoBehaviour
 		_fadeTexture = new Texture2D(1, 1);
 		_backgroundStyle.normal.background = _fadeTexture;
 		SetScreenOverlayColor(Color.black);
-		StartFade(Color.clear, fadeUpTime);
 		TouchController.Instance.DisableAllTouches ();
+		StartFade(Color.clear, fadeUpTime);
 	}
 
 	public void StartFade(Color newScreenOverlayColor, float fadeDuration, OnFadeCompleteDelegate onFadeComplete = null)

@@ -61,6 +61,19 @@ public class StartTests : EngineTest
         Assert.True(EngineHost.RunUntil(() => On("LoadingScreen"), 60));
     }
 
+    // A fader set to no fade-up time clears the screen at once and lets touches through.
+    [Fact]
+    public void AScreenFaderWithNoFadeUpTimeLeavesTouchesOn()
+    {
+        GameObject camera = new GameObject("UI Camera");
+        camera.SetActive(false);
+        camera.AddComponent<TouchController>();
+        camera.AddComponent<ScreenFader>().fadeUpTime = 0f;
+        camera.SetActive(true);
+        EngineHost.Step();
+        Assert.False(TouchController.Instance.TouchesAreDisabled());
+    }
+
     [Fact]
     public void GoToSceneWithAnInvalidChapterOrSceneLogsAndChangesNothing()
     {

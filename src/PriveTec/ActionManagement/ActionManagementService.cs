@@ -79,6 +79,10 @@ namespace PriveTec.ActionManagement
 					{
 						action.Update();
 					}
+					else if(action.State == ActionState.Cancelled)
+					{
+						entry.Value.Dequeue();
+					}
 				}
 			}
 		}

@@ -66,7 +66,7 @@ public class ActionTests : EngineTest
     }
 
     [Fact]
-    public void FailingChildFailsTheSequenceAndAllFailingFailsTheSelector()
+    public void FailingChildFailsTheSequenceAllFailingFailsTheSelectorAndACancelledHeadLeavesTheQueue()
     {
         List<IAction> failed = new List<IAction>();
         service.FailedAction.AddListener((who, action) => failed.Add(action));
@@ -74,10 +74,11 @@ public class ActionTests : EngineTest
         IAction selector = new ActionSelector(true, Act("c", 1, ActionState.Failure), Act("d", 1, ActionState.Failure));
         service.Enqueue(agent, sequence);
         service.Enqueue(agent, selector);
-        service.Enqueue(agent, Act("e"));
+        service.Enqueue(agent, Act("e", 1, ActionState.Cancelled));
+        service.Enqueue(agent, Act("f"));
 
-        Assert.True(EngineHost.RunUntil(() => service.Count(agent) == 0, 12));
-        Assert.Equal("a a. c c. d d. e e.", Trace());
+        Assert.True(EngineHost.RunUntil(() => service.Count(agent) == 0, 15));
+        Assert.Equal("a a. c c. d d. e e. f f.", Trace());
         Assert.Equal(new[] { sequence, selector }, failed);
         Assert.Equal(ActionState.Failure, sequence.State);
         Assert.Equal(ActionState.Failure, selector.State);
